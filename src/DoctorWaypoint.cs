@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DoctorWaypoint : MonoBehaviour {
+	public GameObject nextWaypoint;
+	
+}

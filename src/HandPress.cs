@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HandPress : MonoBehaviour {
+	public void SelfDestroy() {
+        Destroy(this.gameObject);
+    }
+}
