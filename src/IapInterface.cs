@@ -10,7 +10,7 @@ public class IapInterface : MonoBehaviour
 	public  bool      showDebug;
 	
 	//	Static constants to access public variables inside of static initialization & callback functions
-	static bool       isInitialized = false;
+	public static bool isInitialized = false;
 	static string     staticIapID;
 	static string     staticAppleIapID;
 	public static string iapStatus = "";

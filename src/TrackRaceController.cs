@@ -338,7 +338,7 @@ public class TrackRaceController : MonoBehaviour
 		isContestEnded = true;
 		gameWinParticles.gameObject.SetActive(true);
 		// The loaded scene name identifies which track the recorded time belongs to.
-		WinSceneControllerV2.RecordContestResult(Application.loadedLevelName, raceElapsedTime, IsWin:true);
+		WinSceneControllerV2.RecordContestResult(Application.loadedLevelName, raceElapsedTime, useLowAsBest:true);
 		StartCoroutine(LoadLevelAfterDelay(3f));
 	}
 

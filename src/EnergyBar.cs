@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The bar the callers name EnergyBar is a GuiLinearIndicator.
+/// </summary>
+public class EnergyBar : GuiLinearIndicator {
+}

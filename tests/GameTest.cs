@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a reset world and reset game statics.</summary>
+public abstract class GameTest
+{
+	static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+	protected GameTest()
+	{
+		EngineHost.Reset();
+		if (initialStatics == null)
+		{
+			initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(SceneTransitionManager).Assembly.GetTypes())
+				if (!type.IsGenericTypeDefinition)
+					foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+		}
+		// The game's statics go back to the values they had before the first test.
+		foreach (KeyValuePair<FieldInfo, object> s in initialStatics) s.Key.SetValue(null, s.Value);
+	}
+
+	protected static GameObject Make(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		return go;
+	}
+
+	protected static void RegisterEdition(bool isFree)
+	{
+		EngineHost.RegisterResource("FreeVsPaidSettings", EngineHost.BuildPrefab(() =>
+		{
+			GameObject settings = new GameObject("FreeVsPaidSettings");
+			settings.AddComponent<FreeVsPaidStorageAsset>().isFreeVersion = isFree;
+			return settings;
+		}));
+	}
+
+	protected static Camera MainCamera()
+	{
+		GameObject go = Make("Main Camera");
+		go.tag = "MainCamera";
+		return go.AddComponent<Camera>();
+	}
+}
