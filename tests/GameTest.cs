@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -20,10 +21,23 @@ public abstract class GameTest
 			foreach (Type type in typeof(SceneTransitionManager).Assembly.GetTypes())
 				if (!type.IsGenericTypeDefinition)
 					foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsLiteral && !f.IsInitOnly) initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+						if (!f.IsLiteral) initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
 		}
-		// The game's statics go back to the values they had before the first test.
-		foreach (KeyValuePair<FieldInfo, object> s in initialStatics) s.Key.SetValue(null, s.Value);
+		// The game's statics go back to the values they had before the first test; collections get their first contents back.
+		foreach (KeyValuePair<FieldInfo, object> s in initialStatics)
+		{
+			object now = s.Key.GetValue(null);
+			if (now is IList && s.Value is IList && !(now is Array)) { ((IList)now).Clear(); foreach (object o in (IList)s.Value) ((IList)now).Add(o); }
+			else if (now is IDictionary && s.Value is IDictionary) { ((IDictionary)now).Clear(); foreach (DictionaryEntry e in (IDictionary)s.Value) ((IDictionary)now).Add(e.Key, e.Value); }
+			else if (!s.Key.IsInitOnly) s.Key.SetValue(null, s.Value is IList || s.Value is IDictionary ? Copy(s.Value) : s.Value);
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array) return ((Array)value).Clone();
+		if (value is IList || value is IDictionary) return Activator.CreateInstance(value.GetType(), value);
+		return value;
 	}
 
 	protected static GameObject Make(string name, Transform parent = null)

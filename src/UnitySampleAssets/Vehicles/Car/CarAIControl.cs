@@ -3,7 +3,7 @@
  * step. It steers at the target, or at the target's rear side when driving in reverse, and wants
  * the top speed, less in sharp bends; the throttle is the missing speed times accelSensitivity.
  * The aim point and the throttle can wander over time. After bumping into another car it swerves
- * away from it for a second. With no target, or once a target is reached when
+ * away from it at half speed for a second. With no target, or once a target is reached when
  * stopWhenTargetReached is set, it brakes to a standstill, or stops dead with doHardStop.
  */
 using UnityEngine;
@@ -26,7 +26,7 @@ namespace UnitySampleAssets.Vehicles.Car
         public bool evadeOtherCars = true;
 
         private const float AvoidTime = 1f; // seconds of swerving after a bump
-        private const float AvoidDistance = 3f; // how far to the side the swerve aims
+        private const float AvoidSteer = 0.2f; // steer added away from the other car
 
         private CarController car;
         private Transform target;
@@ -52,7 +52,8 @@ namespace UnitySampleAssets.Vehicles.Car
 
         private void FixedUpdate()
         {
-            if (driving && target != null && stopWhenTargetReached && FlatOffset(target.position).magnitude < reachTargetThreshold)
+            if (driving && target != null && stopWhenTargetReached &&
+                FlatOffset(target.position).magnitude < reachTargetThreshold)
             {
                 driving = false;
                 if (doHardStop)
@@ -67,20 +68,23 @@ namespace UnitySampleAssets.Vehicles.Car
                 return;
             }
 
-            Vector3 aim = target.position + transform.right*(Mathf.Sin(Time.time*lateralWanderSpeed + wanderPhase)*lateralWanderDistance);
+            float wander = Mathf.Sin(Time.time*lateralWanderSpeed + wanderPhase)*lateralWanderDistance;
+            Vector3 offset = FlatOffset(target.position + transform.right*wander);
+            float ahead = Vector3.Dot(offset, transform.forward);
+            float side = Vector3.Dot(offset, transform.right);
+            float angle = Mathf.Atan2(side, driveInReverse ? -ahead : ahead)*Mathf.Rad2Deg;
+            float steer = Mathf.Clamp(angle/car.MaxSteerAngle, -1f, 1f);
+            float wantedSpeed = car.MaxSpeed*Mathf.Lerp(1f, cautiousSpeedFactor, Mathf.Abs(angle)/90f);
             if (Time.time < avoidEndTime)
             {
-                aim += transform.right*(avoidSide*AvoidDistance);
+                // Swerve away from the car that was hit, at half speed.
+                steer = Mathf.Clamp(steer + avoidSide*AvoidSteer, -1f, 1f);
+                wantedSpeed *= 0.5f;
             }
-            Vector3 offset = FlatOffset(aim);
-            float ahead = Vector3.Dot(offset, transform.forward);
-            float angle = Mathf.Atan2(Vector3.Dot(offset, transform.right), driveInReverse ? -ahead : ahead)*Mathf.Rad2Deg;
-            float steer = lockSteering ? 0f : Mathf.Clamp(angle/car.MaxSteerAngle, -1f, 1f);
 
-            float wantedSpeed = car.MaxSpeed*Mathf.Lerp(1f, cautiousSpeedFactor, Mathf.Abs(angle)/90f);
             float accel = Mathf.Clamp((wantedSpeed - Mathf.Abs(car.CurrentSpeed))*accelSensitivity, -1f, 1f);
             accel *= 1f - accelWanderAmount*(0.5f + 0.5f*Mathf.Sin(Time.time + wanderPhase));
-            car.Move(steer, driveInReverse ? -accel : accel);
+            car.Move(lockSteering ? 0f : steer, driveInReverse ? -accel : accel);
         }
 
 
@@ -88,9 +92,9 @@ namespace UnitySampleAssets.Vehicles.Car
         {
             if (evadeOtherCars && collision.transform.root.GetComponent<CarController>() != null)
             {
-                // Aim to the side away from the other car.
                 avoidEndTime = Time.time + AvoidTime;
-                avoidSide = Vector3.Dot(collision.transform.position - transform.position, transform.right) > 0f ? -1f : 1f;
+                Vector3 toOther = collision.transform.position - transform.position;
+                avoidSide = Vector3.Dot(toOther, transform.right) > 0f ? -1f : 1f;
             }
         }
 

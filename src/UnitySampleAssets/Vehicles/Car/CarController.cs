@@ -2,10 +2,11 @@
  * Drives the car on its Rigidbody without wheel physics. Move only stores the steer and throttle
  * inputs, which stay in force until the next Move; every physics step then measures the ground
  * under the wheels and the body. On the ground the car stands upright and its velocity is set
- * along its heading, accelerating toward the top speed with a torque that falls from MaxTorque to
- * MinTorque, braking when the throttle opposes the motion, and turning around up at a rate that
- * grows with speed and steer angle. In the air it only falls, and lands on the ground it finds.
- * The game adds turbo, jump, stunt, horn, headlights, sirens and HoldAtStop.
+ * along its heading: the throttle times a torque that falls from MaxTorque to MinTorque drives it
+ * toward the top speed, a throttle against the motion brakes it, no throttle lets it coast, and it
+ * turns around up at a rate that grows with speed and steer angle. In the air it only falls, under
+ * the engine's gravity, and lands on the ground it finds. The game adds turbo, jump, stunt, horn,
+ * headlights, sirens and HoldAtStop.
  */
 using System;
 using UnityEngine;
@@ -29,6 +30,7 @@ namespace UnitySampleAssets.Vehicles.Car
         [SerializeField] private float maxTurnRate = 2f; // radians per second
         [SerializeField] private float turboSpeedFactor = 1.5f; // top speed multiplier while turboing
         [SerializeField] private float jumpSpeed = 6f; // upward speed given by a jump or a stunt
+        [SerializeField] private float stuntRollSpeed = 360f; // degrees per second
         [SerializeField] private AudioClip hornClip;
         [SerializeField] private AudioClip sirenClip;
         [SerializeField] private bool lightsOn;
@@ -55,6 +57,7 @@ namespace UnitySampleAssets.Vehicles.Car
         private bool heldThisFrame;
         private float turboEndTime;
         private float stuntEndTime;
+        private float stuntRollLeft; // degrees of the stunt's roll still to turn
         private AudioSource hornSource;
         private AudioSource sirenSource;
 
@@ -130,16 +133,15 @@ namespace UnitySampleAssets.Vehicles.Car
         }
 
 
-        // The car hops and rolls once around its length, and counts as doing a stunt for the given
-        // seconds.
+        // The car hops and rolls once around its length while in the air, and counts as doing a
+        // stunt for the given seconds.
         public void DoStunt(float duration)
         {
             stuntEndTime = Time.time + duration;
             if (canDrive && !holdAtStop)
             {
                 Hop();
-                // One turn during the hop's time in the air, 2*jumpSpeed/g.
-                rigidbody.angularVelocity = transform.forward*(Mathf.PI*-Physics.gravity.y/jumpSpeed);
+                stuntRollLeft = 360f;
             }
         }
 
@@ -218,14 +220,15 @@ namespace UnitySampleAssets.Vehicles.Car
                 // In the air: fall, but not past the ground below.
                 velocity.y = Mathf.Max(velocity.y, -gap/dt - gravityStep.y);
                 rigidbody.velocity = velocity;
+                float roll = Mathf.Min(stuntRollSpeed*dt, stuntRollLeft);
+                stuntRollLeft -= roll;
+                transform.Rotate(0f, 0f, roll);
                 return;
             }
 
-            // On the ground: stand on it rather than in it.
-            if (gap < 0f)
-            {
-                transform.position += Vector3.up*-gap;
-            }
+            // On the ground: stand on it.
+            stuntRollLeft = 0f;
+            transform.position += Vector3.down*gap;
             if (!canDrive)
             {
                 // Lying on its roof or side.
@@ -240,13 +243,15 @@ namespace UnitySampleAssets.Vehicles.Car
             {
                 speed = Mathf.MoveTowards(speed, 0f, brakeDeceleration*BrakeInput*dt);
             }
+            else if (accel != 0f)
+            {
+                float torque = Mathf.Lerp(maxTorque, minTorque, Mathf.Abs(speed)/topSpeed);
+                speed = Mathf.MoveTowards(speed, accel > 0f ? topSpeed : -topSpeed*reverseSpeedFactor,
+                                          torque*accelerationPerTorque*Mathf.Abs(accel)*dt);
+            }
             else
             {
-                float targetSpeed = accel*(accel > 0f ? topSpeed : topSpeed*reverseSpeedFactor);
-                float rate = Mathf.Abs(targetSpeed) > Mathf.Abs(speed)
-                                 ? Mathf.Lerp(maxTorque, minTorque, Mathf.Abs(speed)/topSpeed)*accelerationPerTorque
-                                 : coastDeceleration;
-                speed = Mathf.MoveTowards(speed, targetSpeed, rate*dt);
+                speed = Mathf.MoveTowards(speed, 0f, coastDeceleration*dt);
             }
 
             float turnRate = speed*Mathf.Tan(CurrentSteerAngle*Mathf.Deg2Rad)/wheelBase;
@@ -274,8 +279,8 @@ namespace UnitySampleAssets.Vehicles.Car
         // colliders the car's position is its bottom.
         private float BodyGap(float fall)
         {
-            float bottom = transform.position.y;
-            float top = bottom;
+            float bottom = float.MaxValue;
+            float top = transform.position.y;
             foreach (Collider part in GetComponentsInChildren<Collider>())
             {
                 if (!part.isTrigger && !(part is WheelCollider))
@@ -284,6 +289,7 @@ namespace UnitySampleAssets.Vehicles.Car
                     top = Mathf.Max(top, part.bounds.max.y);
                 }
             }
+            bottom = Mathf.Min(bottom, top);
             // Cast from above the body, so that ground the body has sunk into is still found.
             Vector3 origin = transform.position;
             origin.y = top + GroundTolerance;
@@ -304,10 +310,9 @@ namespace UnitySampleAssets.Vehicles.Car
                 {
                     return bottom - hit.point.y;
                 }
-                // Go on from just below the collider that was hit.
-                float below = hit.collider.bounds.min.y - 0.01f;
-                distance -= origin.y - below;
-                origin.y = below;
+                // Go on from just inside the collider that was hit, which the next cast then passes.
+                distance -= hit.distance + 0.001f;
+                origin.y = hit.point.y - 0.001f;
             }
             return float.MaxValue;
         }

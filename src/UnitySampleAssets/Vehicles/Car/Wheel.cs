@@ -23,7 +23,8 @@ namespace UnitySampleAssets.Vehicles.Car
         {
             WheelCollider wheelCollider = GetComponent<WheelCollider>();
             float travel = wheelCollider.suspensionDistance;
-            float gap = car.GapToGround(transform.TransformPoint(wheelCollider.center), wheelCollider.radius, travel + reach);
+            Vector3 hub = transform.TransformPoint(wheelCollider.center);
+            float gap = car.GapToGround(hub, wheelCollider.radius, travel + reach);
             onGround = gap <= travel + CarController.GroundTolerance;
             suspensionSpringPos = -Mathf.Clamp(gap, -travel, travel);
             return gap;
