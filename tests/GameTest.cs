@@ -63,4 +63,60 @@ public abstract class GameTest
 		go.tag = "MainCamera";
 		return go.AddComponent<Camera>();
 	}
+
+	/// <summary>A static floor whose top is at y = 0.</summary>
+	protected static GameObject Floor()
+	{
+		GameObject floor = Make("Floor");
+		floor.AddComponent<BoxCollider>().size = new Vector3(4000, 1, 4000);
+		floor.transform.position = new Vector3(0, -0.5f, 0);
+		return floor;
+	}
+
+	/// <summary>A car prefab as the game's RaceCars hold them: body, four wheels, colours, audio and a rigidbody.</summary>
+	protected static GameObject CarPrefab(string name, float maxSpeed = 35)
+	{
+		return EngineHost.BuildPrefab(() =>
+		{
+			GameObject car = new GameObject(name);
+			car.AddComponent<Rigidbody>();
+			BoxCollider body = car.AddComponent<BoxCollider>();
+			body.size = new Vector3(2, 1, 4);
+			body.center = new Vector3(0, 0.9f, 0);
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject wheel = Make("Wheel" + i, car.transform);
+				wheel.transform.localPosition = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, 0.35f, i < 2 ? 1.4f : -1.4f);
+				WheelCollider wc = wheel.AddComponent<WheelCollider>();
+				wc.radius = 0.35f;
+				wc.suspensionDistance = 0.2f;
+				wheel.AddComponent<UnitySampleAssets.Vehicles.Car.Wheel>().wheelModel = Make("Model", wheel.transform).transform;
+			}
+			GameObject bodyModel = Make("Body", car.transform);
+			bodyModel.AddComponent<MeshRenderer>().material = new Material { name = "Paint" };
+			ColorSwitcher colors = car.AddComponent<ColorSwitcher>();
+			colors.colorSwitchSets = new[] { new ColorSwitcher.ColorSwitchSet { colorArray = new[] { Color.red, Color.green, Color.blue, Color.yellow } } };
+			car.AddComponent<UnitySampleAssets.Vehicles.Car.CarController>().SetMaxSpeed(maxSpeed);
+			car.AddComponent<UnitySampleAssets.Vehicles.Car.CarAudio>();
+			return car;
+		});
+	}
+
+	/// <summary>A press and release at a screen point, one frame each, as a finger or the mouse would.</summary>
+	protected static void Tap(Vector3 screenPosition)
+	{
+		Input.mousePosition = screenPosition;
+		Input.SetMouseButton(0, true);
+		Input.SetTouches(new Touch { position = screenPosition, phase = TouchPhase.Began });
+		EngineHost.Frame();
+		Input.SetMouseButton(0, false);
+		Input.SetTouches();
+		EngineHost.Frame();
+	}
+
+	/// <summary>A tap on an object's collider, seen through the main camera.</summary>
+	protected static void Tap(GameObject target)
+	{
+		Tap(Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
+	}
 }
