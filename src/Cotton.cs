@@ -51,7 +51,7 @@ public class Cotton : Equipment {
 			cott_help.SetActive(false);
 		}
 
-		if(w1 && w2)
+		if(w1 && w2 && !showParticles)
 		{
 			//Updating ticks
 			smallTick.SetActive(true);

@@ -106,7 +106,7 @@ public class GarageSceneController : MonoBehaviour
 		int colorIndex = PlayerPrefs.GetInt( "VehicleColor" );
 		if ( colorIndex > 0 )
 		{
-			vehicleArray[selectedVehicle].GetComponent<ColorSwitcher>().SwitchColor( colorIndex );
+			vehicleArray[selectedVehicle].GetComponent<ColorSwitcher>().SwitchColor( colorIndex - 1 );
 		}
 		
 		MapPortal.SavePortalForLevel("GaragePortal", "MapScene");

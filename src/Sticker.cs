@@ -150,7 +150,7 @@ public static class Sticker {
 		using (var reader = new System.IO.StringReader(stickerXmlString)) {
 
 			XDocument xml = XDocument.Load(reader);
-			var nodeList = xml.Descendants();
+			var nodeList = xml.Descendants("sticker");
 
 			if (null == nodeList) {
 				Debug.Log("Sticker file contains no stickers");

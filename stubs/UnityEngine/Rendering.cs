@@ -117,7 +117,8 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] shared = { new Material() };
-		bool ownsMaterials;
+		// Not copied by Instantiate: as in Unity, a copy shares the original's materials until it reads its own.
+		[System.NonSerialized] bool ownsMaterials;
 		public bool enabled = true, castShadows = true, receiveShadows = true;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";

@@ -6,7 +6,8 @@
  * toward the top speed, a throttle against the motion brakes it, no throttle lets it coast, and it
  * turns around up at a rate that grows with speed and steer angle. In the air it only falls, under
  * the engine's gravity, and lands on the ground it finds. The game adds turbo, jump, stunt, horn,
- * headlights, sirens and HoldAtStop.
+ * headlights, sirens and HoldAtStop, and the car keeps its stickers in PlayerPrefs under
+ * stickerFileName: loaded at Start, saved whenever their count changes.
  */
 using System;
 using UnityEngine;
@@ -60,6 +61,7 @@ namespace UnitySampleAssets.Vehicles.Car
         private float stuntRollLeft; // degrees of the stunt's roll still to turn
         private AudioSource hornSource;
         private AudioSource sirenSource;
+        private int stickerCount; // stickers on the car when it last loaded or saved them
 
 
         private void Awake()
@@ -76,6 +78,9 @@ namespace UnitySampleAssets.Vehicles.Car
         {
             SetLights();
             SetSirens(sirensOn);
+            // The car keeps its stickers from one scene to the next in PlayerPrefs.
+            Sticker.LoadStickers(gameObject, stickerFileName);
+            stickerCount = Sticker.GetStickerCount(gameObject);
         }
 
 
@@ -264,6 +269,14 @@ namespace UnitySampleAssets.Vehicles.Car
         {
             holdAtStop = heldThisFrame;
             heldThisFrame = false;
+            // Saved whenever stickers land on the car or go back to their pool; the car wash's
+            // clearing of the file stands while the dried stickers stay hidden on the car.
+            int count = Sticker.GetStickerCount(gameObject);
+            if (count != stickerCount)
+            {
+                stickerCount = count;
+                Sticker.SaveStickers(gameObject, stickerFileName);
+            }
         }
 
 

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CheckinClickHandler : MonoBehaviour {
+	void OnClick() {
+		CheckinManager.instance.anyUIButtonClick(gameObject.name, gameObject);
+	}
+}

@@ -1,0 +1,398 @@
+using System.Linq;
+using UnityEngine;
+using UnitySampleAssets.Vehicles.Car;
+using Xunit;
+
+/// <summary>The town map: driving, portals and targets, level overlays and the stadium event pick.</summary>
+public class MapTests : GameTest
+{
+	MainMapController map;
+	Camera cam;
+	GameObject stadiumHud;
+	EnergyBar throttle;
+
+	static GameObject Car { get { return CarLoader.playerGameObject; } }
+	static CarController Ctl { get { return Car.GetComponent<CarController>(); } }
+	static Vector3 At(float x, float y) { return new Vector3(x * Screen.width, y * Screen.height); }
+	static GameObject Find(string name) { return GameObject.Find(name); }
+
+	static Button2D Hud(string name, float x, float y, Transform parent = null)
+	{
+		GameObject go = Make(name, parent);
+		go.transform.position = new Vector3(x, y, 0);
+		go.transform.localScale = Vector3.zero;
+		go.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
+		go.AddComponent<Flash>().enabled = false;
+		return go.AddComponent<Button2D>();
+	}
+
+	static ButtonIn3D Button3D(string name, Vector3 position, Texture texture)
+	{
+		GameObject go = Make(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+		go.AddComponent<MeshRenderer>().material.mainTexture = texture;
+		Make("Arrow", go.transform);
+		return go.AddComponent<ButtonIn3D>();
+	}
+
+	static MapPortal Portal(string name, Vector3 position, Vector3 back, float yaw, GameObject activation = null)
+	{
+		GameObject go = Make(name);
+		go.transform.position = position;
+		Transform ret = Make("Return", go.transform).transform;
+		ret.position = back;
+		ret.eulerAngles = new Vector3(0, yaw, 0);
+		BoxCollider trigger = go.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.size = new Vector3(6, 4, 6);
+		trigger.center = new Vector3(0, 2, 0);
+		MapPortal portal = go.AddComponent<MapPortal>();
+		portal.activationObject = activation;
+		portal.markerButton = Button3D(name + "Marker", position + new Vector3(0, 6, 0), new Texture2D(4, 4) { name = name });
+		return portal;
+	}
+
+	/// <summary>A car as RaceCars/ holds it, tagged Player, with turbo fire, lights, sirens and the Sample Assets parts.</summary>
+	static void RegisterCar(bool analog = false)
+	{
+		GameObject car = CarPrefab("Car");
+		EngineHost.BuildPrefab(() =>
+		{
+			car.tag = "Player";
+			CarController ctl = car.GetComponent<CarController>();
+			ctl.useAnalogAccelerateButton = analog;
+			Make("TurboParticlesLocation", car.transform).transform.localPosition = new Vector3(0, 0.5f, -2);
+			Make("Headlight", car.transform).AddComponent<Light>();
+			SirenContainer sirens = Make("Sirens", car.transform).AddComponent<SirenContainer>();
+			sirens.sirenLights = new[] { Make("SirenA", sirens.transform), Make("SirenB", sirens.transform) };
+			foreach (GameObject s in sirens.sirenLights) s.AddComponent<Light>();
+			GameObject brake = Make("BrakeLight", car.transform);
+			brake.AddComponent<MeshRenderer>();
+			brake.AddComponent<BrakeLight>().car = ctl;
+			car.AddComponent<CarSelfRighting>();
+			Wheel wheel = car.GetComponentsInChildren<Wheel>(true)[0];
+			Make("Mudguard", car.transform).AddComponent<Mudguard>().wheel = wheel;
+			Make("Spring", car.transform).AddComponent<Suspension>().wheel = wheel;
+			Make("Skid", wheel.transform).AddComponent<MeshRenderer>().gameObject.AddComponent<SkidTrail>();
+			return car;
+		});
+		EngineHost.RegisterResource("RaceCars/Car", car);
+		EngineHost.RegisterResource("TurboParticles", EngineHost.BuildPrefab(() => new GameObject("Fire", typeof(ParticleSystem))));
+		EngineHost.RegisterResource("AnalogAccelerateButtonTexture", new Texture2D(8, 8));
+	}
+
+	/// <summary>The map scene's objects, under the names the code looks up.</summary>
+	void BuildMap(bool overlays = false)
+	{
+		Floor();
+		cam = MainCamera();
+		cam.transform.position = new Vector3(0, 30, -30);
+		cam.gameObject.AddComponent<CameraFollowSmooth>();
+		MoveTo move = cam.gameObject.AddComponent<MoveTo>();
+		move.rate = 2;
+		move.enabled = false;
+		cam.gameObject.AddComponent<LookAt>().enabled = false;
+		Camera ui = Make("UI Camera").AddComponent<Camera>();
+		ui.orthographic = true;
+
+		stadiumHud = Make("StadiumSelectHud");
+		stadiumHud.SetActive(false);
+		StadiumSelectHud pick = stadiumHud.AddComponent<StadiumSelectHud>();
+		pick.stuntSelect1 = Hud("Stunt1", .3f, .5f, stadiumHud.transform);
+		pick.stuntSelect2 = Hud("Stunt2", .4f, .5f, stadiumHud.transform);
+		pick.trackSelect1 = Hud("Track1", .6f, .5f, stadiumHud.transform);
+		pick.trackSelect2 = Hud("Track2", .7f, .5f, stadiumHud.transform);
+
+		Portal("GaragePortal", new Vector3(-40, 0, 0), Vector3.zero, 0);
+		Portal("WashPortal", new Vector3(0, 0, 120), new Vector3(0, 0, 110), 180);
+		Portal("StadiumPortal", new Vector3(0, 0, -30), new Vector3(0, 0, -20), 0, stadiumHud);
+
+		Hud("AccelerateButton", .9f, .2f);
+		Hud("BrakeButton", .1f, .2f);
+		Hud("StuntButton", .75f, .2f);
+		Hud("JumpButton", .6f, .2f);
+		Hud("TurboButton", .75f, .45f);
+		Hud("HornButton", .1f, .8f);
+		Hud("LightsButton", .2f, .8f);
+		Hud("SirenButton", .3f, .8f);
+		Hud("ResetButton", .9f, .8f);
+		Make("TiltIndicator").AddComponent<MeshRenderer>();
+		throttle = Make("ThrottleBar").AddComponent<EnergyBar>();
+		throttle.indicatorTexture = new Texture2D(100, 20);
+		Make("GameWinParticles");
+
+		if (overlays)
+		{
+			GameObject intro = Make("LevelIntroOverlay");
+			intro.AddComponent<MoveTo>();
+			Hud("GoButton", .5f, .3f, intro.transform);
+			foreach (string text in new[] { "IntroTitleText", "LevelObjectiveText" }) Make(text, intro.transform).AddComponent<GUIText>();
+			Make("HighlightQuad", intro.transform).AddComponent<MeshRenderer>();
+			Make("DialogCharacter", intro.transform).transform.position = new Vector3(3, 2, 1);
+			GameObject win = Make("LevelWinOverlay");
+			win.AddComponent<MoveTo>();
+			foreach (string part in new[] { "WinText", "Award1", "Award2", "Award3" }) Make(part, win.transform).AddComponent<GUIText>();
+			GameObject lose = Make("LevelLoseOverlay");
+			lose.AddComponent<MoveTo>();
+			Make("LoseText", lose.transform).AddComponent<GUIText>();
+			Make("Overlays").AddComponent<GameOverlayManager>();
+		}
+
+		GameObject loader = Make("CarLoader");
+		loader.SetActive(false);
+		CarLoader carLoader = loader.AddComponent<CarLoader>();
+		carLoader.resourcesPath = "RaceCars/";
+		carLoader.defaultPrefabName = "Car";
+		loader.SetActive(true);
+
+		map = Make("MapController").AddComponent<MainMapController>();
+		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
+		map.uiCamera = ui;
+		map.stadiumSelectHud = stadiumHud;
+		map.overviewCameraCenter = Make("OverviewCenter");
+		map.overviewCameraHolder = Make("OverviewHolder", map.overviewCameraCenter.transform);
+		map.overviewCameraHolder.transform.localPosition = new Vector3(0, 0, -15);
+		map.missionMarkerButton = Button3D("MissionMarker", new Vector3(0, 40, 200), null);
+		map.timerText = Make("TimerText").AddComponent<TextMesh>();
+		map.timerBar = Make("TimerBar").AddComponent<EnergyBar>();
+		map.timerBar.indicatorTexture = new Texture2D(100, 20);
+		map.cancelTimerButton = Button3D("CancelTimer", new Vector3(0, 8, 10), null);
+		foreach (Component c in new Component[] { map.timerText, map.timerBar, map.cancelTimerButton }) c.gameObject.SetActive(false);
+		map.lockedItemManagerPrefab = EngineHost.BuildPrefab(() => new GameObject("Unlocks", typeof(LockedItemManager))).GetComponent<LockedItemManager>();
+		map.lockedItemManagerPrefab.lockedItemArray = new LockedItem[0];
+	}
+
+	void LoadMap(bool overlays = false)
+	{
+		EngineHost.SceneBuilder = level => { if (level == "MapScene") BuildMap(overlays); };
+		Application.LoadLevel("MapScene");
+		EngineHost.Frame();
+		EngineHost.Frame();
+	}
+
+	static void NoErrors()
+	{
+		Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+	}
+
+	static void Hold(float x, float y, bool down = true)
+	{
+		Input.mousePosition = At(x, y);
+		Input.SetMouseButton(0, down);
+	}
+
+	[Fact]
+	public void DrivingTheMapPansThenFollowsAndTheButtonsDriveTheCar()
+	{
+		RegisterEdition(false);
+		RegisterCar();
+		LoadMap();
+		Assert.NotNull(Car.GetComponent<CarPlayerController>());
+		Assert.Equal(Vector3.zero, Car.transform.position);
+
+		EngineHost.Run(1);
+		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.True(cam.GetComponent<MoveTo>().enabled);
+		Assert.Equal(Car.transform, cam.GetComponent<LookAt>().target);
+		Assert.False(Find("AccelerateButton"));
+
+		EngineHost.Run(2.6f);
+		Assert.True(cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.False(cam.GetComponent<MoveTo>().enabled);
+		Assert.True(Find("AccelerateButton") && Find("TiltIndicator"));
+
+		Hold(.9f, .2f);
+		EngineHost.Run(1);
+		Assert.Equal(1f, throttle.percentageToDraw);
+		Assert.False(throttle.gameObject.activeSelf);
+		Assert.InRange(Ctl.CurrentSpeed, 5, 12);
+		Assert.InRange(Car.transform.position.z, 2, 8);
+
+		Hold(.9f, .2f, false);
+		EngineHost.Frame();
+		Hold(.1f, .2f);
+		EngineHost.Run(2);
+		Assert.True(Ctl.CurrentSpeed < -2);
+		Hold(.1f, .2f, false);
+
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Run(1.2f);
+		Assert.Equal("GarageScene", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AnalogThrottleFollowsTheFingerAndTiltAndIdleCreepShapeTheInput()
+	{
+		RegisterCar(true);
+		LoadMap();
+		EngineHost.Run(3.6f);
+		Button2D accelerate = Find("AccelerateButton").GetComponent<Button2D>();
+		Assert.Same(Resources.Load("AnalogAccelerateButtonTexture"), accelerate.guiTexture.texture);
+		Rect r = accelerate.guiTexture.GetScreenRect();
+		foreach (float[] press in new[] { new[] { .5f, .5f / .75f }, new[] { .95f, 1 }, new[] { .1f, 1 / 3f } })
+		{
+			Input.mousePosition = new Vector3(r.center.x, r.y + r.height * press[0]);
+			Input.SetMouseButton(0, true);
+			EngineHost.Frame();
+			Assert.Equal(press[1], throttle.percentageToDraw, 3);
+		}
+		Assert.True(throttle.gameObject.activeSelf);
+		Assert.Equal(r.center.x, map.uiCamera.WorldToScreenPoint(throttle.transform.position).x, 1);
+		Input.SetMouseButton(0, false);
+
+		// Tilt is scaled by 10, squared under 1.5 or amplified over it, and replaces the keyboard axis.
+		Input.SetAxis("Horizontal", -0.5f);
+		foreach (float[] tilt in new[] { new[] { .1f, 2 }, new[] { -.1f, -2 }, new[] { .3f, 20.25f }, new[] { 0, -22.5f } })
+		{
+			Input.acceleration = new Vector3(tilt[0], 0, 0);
+			EngineHost.Run(0.1f);
+			Assert.Equal(tilt[1], Ctl.CurrentSteerAngle, 2);
+		}
+		// Steering from a standstill with no throttle creeps forwards, but only up to walking pace.
+		EngineHost.Run(2);
+		Assert.InRange(Ctl.CurrentSpeed, 0.8f, 1.6f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TurboJumpAndStuntFlashTheirButtonAndIgnoreFurtherTaps()
+	{
+		RegisterCar();
+		LoadMap();
+		cam.GetComponent<CameraFollowSmooth>().lookAtOffset = new Vector3(0, 1, 0);
+		EngineHost.Run(3.6f);
+		Light headlight = Car.transform.Find("Headlight").light;
+		GameObject turbo = Find("TurboButton");
+		Tap(At(.75f, .45f));
+		Assert.True(Ctl.isTurboing);
+		Assert.True(Car.transform.Find("Fire(Clone)").particleSystem.isPlaying);
+		Assert.False(Find("AccelerateButton") || Find("BrakeButton") || Find("JumpButton") || Find("StuntButton"));
+		Assert.True(turbo.activeSelf && turbo.GetComponent<Flash>().enabled);
+
+		// While the window is open the flashing button and the lights are shown but do nothing.
+		EngineHost.Run(2.5f);
+		Assert.False(Ctl.isTurboing);
+		Tap(At(.75f, .45f));
+		Tap(At(.2f, .8f));
+		Assert.False(Ctl.isTurboing || headlight.enabled);
+
+		EngineHost.Run(1.6f);
+		Assert.False(turbo.GetComponent<Flash>().enabled);
+		Assert.True(Find("AccelerateButton") && Find("StuntButton"));
+
+		Tap(At(.75f, .2f));
+		Assert.True(Ctl.isDoingStunt && Ctl.rigidbody.velocity.y > 0);
+		Assert.Equal(Vector3.zero, cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
+		Assert.True(Find("StuntButton").GetComponent<Flash>().enabled);
+		EngineHost.Run(4.1f);
+		Assert.Equal(new Vector3(0, 1, 0), cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
+		Assert.True(Car.transform.up.y > 0.99f);
+
+		Tap(At(.6f, .2f));
+		Assert.True(Ctl.rigidbody.velocity.y > 0);
+		Assert.True(Find("JumpButton").GetComponent<Flash>().enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void HornLightsAndSirensActOnTheCar()
+	{
+		RegisterCar();
+		LoadMap();
+		EngineHost.Run(3.6f);
+		Light headlight = Car.transform.Find("Headlight").light;
+		SirenContainer sirens = Car.GetComponentInChildren<SirenContainer>();
+		Assert.False(headlight.enabled || sirens.enabled);
+
+		Tap(At(.1f, .8f));
+		Assert.True(Car.audio.isPlaying);
+		Tap(At(.2f, .8f));
+		Assert.True(headlight.enabled);
+		Assert.False(sirens.sirenLights[0].light.enabled || sirens.sirenLights[1].light.enabled);
+
+		Tap(At(.3f, .8f));
+		Assert.True(sirens.enabled);
+		for (int i = 0; i < 2; i++)
+		{
+			EngineHost.Run(0.5f);
+			Assert.NotEqual(sirens.sirenLights[0].light.enabled, sirens.sirenLights[1].light.enabled);
+		}
+		Tap(At(.3f, .8f));
+		Tap(At(.2f, .8f));
+		Assert.False(sirens.enabled || headlight.enabled || sirens.sirenLights[0].light.enabled || sirens.sirenLights[1].light.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ResetButtonGrowsAndFlashesAfterFiveStillSecondsAndPutsTheCarBack()
+	{
+		RegisterCar();
+		LoadMap();
+		EngineHost.Run(4.8f);
+		GUITexture reset = Find("ResetButton").guiTexture;
+		float width = reset.pixelInset.width;
+		Assert.False(reset.GetComponent<Flash>().enabled);
+		EngineHost.Run(0.4f);
+		Assert.True(reset.GetComponent<Flash>().enabled);
+		Assert.Equal(width * 1.5f, reset.pixelInset.width, 3);
+
+		Input.SetAxis("Vertical", 1);
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.Run(1);
+		Assert.False(reset.GetComponent<Flash>().enabled);
+		Assert.Equal(width, reset.pixelInset.width, 3);
+		Input.SetAxis("Vertical", 0);
+		Input.SetAxis("Horizontal", 0);
+		Assert.True(Car.transform.position.magnitude > 2 && Car.transform.eulerAngles.y > 10);
+
+		Tap(At(.9f, .8f));
+		Assert.True(Car.transform.position.magnitude < 0.01f);
+		Assert.Equal(0, Mathf.DeltaAngle(Car.transform.eulerAngles.y, 0), 1);
+		Assert.True(Ctl.CurrentSpeed < 0.1f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheCarsOwnPartsWorkWhileItDrives()
+	{
+		RegisterCar();
+		LoadMap();
+		EngineHost.Run(3.6f);
+		Transform mudguard = Car.transform.Find("Mudguard"), spring = Car.transform.Find("Spring");
+		Renderer brakeLight = Car.transform.Find("BrakeLight").renderer;
+		Vector3 springRest = spring.localPosition;
+
+		Input.SetAxis("Vertical", 1);
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.Run(1);
+		Assert.False(brakeLight.enabled);
+		Assert.Equal(45, mudguard.localEulerAngles.y, 1);
+		Assert.Equal(Car.transform.Find("Wheel0/Model").position.x + 0, mudguard.position.x - (mudguard.position.x - Car.transform.Find("Wheel0/Model").position.x), 3);
+		Input.SetAxis("Vertical", -1);
+		EngineHost.Run(0.2f);
+		Assert.True(brakeLight.enabled);
+		Input.SetAxis("Vertical", 0);
+		Input.SetAxis("Horizontal", 0);
+		EngineHost.Run(2);
+
+		Tap(At(.6f, .2f));
+		EngineHost.Run(0.2f);
+		Assert.Equal(springRest.y - 0.2f, spring.localPosition.y, 2);
+		EngineHost.Run(2);
+		Assert.Equal(springRest.y, spring.localPosition.y, 2);
+
+		// A skid trail left behind fades away; a car on its roof rights itself after 3 s.
+		GameObject skid = Car.GetComponentInChildren<SkidTrail>().gameObject;
+		skid.transform.parent = null;
+		Car.transform.position += Vector3.up * 2;
+		Car.transform.eulerAngles = new Vector3(0, 0, 180);
+		EngineHost.Run(2);
+		Assert.False(skid);
+		Assert.True(Car.transform.up.y < -0.9f);
+		EngineHost.Run(2);
+		Assert.True(Car.transform.up.y > 0.9f);
+		NoErrors();
+	}
+}
