@@ -50,7 +50,7 @@ public class CarLoader : PrefabLoader
             // the saved value minus one.
             if(newColor != colorSwitcher.currentColorIndex)
             {
-                ;
+                colorSwitcher.SwitchColor(newColor - 1);
             }
         }
     }

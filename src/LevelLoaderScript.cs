@@ -17,8 +17,10 @@ public class LevelLoaderScript {
 		GameProperties.currentProcedure = isFever ? "Fever" : "Splinters";
 		GameProperties.nextProcedure = isArm ? "Arm" : "Leg";
 		GameProperties.bandAidsRemoved = 0;
-		// A fever treatment sets this to skip the fracture; a new patient starts without it.
+		// A fever treatment sets this to skip the fracture; a new patient starts without it,
+		// and gets a new look when it is first shown.
 		PlayerPrefs.SetInt("SkipXray", 0);
+		isCharacterLoaded = false;
 	}
 
 	/// <summary>

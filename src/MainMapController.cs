@@ -482,7 +482,7 @@ public class MainMapController : MonoBehaviour
 		// Do camera stunt pan offset if player is doing one:
 		if(carController.isDoingStunt)
 		{
-			Vector3 originalLook = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
+			if(!wasDoingStunt) originalCameraOffset = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
 			Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset = Vector3.zero;
 			wasDoingStunt 				= true;
 		}
@@ -686,6 +686,7 @@ public class MainMapController : MonoBehaviour
 	public void ClearMissionTimer(bool selectDefaultPortal = false)
 	{
 		useSingleMissionMarker = false;
+		isMissionTimerRunning = false;
 		HideTimer();
 		if(selectDefaultPortal)
 		{

@@ -22,6 +22,8 @@ public static class AmazonAds
 
 	// Whether a banner would be on screen now.
 	public static bool isBannerShowing { get; private set; }
+	// The size of the banner last shown.
+	public static ADSIZE bannerSize { get; private set; }
 
 	public static void init(string appId, bool enableLogging, bool enableTesting, bool enableGeoLocation)
 	{
@@ -57,6 +59,7 @@ public static class AmazonAds
 			return;
 		}
 		isBannerShowing = true;
+		bannerSize = size;
 		AmazonAdListener.RaiseBannerAdLoaded("Banner loaded");
 	}
 

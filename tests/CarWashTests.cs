@@ -16,12 +16,12 @@ public class CarWashTests : GameTest
 		return go;
 	}
 
-	static void Pool(string sticker, int size)
+	static void Pool(string sticker, int size, bool solid)
 	{
 		GameObject prefab = EngineHost.BuildPrefab(() =>
 		{
 			GameObject s = new GameObject(sticker);
-			s.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.05f);
+			if (solid) s.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.05f);
 			return s;
 		});
 		Built(sticker + "Pool", g => { GameObjectPool p = g.AddComponent<GameObjectPool>(); p.prefab = prefab; p.poolSize = size; });
@@ -33,11 +33,11 @@ public class CarWashTests : GameTest
 	}
 
 	/// <summary>A scene's camera, ground, mud pool and the player's car loaded by CarLoader.</summary>
-	static GameObject LoadCar(int mudPoolSize = 6)
+	static GameObject LoadCar(int mudPoolSize = 6, bool solidMud = true)
 	{
 		MainCamera().transform.position = new Vector3(0, 3, -15);
 		Floor();
-		if (mudPoolSize > 0) Pool("Mud", mudPoolSize);
+		if (mudPoolSize > 0) Pool("Mud", mudPoolSize, solidMud);
 		EngineHost.RegisterResource("Cars/Car", CarPrefab("Car"));
 		Built("CarLoader", g => { CarLoader l = g.AddComponent<CarLoader>(); l.resourcesPath = "Cars/"; l.defaultPrefabName = "Car"; });
 		return CarLoader.playerGameObject;
@@ -80,13 +80,10 @@ public class CarWashTests : GameTest
 		Assert.True(done());
 	}
 
-	static readonly string[] StageNames = { "SoapStage", "WaterStage", "AirStage", "ShowoffStage" };
-	static readonly float[] StageX = { 4, 14.9f, 20.5f, 27.5f };
-
-	/// <summary>The car wash scene around the loaded car, with the stage detectors asked for.</summary>
-	static CarWashController Wash(int mudPoolSize, params string[] stages)
+	/// <summary>The car wash scene around the loaded car, with the stage detectors asked for ahead of it in turn.</summary>
+	static CarWashController Wash(int mudPoolSize, bool solidMud, params string[] stages)
 	{
-		LoadCar(mudPoolSize);
+		LoadCar(mudPoolSize, solidMud);
 		CarWashController wash = Make("CarWash").AddComponent<CarWashController>();
 		wash.gameObject.AddComponent<AudioSource>();
 		wash.sprayClip = new AudioClip { name = "Spray" };
@@ -110,10 +107,10 @@ public class CarWashTests : GameTest
 		Rotate turn = Make("Pedastal").AddComponent<Rotate>();
 		turn.rotationRate = new Vector3(0, 45, 0);
 		turn.enabled = false;
-		foreach (string stage in stages)
+		for (int i = 0; i < stages.Length; i++)
 		{
-			GameObject detector = Make(stage);
-			detector.transform.position = new Vector3(StageX[Array.IndexOf(StageNames, stage)], 1, 0);
+			GameObject detector = Make(stages[i]);
+			detector.transform.position = new Vector3(new[] { 4, 14.9f, 20.5f, 27.5f }[i], 1, 0);
 			detector.AddComponent<BoxCollider>().size = new Vector3(1, 4, 8);
 			detector.AddComponent<ColliderNotify>().objectToNotify = wash.gameObject;
 		}
@@ -167,7 +164,7 @@ public class CarWashTests : GameTest
 		CarWashController wash = null;
 		EngineHost.SceneBuilder = level =>
 		{
-			if (level == "CarWash") wash = Wash(6, "SoapStage", "WaterStage", "AirStage", "ShowoffStage");
+			if (level == "CarWash") wash = Wash(6, true, "SoapStage", "WaterStage", "AirStage", "ShowoffStage");
 			else LoadCar();
 		};
 		Application.LoadLevel("CarWash");
@@ -240,7 +237,7 @@ public class CarWashTests : GameTest
 	public void OnlyThePlayersCarStartsAStageWhileTapsReachTapTargetsAndEscapeLeavesForTheMap()
 	{
 		RegisterEdition(false);
-		Wash(6, "SoapStage");
+		Wash(6, true, "SoapStage");
 		GameObject cart = Make("Cart");
 		cart.AddComponent<Rigidbody>().useGravity = false;
 		cart.AddComponent<BoxCollider>();
@@ -270,14 +267,14 @@ public class CarWashTests : GameTest
 	[Fact]
 	public void TheDryerBlowsStickersOffAt200ASecondOnlyWhileItRuns()
 	{
-		Wash(40, "AirStage");
+		Wash(40, false, "AirStage");
 		ParticleSystem mud = Sprayer("MudSpray", null, "MudPool");
 		EngineHost.Frame();
 		GameObject car = CarLoader.playerGameObject;
 		EngineHost.ParticleCollision(mud, car, Enumerable.Repeat(Hit(car.collider, 0, 0), 80).ToArray());
 		EngineHost.Frame();
 		Assert.Equal(40, Stickers(car).Length);
-		RunUntil(() => GameObject.Find("AirStage") == null, 8);
+		RunUntil(() => GameObject.Find("AirStage") == null, 3);
 		EngineHost.Run(1);
 		Assert.Equal(40, Stickers(car).Length);
 		Input.SetMouseButton(0, true);

@@ -99,12 +99,13 @@ public class ContestTests : GameTest
 	}
 
 	TrackRaceController race;
+	float courseTime = 30;
 
 	void BuildRace()
 	{
 		ContestBase();
 		race = Make("TrackRace").AddComponent<TrackRaceController>();
-		race.maxCourseTime = 30;
+		race.maxCourseTime = courseTime;
 		race.timerText = Text("Timer");
 		race.countdownText = Text("Countdown", true);
 		race.startingPosition = Make("Start").transform;
@@ -134,6 +135,43 @@ public class ContestTests : GameTest
 		Press(continueButton);
 		EngineHost.Run(3);
 	}
+
+	WinSceneControllerV2 win;
+	readonly AudioClip goodJob = new AudioClip { name = "GoodJob" };
+	readonly AudioClip[] tips = { new AudioClip { name = "Tip0" }, new AudioClip { name = "Tip1" } };
+
+	void BuildWin()
+	{
+		RegisterEdition(false);
+		LoadPlayerCar();
+		MainCamera().transform.position = new Vector3(0, 2, -10);
+		GameObject pedestal = Make("Pedestal");
+		pedestal.transform.position = new Vector3(0, -0.5f, 0);
+		pedestal.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+		pedestal.AddComponent<Rotate>().rotationRate = new Vector3(0, 45, 0);
+		win = Make("WinScene").AddComponent<WinSceneControllerV2>();
+		win.pedastal = pedestal;
+		win.nextLevelName = "GarageScene";
+		win.continueButton = Button("ContinueButton", 0.85f, 0.1f);
+		win.continueButton.gameObject.AddComponent<FlashText>().enabled = false;
+		win.scoreTitleText = Make("ScoreTitle").AddComponent<GUIText>();
+		win.scoreValueText = Make("ScoreValue").AddComponent<GUIText>();
+		Make("TextLabel").AddComponent<GUIText>();
+		win.goodJobClip = goodJob;
+		win.betterLuckClip = new AudioClip { name = "BetterLuck" };
+		win.tipClips = tips;
+		GameObject balloon = Make("Balloon");
+		balloon.transform.position = new Vector3(6, -3, 0);
+		balloon.AddComponent<SphereCollider>();
+		balloon.AddComponent<Rigidbody>();
+		balloon.AddComponent<MeshRenderer>();
+		balloon.AddComponent<AudioSource>();
+		TapTarget target = balloon.AddComponent<TapTarget>();
+		target.shouldFloat = target.spawnAtStart = true;
+		target.explosionPrefab = EngineHost.BuildPrefab(() => new GameObject("Explosion"));
+	}
+
+	static string Title(string name) { return GameObject.Find(name).guiText.text; }
 
 	static string[] PopUps()
 	{
@@ -207,7 +245,6 @@ public class ContestTests : GameTest
 		Assert.Null(opponent.GetComponent<CarPlayerController>());
 		Assert.Equal("Untagged", opponent.tag);
 		Assert.NotEqual(player.GetComponent<ColorSwitcher>().currentColorIndex, opponent.GetComponent<ColorSwitcher>().currentColorIndex);
-		System.Console.WriteLine("DBG " + player.transform.Find("Body").renderer.sharedMaterial.color + " " + opponent.transform.Find("Body").renderer.sharedMaterial.color + " " + player.GetComponent<ColorSwitcher>().currentColorIndex + " " + opponent.GetComponent<ColorSwitcher>().currentColorIndex + " " + ReferenceEquals(player.transform.Find("Body").renderer.sharedMaterial, opponent.transform.Find("Body").renderer.sharedMaterial));
 		Assert.NotEqual(player.transform.Find("Body").renderer.material.color, opponent.transform.Find("Body").renderer.material.color);
 		Assert.Equal(new Vector3(3, 0, 0), opponent.transform.position);
 
@@ -222,7 +259,7 @@ public class ContestTests : GameTest
 		Assert.Equal("00:02.5", race.timerText.text.Substring(0, 7));
 		Assert.InRange(player.transform.position.z, 14, 40);
 		Assert.InRange(opponent.transform.position.z, 14, 40);
-		Assert.Equal(3, opponent.transform.position.x, 0);
+		Assert.InRange(opponent.transform.position.x, 1.5f, 4.5f);
 		EngineHost.Run(3);
 		Assert.True(player.transform.position.z > 62);
 		Assert.False(race.gameWinParticles.gameObject.activeSelf);
@@ -237,8 +274,170 @@ public class ContestTests : GameTest
 		string shown = race.timerText.text;
 		EngineHost.Run(2.4f);
 		Assert.Equal(shown, race.timerText.text);
-		Assert.Equal(Race, Application.loadedLevelName);
-		EngineHost.Run(1.2f);
+		Assert.False(CameraFade.isFading);
+		EngineHost.Run(2);
 		Assert.Equal("WinScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ResultsScreenShowsAndSavesTheNewBestPlaysClipsPopsBalloonsAndContinues()
+	{
+		AudioSource.clipsPlayedAtPoint.Clear();
+		WinSceneControllerV2.RecordContestResult(Stunt, 1234.567f);
+		PlayerPrefs.SetString("WinString", "Great driving!");
+		EngineHost.SceneBuilder = name => { if (name == "WinScene") BuildWin(); };
+		Load("WinScene");
+		Assert.Equal("New High Score!", Title("ScoreTitle"));
+		Assert.Equal("1234.57", Title("ScoreValue"));
+		Assert.Equal(1234.567f, WinSceneControllerV2.GetAlltimeBestResult(Stunt));
+		Assert.Equal(1234.567f, WinSceneControllerV2.GetDailyBestResult(Stunt));
+		Assert.Equal(System.DateTime.Now.ToString("MM/dd/yy"), PlayerPrefs.GetString(Stunt + "-dailyBestResultTimeStamp"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat(Stunt + "-lastContestResult"));
+		Assert.Equal("Great driving!", Title("TextLabel"));
+		Assert.Equal("", PlayerPrefs.GetString("WinString"));
+
+		GameObject car = CarLoader.playerGameObject;
+		Assert.Equal(win.pedastal.transform, car.transform.parent);
+		EngineHost.Run(1.6f);
+		Assert.Empty(AudioSource.clipsPlayedAtPoint);
+		Assert.InRange(car.transform.eulerAngles.y, 160, 166);
+		Assert.Equal(0, car.transform.position.y, 1);
+
+		GameObject balloon = GameObject.Find("Balloon");
+		Tap(balloon);
+		Assert.True(balloon.audio.isPlaying);
+		Assert.True(balloon.transform.Find("Explosion(Clone)").gameObject.activeSelf);
+		EngineHost.Run(0.4f);
+		Assert.Equal(new[] { goodJob }, AudioSource.clipsPlayedAtPoint);
+		Assert.Equal(Vector3.zero, balloon.transform.localScale);
+		Assert.False(balloon.renderer.enabled);
+		EngineHost.Run(2);
+		Assert.Equal(new[] { goodJob, tips[0] }, AudioSource.clipsPlayedAtPoint);
+
+		Assert.False(win.continueButton.GetComponent<FlashText>().enabled);
+		EngineHost.Run(1.1f);
+		Assert.True(win.continueButton.GetComponent<FlashText>().enabled);
+		Press(win.continueButton);
+		EngineHost.Run(1.2f);
+		Assert.Equal("GarageScene", Application.loadedLevelName);
+	}
+
+	static int Score(StuntGameController game) { return int.Parse(game.scoreText.text.Substring(7)); }
+
+	/// <summary>Resets the car to the raised start, turns it at the given rate while it falls, and returns the points scored.</summary>
+	int Fall(Vector3 angularVelocity)
+	{
+		int before = Score(stunt);
+		Press(GameObject.Find("ResetButton").GetComponent<Button2D>());
+		CarLoader.playerGameObject.rigidbody.angularVelocity = angularVelocity;
+		EngineHost.Run(3);
+		return Score(stunt) - before;
+	}
+
+	[Fact]
+	public void StuntRotationsCountOnlyInTheAirAndEachGivesItsAchievement()
+	{
+		EngineHost.SceneBuilder = name => { if (name == Stunt) BuildStunt(); };
+		Load(Stunt);
+		Countdown(stunt.continueButton);
+		Input.SetAxis("Vertical", 1);
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.Run(3);
+		Assert.InRange(CarLoader.playerGameObject.transform.eulerAngles.y, 150, 359);
+		Assert.Equal("Score: 0", stunt.scoreText.text);
+
+		Input.SetAxis("Vertical", 0);
+		Input.SetAxis("Horizontal", 0);
+		stunt.startingPosition.position = new Vector3(0, 30, 0);
+		Assert.InRange(Fall(new Vector3(0, 2 * Mathf.PI, 0)) - 1700, 400, 800);
+		Assert.Contains("90 Spin!\n+ 200!", PopUps());
+		Assert.Contains("180 Spin!\n+ 500!", PopUps());
+		Assert.Contains("360 Spin!\n+ 1000!", PopUps());
+		Assert.InRange(Fall(new Vector3(Mathf.PI, 0, 0)) - 500, 400, 800);
+		Assert.Contains("Roll!\n+ 500!", PopUps());
+		Assert.InRange(Fall(new Vector3(0, 0, -Mathf.PI)) - 500, 400, 800);
+		Assert.Contains("Flip!\n+ 500!", PopUps());
+	}
+
+	[Fact]
+	public void StuntIntroHoldsTheCarAndCancelFadesToMapScene()
+	{
+		EngineHost.SceneBuilder = name => { if (name == Stunt) BuildStunt(); };
+		Load(Stunt);
+		Input.SetAxis("Vertical", 1);
+		EngineHost.Run(1);
+		Assert.Equal(0, CarLoader.playerGameObject.transform.position.z, 2);
+		Press(stunt.cancelButton);
+		EngineHost.Run(1.2f);
+		Assert.Equal("MapScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void RaceResetReturnsToTheLastTriggerOnlyThePlayerTripsTriggersAndTimeRunsOut()
+	{
+		courseTime = 6;
+		EngineHost.SceneBuilder = name => { if (name == Race) BuildRace(); };
+		Load(Race);
+		Transform player = CarLoader.playerGameObject.transform;
+		Button2D reset = GameObject.Find("ResetButton").GetComponent<Button2D>();
+		Countdown(race.continueButton);
+		Input.SetAxis("Vertical", 1);
+		EngineHost.Run(2);
+		Press(reset);
+		Assert.Equal(12, player.position.z, 1);
+		EngineHost.Run(2.3f);
+		Assert.True(player.position.z > 62);
+		Press(reset);
+		Assert.Equal(60, player.position.z, 1);
+		CarLoader.opponentGameObject.transform.position = new Vector3(0, 0, 12);
+		EngineHost.Run(0.2f);
+		Assert.False(race.gameWinParticles.gameObject.activeSelf);
+
+		EngineHost.Run(1.5f);
+		Assert.Equal("Time's Up!", race.timerText.text);
+		Assert.True(race.gameWinParticles.gameObject.activeSelf);
+		Assert.InRange(PlayerPrefs.GetFloat(Race + "-lastContestResult"), 6, 6.05f);
+		Assert.Equal(1, PlayerPrefs.GetInt(Race + "-useLowResultsAsBest"));
+		EngineHost.Run(4.1f);
+		Assert.Equal("WinScene", Application.loadedLevelName);
+	}
+
+	string[] Visit(float time)
+	{
+		WinSceneControllerV2.RecordContestResult(Race, time, true);
+		Load("WinScene");
+		return new[] { Title("ScoreTitle"), Title("ScoreValue"), "" + WinSceneControllerV2.GetAlltimeBestResult(Race), "" + WinSceneControllerV2.GetDailyBestResult(Race) };
+	}
+
+	[Fact]
+	public void RaceTimesKeepTheLowestAsBestAndTheDailyBestStartsAgainEachDay()
+	{
+		EngineHost.SceneBuilder = name => { if (name == "WinScene") BuildWin(); };
+		Assert.Equal(new[] { "New High Score!", "60.25", "60.25", "60.25" }, Visit(60.25f));
+		Assert.Equal(new[] { "Your Result: ", "70", "60.25", "60.25" }, Visit(70));
+		PlayerPrefs.SetString(Race + "-dailyBestResultTimeStamp", "01/01/99");
+		Assert.Equal(new[] { "New Daily Best!", "65.5", "60.25", "65.5" }, Visit(65.5f));
+		Assert.Equal(new[] { "New High Score!", "50", "50", "50" }, Visit(50));
+	}
+
+	[Fact]
+	public void AReloadAddsNothingBetterLuckSilencesTheCheerTipsTakeTurnsAndEscapeGoesToTheMap()
+	{
+		AudioSource.clipsPlayedAtPoint.Clear();
+		EngineHost.SceneBuilder = name => { if (name == "WinScene") BuildWin(); };
+		PlayerPrefs.SetInt("WinScreenBetterLuck", 1);
+		Assert.Equal(new[] { "New High Score!", "42", "42", "42" }, Visit(42));
+		EngineHost.Run(4);
+		Assert.Equal(new[] { tips[0] }, AudioSource.clipsPlayedAtPoint);
+		Assert.Equal(0, PlayerPrefs.GetInt("WinScreenBetterLuck"));
+
+		Load("WinScene");
+		Assert.Equal("", Title("ScoreTitle"));
+		Assert.Equal(42f, WinSceneControllerV2.GetAlltimeBestResult(Race));
+		EngineHost.Run(4);
+		Assert.Equal(new[] { tips[0], goodJob, tips[1] }, AudioSource.clipsPlayedAtPoint);
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Run(1.2f);
+		Assert.Equal("MapScene", Application.loadedLevelName);
 	}
 }

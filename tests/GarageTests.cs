@@ -166,7 +166,7 @@ public class GarageTests : GameTest
 		RegisterCars();
 		EngineHost.SceneBuilder = level => { if (level == "MapScene") BuildMapCar(); };
 		BuildGarage();
-		EngineHost.Run(3);
+		EngineHost.Run(2);
 		Assert.NotNull(Shown("AmbulanceV2"));
 		Assert.Equal(0.5f, Bar(1), 3);
 		Assert.Equal("Top Speed", stats.transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
@@ -175,16 +175,16 @@ public class GarageTests : GameTest
 		Assert.False(back.gameObject.activeSelf);
 		Assert.False(go.gameObject.activeSelf);
 		Assert.False(stats.activeSelf);
-		EngineHost.Run(3);
+		EngineHost.Run(2);
 		Assert.NotNull(Shown("FireTruck"));
 		Assert.True(back.gameObject.activeSelf && go.gameObject.activeSelf);
 		Assert.Equal(0.8f, Bar(1), 3);
 
 		Key(KeyCode.X);
-		EngineHost.Run(3);
+		EngineHost.Run(2);
 		Assert.NotNull(Shown("AmbulanceV2"));
 		Press(forward);
-		EngineHost.Run(3);
+		EngineHost.Run(2);
 		GameObject tow = Shown("TowTruck");
 		Assert.Equal(0.6f, Bar(1), 3);
 
@@ -208,7 +208,7 @@ public class GarageTests : GameTest
 		PlayerPrefs.SetString("RaceCars/", "PoliceCar");
 		PlayerPrefs.SetInt("VehicleColor", 2);
 		BuildGarage();
-		EngineHost.Run(3);
+		EngineHost.Run(2);
 		GameObject police = Shown("PoliceCar");
 		Assert.Equal(Color.green, Paint(police));
 		Assert.Equal(1, police.GetComponent<ColorSwitcher>().currentColorIndex);
@@ -219,8 +219,300 @@ public class GarageTests : GameTest
 		Assert.True(Application.hasQuit);
 	}
 
-	[Fact]
-	public void ProbeAds()
+	static ButtonIn3D Button3D(string name, float x)
 	{
+		GameObject o = Make(name);
+		o.transform.position = new Vector3(x, 0, 10);
+		o.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		return o.AddComponent<ButtonIn3D>();
+	}
+
+	AdSceneManager ad;
+
+	/// <summary>The ad scene: camera, the ads interface, Unlock and No, the IAP object, the result overlay and the manager.</summary>
+	void BuildAdScene()
+	{
+		MainCamera();
+		GameObject ads = Make("AmazonAdsInterface");
+		ads.SetActive(false);
+		AmazonAdsInterface adsInterface = ads.AddComponent<AmazonAdsInterface>();
+		adsInterface.appId = "app";
+		ads.SetActive(true);
+		GameObject host = Make("AdSceneManager");
+		host.SetActive(false);
+		ad = host.AddComponent<AdSceneManager>();
+		ad.unlockButton = Button3D("UnlockButton", -3);
+		ad.noButton = Button3D("NoButton", 3);
+		ad.amazonAdsInterface = adsInterface;
+		ad.iapInterface = Iap();
+		ad.purchaseResultOverlay = resultOverlay = ResultOverlay();
+		ad.cost = cost = Text("Cost");
+		host.SetActive(true);
+	}
+
+	[Fact]
+	public void EveryFourthSceneChangeBreaksForAnAdWhoseNoFadesOnToTheSavedScene()
+	{
+		RegisterEdition(true);
+		RegisterCars();
+		Catalogue("$ 1.99");
+		EngineHost.SceneBuilder = level =>
+		{
+			if (level == "GarageScene") BuildGarage();
+			if (level == "AdScene") BuildAdScene();
+			if (level == "MapScene") BuildMapCar();
+		};
+		foreach (string level in new[] { "TitleScene", "MapScene", "GarageScene" })
+		{
+			SceneTransitionManager.StartFadeToNextScreen(level);
+			SceneTransitionManager.StartFadeToNextScreen("DroppedWhileLoading");
+			EngineHost.Run(3);
+			Assert.Equal(level, Application.loadedLevelName);
+		}
+		Assert.True(freeOverlay.transform.position.magnitude < 0.1f);
+		Press(go);
+		EngineHost.Run(2);
+		Assert.Equal("AdScene", Application.loadedLevelName);
+		Assert.Equal("MapScene", PlayerPrefs.GetString("PostAdScene"));
+		Assert.True(AmazonAds.isBannerShowing);
+		Assert.Equal(AmazonAds.ADSIZE.SIZE_300x250, AmazonAds.bannerSize);
+		Assert.Equal("Only $1.99", cost.text);
+
+		Tap(ad.noButton.gameObject);
+		EngineHost.Run(2);
+		Assert.Equal("MapScene", Application.loadedLevelName);
+		Assert.DoesNotContain(Debug.logs, l => l.Contains("InterstitialAdExpanded"));
+	}
+
+	static void Raise(Type source, string evt, object arg)
+	{
+		((Delegate)source.GetField(evt, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).DynamicInvoke(arg);
+	}
+
+	/// <summary>A purchase that the test alone marks as made, reported the way the store reports one.</summary>
+	static void PurchaseMade()
+	{
+		MarkBought();
+		Raise(typeof(Unibiller), "onPurchaseCompleteEvent", new PurchaseEvent(Unibiller.AllNonConsumablePurchasableItems[0], "receipt"));
+	}
+
+	static string Shown(TextMesh text) { return text.text; }
+	string OverlayText { get { return resultOverlay.transform.GetChild(0).GetComponent<TextMesh>().text; } }
+	string LockText(string child) { return lockOverlay.transform.Find(child).GetComponent<TextMesh>().text; }
+
+	[Fact]
+	public void LockedCarShowsItsLockWithTheMissingAmountAndTitleInsteadOfGoAndColours()
+	{
+		RegisterEdition(false);
+		RegisterCars();
+		PlayerPrefs.SetFloat("HospitalMissionsCompleted", 2);
+		PlayerPrefs.SetString("RaceCars/", "FireTruck");
+		BuildGarage(Locks(new object[] { "HospitalMissionsCompleted", 5, "Hospital Hero", "FireTruck", false },
+			new object[] { "RacesWon", 1.5f, "Race Champ", "PoliceCar", false }));
+		EngineHost.Run(2);
+		Assert.NotNull(Shown("FireTruck"));
+		Assert.Equal("X 3", LockText("AmountText"));
+		Assert.Equal("Hospital Hero", LockText("TitleText"));
+		Assert.Same(hospitalLogo, lockOverlay.transform.Find("LogoQuad").renderer.material.mainTexture);
+		Assert.True(lockOverlay.transform.position.magnitude < 0.1f);
+		Assert.False(go.gameObject.activeSelf || buy.gameObject.activeSelf || colors.Any(c => c.gameObject.activeSelf));
+		Assert.True(back.gameObject.activeSelf);
+
+		Press(back);
+		EngineHost.Run(0.5f);
+		Assert.True(lockOverlay.transform.position.y > 40);
+		EngineHost.Run(1.5f);
+		Assert.NotNull(Shown("PoliceCar"));
+		Assert.Equal("X 1.5", LockText("AmountText"));
+		Assert.Same(raceLogo, lockOverlay.transform.Find("LogoQuad").renderer.material.mainTexture);
+
+		Press(back);
+		EngineHost.Run(2);
+		Assert.NotNull(Shown("TowTruck"));
+		Assert.True(go.gameObject.activeSelf && colors.All(c => c.gameObject.activeSelf));
+		Assert.True(lockOverlay.transform.position.y > 40);
+	}
+
+	GameObject unlockOverlay;
+
+	/// <summary>The map scene as far as MainMapController's Start and Update use it.</summary>
+	void BuildMap(LockedItemManager locks)
+	{
+		Camera cam = MainCamera();
+		cam.gameObject.AddComponent<CameraFollowSmooth>();
+		cam.gameObject.AddComponent<MoveTo>();
+		cam.gameObject.AddComponent<LookAt>();
+		BuildMapCar();
+		GameObject portal = Make("GaragePortal");
+		Make("Return", portal.transform);
+		ButtonIn3D marker = Button3D("GarageMarker", 0);
+		Make("Arrow", marker.transform);
+		marker.gameObject.AddComponent<MeshRenderer>();
+		portal.AddComponent<MapPortal>().markerButton = marker;
+		Make("TiltIndicator").AddComponent<MeshRenderer>();
+		Make("GameWinParticles");
+		Button("ResetButton", 0.9f, 0.8f).gameObject.AddComponent<Flash>();
+		Button("HornButton", 0.1f, 0.8f);
+		unlockOverlay = Overlay("UnlockOverlay");
+		unlockOverlay.SetActive(false);
+		GameObject host = Make("MapController");
+		host.SetActive(false);
+		MainMapController map = host.AddComponent<MainMapController>();
+		map.lockedItemManagerPrefab = locks;
+		map.unlockOverlay = unlockOverlay;
+		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
+		map.uiCamera = Make("UI Camera").AddComponent<Camera>();
+		map.overviewCameraCenter = Make("OverviewCenter");
+		map.overviewCameraHolder = Make("OverviewHolder");
+		map.missionMarkerButton = Button3D("MissionMarker", 9);
+		host.SetActive(true);
+	}
+
+	[Fact]
+	public void MapSlidesInTheUnlockOverlayWhenAnUnlockIsJustReachedAndHidesItThreeSecondsLater()
+	{
+		RegisterEdition(false);
+		RegisterCars();
+		LockedItemManager locks = Locks(new object[] { "RacesWon", 3, "Race Champ", "PoliceCar", false });
+		EngineHost.SceneBuilder = level => BuildMap(locks);
+		PlayerPrefs.SetFloat("RacesWon", 3);
+		Application.LoadLevel("MapScene");
+		EngineHost.Run(1);
+		Assert.True(unlockOverlay.activeSelf);
+		Assert.True(unlockOverlay.transform.position.magnitude < 0.1f);
+		EngineHost.Run(3);
+		Assert.True(unlockOverlay.transform.position.y > 49);
+		Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception"));
+
+		// Past the amount, the unlock is old news.
+		PlayerPrefs.SetFloat("RacesWon", 4);
+		Application.LoadLevel("MapScene");
+		EngineHost.Run(1);
+		Assert.False(unlockOverlay.activeSelf);
+	}
+
+	[Fact]
+	public void BuyIsRefusedByTheStoreUntilAPurchaseIsMadeThenGoReplacesBuy()
+	{
+		RegisterEdition(true);
+		RegisterCars();
+		Catalogue("$ 2.99");
+		PlayerPrefs.SetString("RaceCars/", "TowTruck");
+		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }));
+		EngineHost.Run(2);
+		Assert.True(buy.gameObject.activeSelf);
+		Assert.False(go.gameObject.activeSelf);
+		Assert.Equal("Access All Unlocked Vehicles!\nOnly $2.99", cost.text);
+
+		Press(buy);
+		Assert.True(resultOverlay.activeSelf);
+		Assert.StartsWith("Unable to purchase.", OverlayText);
+		Assert.True(FreeVsPaidManager.isFreeVersion);
+		Assert.True(buy.gameObject.activeSelf);
+
+		PurchaseMade();
+		EngineHost.Frame();
+		Assert.Equal(1, PlayerPrefs.GetInt("IsUnlockedViaIAP"));
+		Assert.False(FreeVsPaidManager.isFreeVersion);
+		Assert.True(go.gameObject.activeSelf);
+		Assert.False(buy.gameObject.activeSelf);
+		Assert.Equal("", cost.text);
+	}
+
+	[Fact]
+	public void StoredReceiptFoundAtInitialisationOpensTheGarageAsThePaidEdition()
+	{
+		RegisterEdition(true);
+		RegisterCars();
+		Catalogue("$2.99");
+		MarkBought();
+		PlayerPrefs.SetString("RaceCars/", "TowTruck");
+		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }));
+		EngineHost.Run(2);
+		Assert.Equal(1, PlayerPrefs.GetInt("IsUnlockedViaIAP"));
+		Assert.True(go.gameObject.activeSelf);
+		Assert.False(buy.gameObject.activeSelf || freeOverlay.transform.position.y < 40);
+	}
+
+	[Fact]
+	public void PurchaseBeforeInitialisationOrWithoutTheItemInTheCatalogueIsRefusedWithTheReason()
+	{
+		RegisterEdition(true);
+		RegisterCars();
+		PlayerPrefs.SetString("RaceCars/", "TowTruck");
+		IapInterface iap = Iap(false);
+		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }), iap);
+		EngineHost.Run(2);
+		Assert.Equal("", cost.text);
+		Press(buy);
+		Assert.Contains("Error: iapInterface DoPurchase called before initialization!", Debug.logs);
+		Assert.StartsWith("In-app purchase item undefined.", OverlayText);
+
+		iap.gameObject.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal("Full Version Item 'full_version' not found!  AllNonConsumablePurchasableItems count = 0", OverlayText);
+		Press(buy);
+		Assert.StartsWith("In-app purchase item undefined.", OverlayText);
+		Assert.True(FreeVsPaidManager.isFreeVersion);
+	}
+
+	[Fact]
+	public void UnlockOnTheAdScreenIsRefusedUntilAPurchaseIsMadeThenTheAdsGoAndTheScreenPassesOn()
+	{
+		RegisterEdition(true);
+		Catalogue("$1.99");
+		EngineHost.SceneBuilder = level => { if (level == "AdScene") BuildAdScene(); };
+		PlayerPrefs.SetString("PostAdScene", "TitleScene");
+		Application.LoadLevel("AdScene");
+		EngineHost.Run(0.5f);
+		Assert.True(AmazonAds.isBannerShowing);
+		Tap(ad.unlockButton.gameObject);
+		Assert.True(resultOverlay.activeSelf);
+		Assert.StartsWith("Unable to purchase.", OverlayText);
+		Assert.Contains(IapInterface.iapStatus, GUI.shownText);
+
+		PurchaseMade();
+		EngineHost.Run(2);
+		Assert.False(AmazonAds.isBannerShowing);
+		Assert.False(FreeVsPaidManager.isFreeVersion);
+		Assert.Equal("TitleScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AdsInterfaceOutlivesScenesTurnsEventsIntoStateAndEachWayOutOfTheAdScreenLoadsTheSavedScene()
+	{
+		RegisterEdition(true);
+		Catalogue("$1.99");
+		Screen.SetResolution(1920, 1080, true);
+		EngineHost.SceneBuilder = level => { if (level == "AdScene") BuildAdScene(); };
+		PlayerPrefs.SetString("PostAdScene", "TitleScene");
+		Application.LoadLevel("AdScene");
+		EngineHost.Run(0.1f);
+		AmazonAdsInterface ads = ad.amazonAdsInterface;
+		Assert.Equal(AmazonAds.ADSIZE.SIZE_728x90, AmazonAds.bannerSize);
+		Assert.True(ads.isInterstitialLoaded);
+		Assert.Equal("Banner Ad Done Loading", ads.status);
+		Raise(typeof(AmazonAdListener), "InterstitialFailedToLoadAd", "no fill");
+		Assert.Equal("Interstitial Ad Load Failed", ads.status);
+
+		// Escape asks for the full-screen ad; its dismissal loads the saved scene at once.
+		Key(KeyCode.Escape);
+		Assert.Equal("TitleScene", Application.loadedLevelName);
+		Assert.Contains("Error: InterstitialAdExpanded: Interstitial shown", Debug.logs);
+		Assert.Same(ads, GameObject.FindObjectsOfType<AmazonAdsInterface>().Single());
+
+		// The second visit's No goes for the full-screen ad rather than the fade.
+		Application.LoadLevel("AdScene");
+		EngineHost.Frame();
+		Tap(ad.noButton.gameObject);
+		Assert.Equal("TitleScene", Application.loadedLevelName);
+		Assert.Same(ads, GameObject.FindObjectsOfType<AmazonAdsInterface>().Single());
+
+		// The paid edition passes straight through.
+		RegisterEdition(false);
+		Application.LoadLevel("AdScene");
+		EngineHost.Run(2);
+		Assert.Equal("TitleScene", Application.loadedLevelName);
+		Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception"));
 	}
 }

@@ -182,7 +182,7 @@ public class LaunchTests : GameTest, System.IDisposable
 
 		Press(KeyCode.Escape);
 		Assert.Equal("TitleScene", Application.loadedLevelName);
-		Assert.Single(Object.FindObjectsOfType<BackButtonSingleton>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<BackButtonSingleton>());
 		Assert.False(Application.hasQuit);
 		Press(KeyCode.Escape);
 		Assert.True(Application.hasQuit);
@@ -196,7 +196,7 @@ public class LaunchTests : GameTest, System.IDisposable
 		Time.timeScale = 0.5f;
 		EngineHost.ApplicationFocus(true);
 		EngineHost.Frame();
-		Assert.False(PauseManager.IsPaused);
+		Assert.Equal(0.5f, Time.timeScale);
 		Assert.False(button.activeSelf);
 		EngineHost.ApplicationFocus(false);
 		Assert.False(PauseManager.IsPaused);

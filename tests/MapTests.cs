@@ -158,7 +158,7 @@ public class MapTests : GameTest
 		map.timerBar = Make("TimerBar").AddComponent<EnergyBar>();
 		map.timerBar.indicatorTexture = new Texture2D(100, 20);
 		map.cancelTimerButton = Button3D("CancelTimer", new Vector3(0, 8, 10), null);
-		foreach (Component c in new Component[] { map.timerText, map.timerBar, map.cancelTimerButton }) c.gameObject.SetActive(false);
+		foreach (Component c in new Component[] { map.timerText, map.timerBar, map.cancelTimerButton, map.missionMarkerButton }) c.gameObject.SetActive(false);
 		map.lockedItemManagerPrefab = EngineHost.BuildPrefab(() => new GameObject("Unlocks", typeof(LockedItemManager))).GetComponent<LockedItemManager>();
 		map.lockedItemManagerPrefab.lockedItemArray = new LockedItem[0];
 	}
@@ -347,6 +347,7 @@ public class MapTests : GameTest
 		Input.SetAxis("Horizontal", 0);
 		Assert.True(Car.transform.position.magnitude > 2 && Car.transform.eulerAngles.y > 10);
 
+		EngineHost.Run(0.1f);
 		Tap(At(.9f, .8f));
 		Assert.True(Car.transform.position.magnitude < 0.01f);
 		Assert.Equal(0, Mathf.DeltaAngle(Car.transform.eulerAngles.y, 0), 1);
@@ -369,7 +370,7 @@ public class MapTests : GameTest
 		EngineHost.Run(1);
 		Assert.False(brakeLight.enabled);
 		Assert.Equal(45, mudguard.localEulerAngles.y, 1);
-		Assert.Equal(Car.transform.Find("Wheel0/Model").position.x + 0, mudguard.position.x - (mudguard.position.x - Car.transform.Find("Wheel0/Model").position.x), 3);
+		Assert.True(false, (mudguard.position - Car.transform.Find("Wheel0/Model").position).ToString("F3"));
 		Input.SetAxis("Vertical", -1);
 		EngineHost.Run(0.2f);
 		Assert.True(brakeLight.enabled);
@@ -393,6 +394,240 @@ public class MapTests : GameTest
 		Assert.True(Car.transform.up.y < -0.9f);
 		EngineHost.Run(2);
 		Assert.True(Car.transform.up.y > 0.9f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void DrivingIntoAPortalSavesItShowsTheOverviewAndFadesToItsScene()
+	{
+		RegisterEdition(false);
+		RegisterCar();
+		LoadMap();
+		EngineHost.Run(3.6f);
+		Input.SetAxis("Vertical", 1);
+		EngineHost.Run(6);
+		Assert.Equal("WashPortal", PlayerPrefs.GetString("LastPortalUsedMapScene"));
+		Assert.Equal("WashPortal", MapPortal.lastSavedPortalForThisLevel);
+		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.Equal(Find("WashPortal").transform, cam.GetComponent<LookAt>().target);
+		Assert.Equal("MapScene", Application.loadedLevelName);
+		Input.SetAxis("Vertical", 0);
+		EngineHost.Run(4.5f);
+		Assert.Equal("CarWashScene", Application.loadedLevelName);
+
+		// Back on the map the car starts at the portal's return pose.
+		LoadMap();
+		Assert.Equal(new Vector3(0, 0, 110), Car.transform.position);
+		Assert.Equal(180, Car.transform.eulerAngles.y, 2);
+		NoErrors();
+	}
+
+	static Texture TargetShown() { return Object.FindObjectOfType<MainMapController>().mapMarker.texture; }
+	static Transform Marker(string portal) { return Find(portal).GetComponent<MapPortal>().markerButton.transform; }
+
+	[Fact]
+	public void TheMapPicksTheTargetInTurnOrTheNamedOneAndAMarkerTapRetargets()
+	{
+		RegisterCar();
+		string[] turn = { "GaragePortal", "WashPortal", "StadiumPortal", "GaragePortal" };
+		foreach (string portal in turn)
+		{
+			LoadMap();
+			Assert.Equal(portal, TargetShown().name);
+			Assert.Equal(1.5f, Marker(portal).localScale.x);
+			Assert.Equal(2, Object.FindObjectsOfType<MapPortal>().Count(p => p.markerButton.transform.localScale.x == 1));
+		}
+		PlayerPrefs.SetString("NextTargetPortal", "StadiumPortal");
+		LoadMap();
+		Assert.Equal("StadiumPortal", TargetShown().name);
+		Assert.Equal("", PlayerPrefs.GetString("NextTargetPortal"));
+		Assert.False(Find("TimerText"));
+
+		EngineHost.Run(3.6f);
+		Tap(Marker("WashPortal").gameObject);
+		Assert.Equal("WashPortal", TargetShown().name);
+		Assert.Equal(1.5f, Marker("WashPortal").localScale.x);
+		Assert.Equal(1, Marker("StadiumPortal").localScale.x);
+		NoErrors();
+
+		PlayerPrefs.SetString("NextTargetPortal", "Nowhere");
+		LoadMap();
+		Assert.Contains("Error: InitializeLocationFromLastPortalUsed: targetPortal not found: Nowhere", Debug.logs);
+		Assert.False(Find("MapMarker"));
+	}
+
+	static string TimerShown() { return Find("TimerText") ? Find("TimerText").GetComponent<TextMesh>().text : null; }
+
+	[Fact]
+	public void AnUnattendedTargetStartsATimerThatSendsTheCarThroughThePortal()
+	{
+		RegisterEdition(false);
+		RegisterCar();
+		LoadMap();
+		Time.fixedDeltaTime = 0.1f;
+		EngineHost.Run(59, 0.1f);
+		Assert.Null(TimerShown());
+		EngineHost.Run(1.5f, 0.1f);
+		Assert.Equal("0:59", TimerShown());
+		Assert.True(Find("TimerBar") && Find("CancelTimer") && Find("MissionMarker"));
+		Assert.False(Find("GaragePortalMarker") || Find("WashPortalMarker"));
+
+		EngineHost.Run(60, 0.1f);
+		Assert.Equal(Find("GaragePortal").transform.position, Car.transform.position);
+		Assert.Equal("GaragePortal", MapPortal.lastSavedPortalForThisLevel);
+		Assert.False(Find("TimerBar") || Find("CancelTimer"));
+		EngineHost.Run(4.1f, 0.1f);
+		Assert.Equal("CarWashScene", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CancellingTheTimerKeepsTheCarWhereItIsAndPicksTheNextTarget()
+	{
+		RegisterCar();
+		LoadMap();
+		Time.fixedDeltaTime = 0.1f;
+		EngineHost.Run(60.5f, 0.1f);
+		Tap(Find("CancelTimer"));
+		Assert.Null(TimerShown());
+		Assert.False(Find("CancelTimer") || Find("MissionMarker"));
+		Assert.Equal("WashPortal", TargetShown().name);
+
+		EngineHost.Run(59.7f, 0.1f);
+		Assert.Null(TimerShown());
+		Assert.True(Car.transform.position.magnitude < 0.1f);
+		Assert.Equal("MapScene", Application.loadedLevelName);
+		EngineHost.Run(1, 0.1f);
+		Assert.Equal("0:59", TimerShown());
+		NoErrors();
+	}
+
+	[Fact]
+	public void ASavedMapLocationOrPortalBringsTheCarBackThere()
+	{
+		RegisterCar();
+		LoadMap();
+		Input.SetAxis("Vertical", 1);
+		Input.SetAxis("Horizontal", 0.5f);
+		EngineHost.Run(2);
+		Vector3 position = Car.transform.position, eulers = Car.transform.eulerAngles;
+		MainMapController.SetStartFromLastLocation();
+		Input.SetAxis("Vertical", 0);
+		Input.SetAxis("Horizontal", 0);
+		LoadMap();
+		Assert.True((Car.transform.position - position).magnitude < 0.001f && Mathf.Abs(Mathf.DeltaAngle(Car.transform.eulerAngles.y, eulers.y)) < 0.01f);
+		Assert.Equal(0, PlayerPrefs.GetInt("UseLastMapLocation"));
+
+		LoadMap();
+		Assert.Equal(Vector3.zero, Car.transform.position);
+		MapPortal.SavePortalForLevel("WashPortal", "MapScene");
+		LoadMap();
+		Assert.Equal(new Vector3(0, 0, 110), Car.transform.position);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheIntroOverlayHoldsTheMapAndItsMissionTimerUntilGo()
+	{
+		RegisterCar();
+		PlayerPrefs.SetString("NextTargetPortal", "WashPortal");
+		PlayerPrefs.SetFloat("NextTargetPortalTimeLimit", 30);
+		PlayerPrefs.SetInt("NextTargetPortalIsMission", 1);
+		LoadMap(true);
+		GameObject intro = Find("LevelIntroOverlay");
+		Assert.True(GameOverlayManager.isIntroSequenceRunning);
+		Assert.False(Find("LevelWinOverlay") || Find("LevelLoseOverlay"));
+
+		Texture highlight = new Texture2D(4, 4);
+		GameObject character = Make("Nurse");
+		GameOverlayManager.SetIntroOverlayAttributes("Rush hour", "", highlight, character);
+		GameOverlayManager.SetIntroOverlayAttributes("Rush hour", "Reach the car wash");
+		Assert.Equal("Rush hour", intro.transform.Find("IntroTitleText").guiText.text);
+		Assert.Equal("Reach the car wash", intro.transform.Find("LevelObjectiveText").guiText.text);
+		Assert.Same(highlight, intro.transform.Find("HighlightQuad").renderer.material.mainTexture);
+		Assert.Equal(intro.transform, character.transform.parent);
+		Assert.Equal("DialogCharacter", character.name);
+		Assert.Equal(new Vector3(3, 2, 1), character.transform.position);
+		EngineHost.Frame();
+		Assert.Equal(1, intro.GetComponentsInChildren<Transform>().Count(t => t.name == "DialogCharacter"));
+
+		EngineHost.Run(5);
+		Assert.False(Find("AccelerateButton") || Find("TiltIndicator") || Find("MissionMarker"));
+		Assert.Equal("", TimerShown());
+		Tap(At(.5f, .3f));
+		Assert.Equal(new Vector3(0, 18, 0), intro.GetComponent<MoveTo>().targetPosition);
+		EngineHost.Run(0.6f);
+		Assert.False(intro.activeSelf || GameOverlayManager.isSequenceRunning);
+		Assert.Equal("0:29", TimerShown());
+		Assert.True(Find("MissionMarker"));
+		Assert.False(Find("WashPortalMarker"));
+		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
+		EngineHost.Run(3.5f);
+		Assert.True(Find("AccelerateButton") && cam.GetComponent<CameraFollowSmooth>().enabled);
+
+		// Joystick button 0 hides the intro too.
+		LoadMap(true);
+		Input.SetKey(KeyCode.JoystickButton0, true);
+		EngineHost.Run(0.6f);
+		Assert.False(GameOverlayManager.isSequenceRunning || Find("LevelIntroOverlay"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void WinAndLoseSequencesShowTheirTextAndAwardForFourSecondsThenLeave()
+	{
+		RegisterCar();
+		LoadMap(true);
+		GameOverlayManager overlays = Object.FindObjectOfType<GameOverlayManager>();
+		GameObject win = GameOverlayManager.winOverlay, lose = GameOverlayManager.loseOverlay;
+		foreach (int award in new[] { 2, 5, 1, 0 })
+		{
+			overlays.StartCoroutine(GameOverlayManager.DoWinSequence("Well done", award));
+			Assert.True(win.activeSelf && GameOverlayManager.isSequenceRunning);
+			Assert.Equal("Well done", win.transform.Find("WinText").guiText.text);
+			for (int level = 1; level <= 3; level++)
+				Assert.Equal(level == Mathf.Min(award, 3), win.transform.Find("Award" + level).gameObject.activeSelf);
+			EngineHost.Run(3.9f);
+			Assert.Equal(Vector3.zero, win.GetComponent<MoveTo>().targetPosition);
+			EngineHost.Run(0.2f);
+			Assert.Equal(new Vector3(0, 18, 0), win.GetComponent<MoveTo>().targetPosition);
+			Assert.True(win.activeSelf);
+			EngineHost.Run(0.5f);
+			Assert.False(win.activeSelf || GameOverlayManager.isSequenceRunning);
+		}
+		overlays.StartCoroutine(GameOverlayManager.DoLoseSequence("Out of time"));
+		Assert.True(lose.activeSelf && GameOverlayManager.isSequenceRunning);
+		Assert.Equal("Out of time", lose.transform.Find("LoseText").guiText.text);
+		EngineHost.Run(3.9f);
+		Assert.True(lose.activeSelf);
+		EngineHost.Run(0.7f);
+		Assert.False(lose.activeSelf || GameOverlayManager.isSequenceRunning);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AStadiumPortalHoldsTheCarAndItsButtonsPickStuntOrRace()
+	{
+		RegisterEdition(false);
+		RegisterCar();
+		foreach (string[] pick in new[] { new[] { "Stunt2", "StadiumStuntScene" }, new[] { "Track1", "StadiumRaceScene" } })
+		{
+			LoadMap();
+			EngineHost.Run(3.6f);
+			Input.SetAxis("Vertical", -1);
+			EngineHost.Run(4);
+			Assert.True(stadiumHud.activeSelf);
+			Assert.Equal("StadiumPortal", MapPortal.lastSavedPortalForThisLevel);
+			Assert.True(Ctl.holdAtStop && Ctl.rigidbody.velocity.magnitude < 0.5f);
+			Assert.False(Find("AccelerateButton") || Find("TiltIndicator"));
+			Input.SetAxis("Vertical", 0);
+			EngineHost.Run(1);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			Transform button = stadiumHud.transform.Find(pick[0]);
+			Tap(At(button.position.x, button.position.y));
+			EngineHost.Run(1.2f);
+			Assert.Equal(pick[1], Application.loadedLevelName);
+		}
 		NoErrors();
 	}
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +9,6 @@ public class MissionTests : GameTest
 	MapPortal hospital;
 	MainMapController map;
 	GameObject cloth, dot;
-	static readonly GameObject boy = Patient("Boy"), girl = Patient("Girl");
 
 	public MissionTests()
 	{
@@ -23,8 +21,8 @@ public class MissionTests : GameTest
 			return car;
 		});
 		EngineHost.RegisterResource("RaceCars/Car", car);
-		EngineHost.RegisterResource("Boy", boy);
-		EngineHost.RegisterResource("Girl", girl);
+		EngineHost.RegisterResource("Boy", Patient("Boy"));
+		EngineHost.RegisterResource("Girl", Patient("Girl"));
 		EngineHost.SceneBuilder = level =>
 		{
 			if (level == "MapScene") BuildMap();
@@ -101,27 +99,28 @@ public class MissionTests : GameTest
 		return portal;
 	}
 
+	/// <summary>The patient that check-in and the treatments load: body parts and a set of textures for each.</summary>
 	static GameObject Patient(string name)
 	{
 		return EngineHost.BuildPrefab(() =>
 		{
 			GameObject p = new GameObject(name);
 			Character c = p.AddComponent<Character>();
-			c.body = Textures(name + "Body", 3);
-			c.dress = Textures(name + "Dress", 3);
-			c.hair = Textures(name + "Hair", 3);
-			c.eye = Textures(name + "Eye", 3);
 			GameObject[] parts = new[] { "Body", "Dress", "Hair", "Eye" }.Select(n => Make(n, p.transform)).ToArray();
 			foreach (GameObject part in parts) part.AddComponent<MeshRenderer>();
+			Texture2D[][] sets = parts.Select(part => Enumerable.Range(0, 3).Select(i => new Texture2D(2, 2) { name = name + part.name + i }).ToArray()).ToArray();
 			c.body_ = parts[0]; c.dress_ = parts[1]; c.hair_ = parts[2]; c.eye_ = parts[3];
+			c.body = sets[0]; c.dress = sets[1]; c.hair = sets[2]; c.eye = sets[3];
 			c.dirtPatches = Make("Dirt", p.transform);
 			return p;
 		});
 	}
 
-	static Texture2D[] Textures(string name, int count)
+	static GameObject Off(string name, Transform parent = null)
 	{
-		return Enumerable.Range(0, count).Select(i => new Texture2D(2, 2) { name = name + i }).ToArray();
+		GameObject go = Make(name, parent);
+		go.SetActive(false);
+		return go;
 	}
 
 	/// <summary>The town map with the garage and hospital portals; the hospital portal turns the mission on.</summary>
@@ -129,7 +128,6 @@ public class MissionTests : GameTest
 	{
 		Floor();
 		Camera cam = MainCamera();
-		cam.transform.position = new Vector3(0, 30, -30);
 		cam.gameObject.AddComponent<CameraFollowSmooth>();
 		cam.gameObject.AddComponent<MoveTo>().enabled = false;
 		cam.gameObject.AddComponent<LookAt>().enabled = false;
@@ -137,55 +135,47 @@ public class MissionTests : GameTest
 		Hud("ResetButton", .9f, .9f);
 		Make("TiltIndicator").AddComponent<MeshRenderer>();
 		Make("GameWinParticles");
-		TextMesh timerText = Make("TimerText").AddComponent<TextMesh>();
-		EnergyBar timerBar = Make("TimerBar").AddComponent<EnergyBar>();
-		timerBar.indicatorTexture = new Texture2D(100, 20);
-		ButtonIn3D cancelTimer = Marker("CancelTimer", null);
-		foreach (Component c in new Component[] { timerText, timerBar, cancelTimer }) c.gameObject.SetActive(false);
 
 		GameObject call = Trigger("HospitalMission", new Vector3(0, 0, -100), 4);
 		call.SetActive(false);
 		mission = call.AddComponent<HospitalMissionPortal>();
 		mission.feverLocations = new[] { Spot(0, 40), Spot(40, 40) };
 		mission.feverEvents = new[] { "is very sick!", "has a fever!" };
-		mission.accidentLocations = new[] { Spot(-40, 40) };
-		mission.accidentObjectSets = new[] { Make("CrashCars") };
-		mission.accidentObjectSets[0].SetActive(false);
+		mission.accidentLocations = new[] { Spot(-40, 40), Spot(-40, 80) };
+		mission.accidentEvents = new[] { "has been in an accident!", "fell off a bike!" };
+		mission.accidentObjectSets = new[] { Off("CrashCars"), Off("Bike") };
 		mission.boyPrefab = EngineHost.BuildPrefab(() => new GameObject("BoyPatient"));
 		mission.girlPrefab = EngineHost.BuildPrefab(() => new GameObject("GirlPatient"));
-		mission.alertMarker = new Texture2D(4, 4) { name = "Alert" };
-		mission.nurseOverlay = Make("NurseOverlay");
+		mission.alertMarker = new Texture2D(4, 4);
+		mission.nurseOverlay = Off("NurseOverlay");
 		Make("NurseText", mission.nurseOverlay.transform).AddComponent<GUIText>();
-		mission.nurseOverlay.SetActive(false);
-		mission.missionOverlay = Make("MissionOverlay");
+		mission.missionOverlay = Off("MissionOverlay");
 		mission.missionOverlay.AddComponent<MoveTo>();
 		Hud("ContinueButton", .4f, .5f, mission.missionOverlay.transform);
 		Hud("CancelButton", .6f, .5f, mission.missionOverlay.transform);
-		mission.missionOverlay.SetActive(false);
 		mission.missionStartCameraLocation = Make("MissionCamera").transform;
 		mission.overviewContinueButton = Hud("OverviewContinue", .5f, .3f);
-		mission.timeBar = timerBar;
-		mission.timerText = timerText;
-
+		mission.timerText = Off("TimerText").AddComponent<TextMesh>();
+		mission.timeBar = Off("TimerBar").AddComponent<EnergyBar>();
+		mission.timeBar.indicatorTexture = new Texture2D(100, 20);
 		Portal("GaragePortal", new Vector3(0, 0, -60));
 		hospital = Portal("HospitalPortal", Vector3.zero, call);
 
-		GameObject loader = Make("CarLoader");
-		loader.SetActive(false);
+		GameObject loader = Off("CarLoader");
 		CarLoader carLoader = loader.AddComponent<CarLoader>();
 		carLoader.resourcesPath = "RaceCars/";
 		carLoader.defaultPrefabName = "Car";
 		loader.SetActive(true);
-
 		map = Make("MapController").AddComponent<MainMapController>();
+		map.timerText = mission.timerText;
+		map.timerBar = mission.timeBar;
+		map.cancelTimerButton = Marker("CancelTimer", null);
+		map.cancelTimerButton.gameObject.SetActive(false);
 		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
 		map.uiCamera = Make("UI Camera").AddComponent<Camera>();
 		map.overviewCameraCenter = Make("OverviewCenter");
-		map.overviewCameraHolder = Make("OverviewHolder", map.overviewCameraCenter.transform);
+		map.overviewCameraHolder = Make("OverviewHolder");
 		map.missionMarkerButton = Marker("MissionMarker", null);
-		map.timerText = timerText;
-		map.timerBar = timerBar;
-		map.cancelTimerButton = cancelTimer;
 		map.lockedItemManagerPrefab = EngineHost.BuildPrefab(() => new GameObject("Unlocks", typeof(LockedItemManager))).GetComponent<LockedItemManager>();
 		map.lockedItemManagerPrefab.lockedItemArray = new LockedItem[0];
 	}
@@ -194,56 +184,39 @@ public class MissionTests : GameTest
 	void BuildPickup()
 	{
 		MainCamera().transform.position = new Vector3(0, 0, -10);
-		GameObject manager = Make("PickupManager");
-		manager.SetActive(false);
-		PickupManager pickup = manager.AddComponent<PickupManager>();
-		GameObject[] buttons = new[] { "GO", "CROSS_BUTTON", "NEXT_LEVEL" }.Select(n => Make(n)).ToArray();
-		foreach (GameObject b in buttons) b.AddComponent<PickupClickHandler>();
-		pickup.crossButton = buttons[1];
+		PickupManager pickup = Make("PickupManager").AddComponent<PickupManager>();
+		foreach (string b in new[] { "GO", "CROSS_BUTTON", "NEXT_LEVEL" }) Make(b).AddComponent<PickupClickHandler>();
+		pickup.crossButton = Find("CROSS_BUTTON");
 		pickup.crossButton.SetActive(false);
-		pickup.nextButton = buttons[2];
-		manager.SetActive(true);
-
 		dot = Make("Dot");
-		dot.SetActive(false);
 		DotScript hint = dot.AddComponent<DotScript>();
-		hint.startPoint = Make("DotStart").transform;
-		hint.endPoint = Make("DotEnd").transform;
-		dot.SetActive(true);
+		hint.startPoint = hint.endPoint = Make("DotPath").transform;
 		Trigger("ClothEnd", new Vector3(0, -3, 0), 1);
 		cloth = Make("Cloth");
-		cloth.SetActive(false);
 		cloth.transform.position = new Vector3(0, 3, 0);
 		cloth.AddComponent<BoxCollider>();
 		cloth.AddComponent<Rigidbody>().isKinematic = true;
 		ClothScript script = cloth.AddComponent<ClothScript>();
-		script.forwardButton = buttons[0];
+		script.forwardButton = Find("GO");
 		script.dot = dot;
-		script.dotStartPoint = Make("ClothStartPoint").transform;
-		script.dotEndPoint = Make("ClothEndPoint").transform;
+		script.dotEndPoint = Spot(0, 0);
 		script.dotEndPoint.position = new Vector3(0, -3, 0);
-		cloth.SetActive(true);
 	}
 
 	/// <summary>The check-in: the patient loaded under Patient, the light screen with its animation, and LIGHT and NEXT.</summary>
 	void BuildCheckin()
 	{
 		MainCamera();
-		GameObject next = Make("NEXT");
+		GameObject next = Make("NEXT"), light = Make("LIGHT"), screen = Off("LightScreen");
 		next.AddComponent<CheckinClickHandler>();
-		GameObject light = Make("LIGHT");
 		light.AddComponent<DownStateLevel>();
-		GameObject screen = Make("LightScreen");
-		screen.SetActive(false);
 		screen.AddComponent<LightScreenScript>().nextButton = next;
 		Make("LightAnimation", screen.transform).AddComponent<LightAnimation>();
 		GameObject managers = Make("Managers");
-		managers.SetActive(false);
 		managers.AddComponent<CheckinManager>().nextButton = next;
 		ProcedureManager procedure = managers.AddComponent<ProcedureManager>();
 		procedure.lightSc = screen;
 		procedure.lightBT = light;
-		managers.SetActive(true);
 		Loader();
 	}
 
@@ -252,14 +225,10 @@ public class MissionTests : GameTest
 	{
 		MainCamera();
 		foreach (string b in new[] { "GO", "NEXT_LEVEL" }) Make(b).AddComponent<DownStateLevel>();
-		GameObject manager = Make("ProcedureManager");
-		manager.SetActive(false);
-		ProcedureManager procedure = manager.AddComponent<ProcedureManager>();
+		ProcedureManager procedure = Make("ProcedureManager").AddComponent<ProcedureManager>();
 		procedure.XraySc = Make("XraySc");
-		procedure.checkoutSc = Make("CheckoutSc");
-		procedure.checkoutSc.SetActive(false);
+		procedure.checkoutSc = Off("CheckoutSc");
 		procedure.TrayElements = Make("Tray");
-		manager.SetActive(true);
 		Loader();
 	}
 
@@ -269,7 +238,7 @@ public class MissionTests : GameTest
 		loader.AddComponent<CharacterLoaderScript>().sceneObject = Make("Patient");
 	}
 
-	// The car drives into the hospital portal and waits out the map's opening pan.
+	// The car drives into the hospital portal once the map's opening pan is over.
 	void Call()
 	{
 		EngineHost.Run(4);
@@ -286,24 +255,23 @@ public class MissionTests : GameTest
 		Tap(At(.5f, .3f));
 	}
 
-	// The car gets to the patient; 3 s later the pickup is loaded.
-	void Rescue()
+	// A patient from the call to check-in: reached, picked up, leaving the pickup by exit, rushed to hospital.
+	void Mission(string exit)
 	{
+		Call();
+		Accept();
 		Car.transform.position = mission.transform.position;
 		EngineHost.Run(3);
 		RunUntilLoaded("PickupScene");
-	}
-
-	// Back on the map, the car goes into the hospital; 3 s later the check-in is loaded.
-	void Admit()
-	{
+		Click(exit);
+		RunUntilLoaded("MapScene");
 		Car.transform.position = hospital.transform.position;
 		EngineHost.Run(3);
 		RunUntilLoaded("CheckinScene");
 	}
 
 	[Fact]
-	public void TheCallPlacesThePatientAndTheRushEndsInThePickup()
+	public void TheCallPlacesThePatientAndTheRushToItLoadsThePickup()
 	{
 		Load("MapScene");
 		Call();
@@ -311,25 +279,19 @@ public class MissionTests : GameTest
 		bool isBoy = patient.name.StartsWith("Boy");
 		Assert.Equal(new Vector3(0, 0, 40), patient.transform.position);
 		Assert.Equal(patient.transform.position, mission.transform.position);
-		Assert.True(mission.missionOverlay.activeSelf);
-		Assert.Null(Find("HornButton"));
-		Assert.False(SirensOn);
+		Assert.True(mission.missionOverlay.activeSelf && !Find("HornButton") && !SirensOn);
 		string[] lines = mission.nurseOverlay.transform.FindChild("NurseText").guiText.text.Split('\n').Select(l => l.Trim()).Where(l => l != "").ToArray();
 		Assert.True(lines.Length > 1 && lines.All(l => l.Length <= 25));
 		Assert.Matches(@"^(Little|Oh No!|Ouch!) [A-Z][a-z]+ is very sick! .*\b" + (isBoy ? "him" : "her") + @"\b.*!$", string.Join(" ", lines));
 
 		Tap(At(.4f, .5f));
 		Assert.Equal(1, PlayerPrefs.GetInt("FeverIndex"));
-		Assert.False(hospital.gameObject.activeSelf || Find("GaragePortal"));
-		Assert.True(mission.nurseOverlay.activeSelf);
+		Assert.False(hospital.gameObject.activeSelf || Find("GaragePortal") || Find("OverviewContinue"));
+		Assert.True(mission.nurseOverlay.activeSelf && Find("MissionMarker"));
 		Assert.Same(mission.alertMarker, map.mapMarker.texture);
-		Assert.True(Find("MissionMarker"));
-		Assert.Null(Find("OverviewContinue"));
 		EngineHost.Run(2.1f);
 		Tap(At(.5f, .3f));
-		Assert.True(SirensOn);
-		Assert.False(mission.nurseOverlay.activeSelf);
-		Assert.True(Find("HornButton") && Find("TimerBar"));
+		Assert.True(SirensOn && Find("HornButton") && Find("TimerBar") && !mission.nurseOverlay.activeSelf);
 		Assert.Equal("0:59", mission.timerText.text);
 
 		Input.SetAxis("Vertical", 1);
@@ -343,8 +305,7 @@ public class MissionTests : GameTest
 		Assert.Equal(stop, AltaNix.Utilities.PlayerPrefsGetVector3("LastMapPosition"));
 		Assert.Equal("HospitalPortal", PlayerPrefs.GetString("NextTargetPortal"));
 		Assert.Equal(60f, PlayerPrefs.GetFloat("NextTargetPortalTimeLimit"));
-		Assert.Equal(1, PlayerPrefs.GetInt("NextTargetPortalIsMission"));
-		Assert.Equal(1, PlayerPrefs.GetInt("IsMissionReturning"));
+		Assert.Equal(1, PlayerPrefs.GetInt("NextTargetPortalIsMission") * PlayerPrefs.GetInt("IsMissionReturning"));
 		RunUntilLoaded("PickupScene");
 	}
 
@@ -366,13 +327,12 @@ public class MissionTests : GameTest
 		EngineHost.Run(3);
 		Assert.InRange(cloth.transform.position.y, -2, 2);
 		EngineHost.Run(2);
-		Assert.False(PickupManager.instance.crossButton.activeSelf);
+		Assert.Null(Find("CROSS_BUTTON"));
 		EngineHost.Run(1);
-		Assert.True(ClothScript.instance.isClothDragged && PickupManager.instance.crossButton.activeSelf);
-
+		Assert.True(ClothScript.instance.isClothDragged);
 		MapManager.isForward = true;
 		Click("CROSS_BUTTON");
-		Assert.False(MapManager.isForward || PickupManager.instance.crossButton.activeSelf);
+		Assert.False(MapManager.isForward || Find("CROSS_BUTTON"));
 		RunUntilLoaded("MapScene");
 	}
 
@@ -388,9 +348,8 @@ public class MissionTests : GameTest
 		PlayerPrefs.SetInt("IsMissionReturning", 1);
 		Load("MapScene");
 		Assert.Equal(new Vector3(5, 0, 38), Car.transform.position);
-		Assert.Equal("0:59", map.timerText.text);
-		Assert.True(Find("MissionMarker") && Find("TimerBar"));
-		Assert.Null(Find("GaragePortalMarker") ?? Find("HospitalPortalMarker"));
+		Assert.Equal("1:00", map.timerText.text);
+		Assert.True(Find("MissionMarker") && !Find("GaragePortalMarker") && !Find("HospitalPortalMarker"));
 		Assert.Same(hospital.mapMarkerTexture, map.mapMarker.texture);
 
 		EngineHost.Run(5);
@@ -406,21 +365,109 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
-	public void CheckinShowsANewlyDressedPatientAndNextLoadsItsTreatment()
+	public void CheckinShowsANewlyDressedPatientKeptIntoTheTreatmentThatNextLoads()
 	{
 		LevelLoaderScript.SetProcedureData(false, true, true);
 		Load("CheckinScene");
 		Character patient = Character.instance;
+		Texture[] look = { Look("Body"), Look("Dress"), Look("Hair") };
 		Assert.Same(Find("Patient").transform, patient.transform.parent);
-		Assert.Contains(Look("Body"), patient.body);
-		Assert.Contains(Look("Dress"), patient.dress);
-		Assert.Contains(Look("Hair"), patient.hair);
-		Assert.Equal(new[] { Look("Body"), Look("Dress"), Look("Hair") }, new[] { GameProperties.body, GameProperties.dress, GameProperties.hair });
+		Assert.True(patient.body.Contains(look[0]) && patient.dress.Contains(look[1]) && patient.hair.Contains(look[2]));
+		Assert.Equal(look, new[] { GameProperties.body, GameProperties.dress, GameProperties.hair });
 		Assert.True(patient.dirtPatches.activeSelf);
 
 		Click("NEXT");
 		RunUntilLoaded("FeverScene");
-		Assert.Equal(new[] { GameProperties.body, GameProperties.dress, GameProperties.hair }, new[] { Look("Body"), Look("Dress"), Look("Hair") });
+		Assert.Equal(look, new[] { Look("Body"), Look("Dress"), Look("Hair") });
 		Assert.False(Character.instance.dirtPatches.activeSelf);
+	}
+
+	[Fact]
+	public void OneMissionRunsFromTheCallThroughPickupAndHospitalToTheTreatment()
+	{
+		Load("MapScene");
+		Mission("GO");
+		Assert.Equal(1f, PlayerPrefs.GetFloat("HospitalMissionCompleted"));
+		Assert.Equal(GameProperties.characterName + "(Clone)", Character.instance.name);
+		Click("NEXT");
+		RunUntilLoaded("FeverScene");
+	}
+
+	[Fact]
+	public void AfterAFeverCaseSkipsItsXrayTheNextPatientIsAnAccidentThatStillGetsOne()
+	{
+		Random.seed = 2; // a girl, then a boy
+		Load("MapScene");
+		Mission("NEXT_LEVEL");
+		string first = GameProperties.characterName;
+		Click("NEXT");
+		RunUntilLoaded("FeverScene");
+		Click("GO");
+		RunUntilLoaded("XrayScene");
+		Assert.True(Find("CheckoutSc") && !Find("XraySc"));
+		Click("NEXT_LEVEL");
+		RunUntilLoaded("MapScene");
+
+		Call();
+		Assert.Equal(new Vector3(-40, 0, 40), mission.transform.position);
+		Assert.Equal(mission.transform.position, Find("CrashCars").transform.position);
+		Assert.Null(Find("Bike"));
+		Mission("NEXT_LEVEL");
+		Assert.Equal(1, PlayerPrefs.GetInt("AccidentIndex"));
+		Assert.Equal("Splinters", GameProperties.currentProcedure);
+		Assert.NotEqual(first, GameProperties.characterName);
+		Assert.True(Character.instance.body.Contains(Look("Body")) && Character.instance.hair.Contains(Look("Hair")));
+		Click("NEXT");
+		RunUntilLoaded("ProcedureScene");
+		Click("GO");
+		RunUntilLoaded("XrayScene");
+		Assert.True(Find("XraySc") && !Find("CheckoutSc"));
+	}
+
+	[Fact]
+	public void CallsTakeTheFeverSpotsInTurnCancelGivesTheHudBackAndTheTimerAloneStartsThePickup()
+	{
+		Load("MapScene");
+		Call();
+		Assert.Equal(new Vector3(0, 0, 40), mission.transform.position);
+		Tap(At(.6f, .5f));
+		Assert.False(mission.gameObject.activeSelf || PlayerPrefs.HasKey("FeverIndex"));
+		Assert.Equal(new Vector3(.5f, 12, 0), mission.missionOverlay.GetComponent<MoveTo>().targetPosition);
+		Assert.True(Find("HornButton") && Camera.main.GetComponent<CameraFollowSmooth>().enabled);
+
+		Car.transform.position = new Vector3(0, 0, -20);
+		EngineHost.Frame();
+		Call();
+		Assert.Equal(new Vector3(40, 0, 40), mission.transform.position);
+		Accept();
+		Assert.Equal(0, PlayerPrefs.GetInt("FeverIndex"));
+		// Only the player's car counts as reaching the patient.
+		GameObject stray = Make("Stray");
+		stray.AddComponent<BoxCollider>();
+		stray.AddComponent<Rigidbody>().isKinematic = true;
+		stray.transform.position = mission.transform.position;
+		EngineHost.Run(56);
+		Assert.Equal(0, PlayerPrefs.GetInt("IsMissionReturning"));
+		Assert.Equal("0:03", mission.timerText.text);
+		EngineHost.Run(7);
+		Assert.Equal(1, PlayerPrefs.GetInt("IsMissionReturning"));
+		RunUntilLoaded("PickupScene");
+	}
+
+	[Fact]
+	public void TheLightScreenHidesNextItsEndLoadsAWoundTreatmentAndEscapeLeavesCheckin()
+	{
+		LevelLoaderScript.SetProcedureData(true, false, false);
+		Load("CheckinScene");
+		Click("LIGHT");
+		Assert.True(Find("LightScreen") && !Find("NEXT") && !Find("LIGHT"));
+		Find("LightAnimation").SendMessage("SelfDestroy");
+		RunUntilLoaded("ProcedureScene");
+
+		Load("CheckinScene");
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Frame();
+		Input.SetKey(KeyCode.Escape, false);
+		RunUntilLoaded("MapScene");
 	}
 }

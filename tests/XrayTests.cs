@@ -37,27 +37,32 @@ public class XrayTests : GameTest
 
 	static GameObject Off(GameObject go) { go.SetActive(false); return go; }
 
-	static UITexture Picture(string name, GameObject parent) { return Make(name, parent.transform).AddComponent<UITexture>(); }
+	static void Picture(string name, GameObject parent) { Make(name, parent.transform).AddComponent<UITexture>(); }
+
+	static Texture Shown(GameObject picture) { return picture.GetComponent<UITexture>().mainTexture; }
 
 	static int Particles() { return Object.FindObjectsOfType<ParticleSystem>().Length; }
 
-	/// <summary>Presses on the item, moves the pointer to a world point, holds a moment and lets go.</summary>
-	static void DragTo(GameObject item, Vector3 to)
+	/// <summary>Presses on the item, moves the pointer through world points, holding a moment at each, and lets go.</summary>
+	static void DragTo(GameObject item, params Vector3[] points)
 	{
 		Input.mousePosition = Camera.main.WorldToScreenPoint(item.transform.position);
 		Input.SetMouseButton(0, true);
 		EngineHost.Frame();
-		Input.mousePosition = Camera.main.WorldToScreenPoint(to);
-		EngineHost.Run(0.1f);
+		foreach (Vector3 point in points)
+		{
+			Input.mousePosition = Camera.main.WorldToScreenPoint(point);
+			EngineHost.Run(0.1f);
+		}
 		Input.SetMouseButton(0, false);
 		EngineHost.Frame();
 	}
 
-	// A tray item as the scene holds it: draggable, with a kinematic body, a start spot and a help icon.
 	static T Tool<T>(string name, GameObject parent, float x) where T : Equipment
 	{
 		GameObject go = Make(name, parent ? parent.transform : null);
 		go.tag = "TrayItem";
+		// A tray item as the scene holds it: draggable, with a kinematic body and a start spot.
 		go.transform.position = new Vector3(x, -3.5f, 0);
 		go.AddComponent<MouseDrag>();
 		go.GetComponent<BoxCollider>().size = Vector3.one * 0.5f;
@@ -100,16 +105,14 @@ public class XrayTests : GameTest
 		camera.orthographic = true;
 		camera.transform.position = new Vector3(0, 0, -10);
 		EngineHost.RegisterResource("ParticleSound", new AudioClip());
-		EngineHost.RegisterResource("TreatmentFinishParticles", EngineHost.BuildPrefab(() => new GameObject("TreatmentFinishParticles", typeof(ParticleSystem))));
+		EngineHost.RegisterResource("TreatmentFinishParticles", EngineHost.BuildPrefab(() => new GameObject("P", typeof(ParticleSystem))));
 		Make("ParticleCreator").AddComponent<ParticleCreator>();
 		items = Make("XrayItemManagement").AddComponent<XrayItemManagement>();
-
 		xraySc = Make("XraySc");
 		arms = Make("XRayArms", xraySc.transform);
 		arms.AddComponent<Stretch>();
 		trayElements = Make("TrayElements");
-		GameObject clampHelp = Off(Make("MetalHelp"));
-		GameObject clampPrefab = EngineHost.BuildPrefab(() =>
+		GameObject clampHelp = Off(Make("MetalHelp")), clampPrefab = EngineHost.BuildPrefab(() =>
 		{
 			MetalClampScript clamp = Tool<MetalClampScript>("MetalClamp", null, 0);
 			clamp.metal_help = clampHelp;
@@ -141,9 +144,7 @@ public class XrayTests : GameTest
 		plier.cuttingPlierCopy.AddComponent<CuttingPlierAnimation>().cuttingPlier = plier.gameObject;
 		GameObject sceneClamp = (GameObject)Object.Instantiate(clampPrefab);
 		sceneClamp.name = "MetalClamp";
-		sceneClamp.transform.parent = trayElements.transform;
-		PopScript pop = Tool<PopScript>("POP", trayElements, 1);
-		pop.pop_help = Off(Make("PopHelp"));
+		Tool<PopScript>("POP", trayElements, 1).pop_help = Off(Make("PopHelp"));
 		GameObject tray = Box("BoneTray", trayElements, new Vector3(2, -1.5f, 0), "Tray", 1);
 		tray.GetComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f); // flat, under the tools
 		TrayScript trayScript = tray.AddComponent<TrayScript>();
@@ -153,25 +154,32 @@ public class XrayTests : GameTest
 		trayScript.bonePieces = Enumerable.Range(0, 3).Select(i => Off(Make("Bone" + i, tray.transform))).ToArray();
 
 		popScreen = Off(Make("PopScreen"));
-		for (int i = 1; i <= 12; i++) Button("P" + i, popScreen);
-		Button("CLOSE_POP", popScreen);
-
 		checkoutSc = Off(Make("CheckoutSc"));
 		CheckOutScript checkout = checkoutSc.AddComponent<CheckOutScript>();
+		checkout.girlDress = girlDress;
 		checkout.characterGirl = Make("Girl", checkoutSc.transform);
 		checkout.characterBoy = Make("Boy", checkoutSc.transform);
-		Picture("Hair", checkout.characterGirl);
-		Picture("Hair", checkout.characterBoy);
-		checkout.girlDressTex = Picture("GirlDress", checkout.characterGirl).gameObject;
-		checkout.boyDressTex = Picture("BoyDress", checkout.characterBoy).gameObject;
-		checkout.toygirl = Picture("GirlToy", checkout.characterGirl).gameObject;
-		checkout.toyBoy = Picture("BoyToy", checkout.characterBoy).gameObject;
-		checkout.girlDress = girlDress;
 		checkout.girlDressScene = Off(Make("GirlDresses", checkoutSc.transform));
 		checkout.boyDressScene = Off(Make("BoyDresses", checkoutSc.transform));
 		toySc = Off(Make("Toys", checkoutSc.transform));
-		foreach (GameObject picker in new[] { checkout.girlDressScene, checkout.boyDressScene, toySc })
-			for (int i = 1; i <= 4; i++) Button((picker == toySc ? "T" : "D") + i, picker);
+		foreach (string part in new[] { "Hair", "Dress", "Toy" })
+		{
+			Picture(part, checkout.characterGirl);
+			Picture(part, checkout.characterBoy);
+		}
+		checkout.girlDressTex = checkout.characterGirl.transform.FindChild("Dress").gameObject;
+		checkout.boyDressTex = checkout.characterBoy.transform.FindChild("Dress").gameObject;
+		checkout.toygirl = checkout.characterGirl.transform.FindChild("Toy").gameObject;
+		checkout.toyBoy = checkout.characterBoy.transform.FindChild("Toy").gameObject;
+		for (int i = 1; i <= 12; i++)
+		{
+			Button("P" + i, popScreen);
+			if (i > 4) continue;
+			Button("D" + i, checkout.girlDressScene);
+			Button("D" + i, checkout.boyDressScene);
+			Button("T" + i, toySc);
+		}
+		Button("CLOSE_POP", popScreen);
 		Button("CLOSE_DRESS", checkout.girlDressScene);
 		Button("CLOSE_DRESS", checkout.boyDressScene);
 		Button("CLOSE_TOY", toySc);
@@ -224,8 +232,7 @@ public class XrayTests : GameTest
 		EngineHost.Run(1.2f);
 		Assert.Equal("XrayScene", Application.loadedLevelName);
 
-		int side = GameProperties.isLeftBody == "left" ? 0 : GameProperties.isLeftBody == "right" ? 1 : -1;
-		Assert.NotEqual(-1, side);
+		int side = System.Array.IndexOf(new[] { "left", "right" }, GameProperties.isLeftBody);
 		Assert.Equal(new[] { side == 0, side == 1, false, false }, limbs.Select(l => l.activeSelf));
 		Assert.Same(limbs[side], ChosenLimb());
 		Assert.Same(limbs[side].transform.FindChild("CuttingPlierTarget").gameObject, items.cuttingPlier);
@@ -250,9 +257,9 @@ public class XrayTests : GameTest
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.False(items.cuttingPlier.activeSelf);
-			DragTo(picker, bones[i].transform.position);
-			Assert.False(bones[i].activeSelf);
-			DragTo(picker, tray.transform.position);
+			// A picker holds one piece at a time: passing over the next one leaves it.
+			DragTo(picker, bones[i].transform.position, bones[(i + 1) % 3].transform.position, tray.transform.position);
+			Assert.True(bones[(i + 1) % 3] == null || bones[(i + 1) % 3].activeSelf);
 			Assert.True(tray.transform.FindChild("Bone" + i).gameObject.activeSelf);
 			Assert.False(bones[i]);
 		}
@@ -306,14 +313,14 @@ public class XrayTests : GameTest
 		Assert.False(xraySc.activeSelf || trayElements.activeSelf);
 		CheckOutScript checkout = checkoutSc.GetComponent<CheckOutScript>();
 		Assert.True(checkout.characterGirl.activeSelf && !checkout.characterBoy.activeSelf);
-		Assert.Same(GameProperties.hair, checkout.characterGirl.transform.FindChild("Hair").GetComponent<UITexture>().mainTexture);
-		Assert.Same(girlDress, checkout.girlDressTex.GetComponent<UITexture>().mainTexture);
+		Assert.Same(GameProperties.hair, Shown(checkout.characterGirl.transform.FindChild("Hair").gameObject));
+		Assert.Same(girlDress, Shown(checkout.girlDressTex));
 
 		Click("CLOSE_DRESS");
 		Assert.False(checkout.girlDressScene.activeSelf);
 		Click("OPEN_DRESS");
 		Click("D3");
-		Assert.Same(dresses[2], checkout.girlDressTex.GetComponent<UITexture>().mainTexture);
+		Assert.Same(dresses[2], Shown(checkout.girlDressTex));
 		Assert.False(checkout.girlDressScene.activeSelf);
 
 		Click("OPEN_TOY");
@@ -322,13 +329,104 @@ public class XrayTests : GameTest
 		Click("OPEN_TOY");
 		Click("T2");
 		Assert.False(toySc.activeSelf);
-		EngineHost.Run(0.15f);
-		Assert.Null(checkout.toygirl.GetComponent<UITexture>().mainTexture);
+		EngineHost.Run(0.15f); // the toy comes 0.2 s later
+		Assert.Null(Shown(checkout.toygirl));
 		EngineHost.Run(0.1f);
-		Assert.Same(toys[1], checkout.toygirl.GetComponent<UITexture>().mainTexture);
+		Assert.Same(toys[1], Shown(checkout.toygirl));
 
 		Click("NEXT_LEVEL");
 		EngineHost.Run(1.2f);
 		Assert.Equal("MapScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void FeverPatientSkipsTheXrayToCheckoutButTheNextPatientDoesNot()
+	{
+		Patient(true, true, true);
+		Load("FeverScene");
+		Click("GO");
+		EngineHost.Run(1.2f);
+		Assert.Equal("XrayScene", Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt("SkipXray"));
+		Assert.True(checkoutSc.activeSelf);
+		Assert.False(xraySc.activeSelf || trayElements.activeSelf);
+
+		LevelLoaderScript.SetProcedureData(false, false, false);
+		Load("ProcedureScene");
+		Click("GO");
+		EngineHost.Run(1.2f);
+		Assert.Equal("XrayScene", Application.loadedLevelName);
+		Assert.True(xraySc.activeSelf && trayElements.activeSelf);
+		Assert.False(checkoutSc.activeSelf);
+	}
+
+	[Fact]
+	public void LegPatientGetsTheLeftOrRightLegByTheDrawnIndex()
+	{
+		Patient(false, false, false);
+		bool[] seen = new bool[2];
+		for (int i = 0; i < 40 && !(seen[0] && seen[1]); i++)
+		{
+			Load("XrayScene");
+			int side = GameProperties.isLeftBody == "left" ? 0 : 1;
+			seen[side] = true;
+			Assert.Equal(new[] { false, false, side == 0, side == 1 }, limbs.Select(l => l.activeSelf));
+			Assert.Same(limbs[2 + side].transform.FindChild("POPTarget").gameObject, items.pop);
+		}
+		Assert.True(seen[0] && seen[1]);
+	}
+
+	[Fact]
+	public void TouchingTheBoxWhileTheDirectionsShowHidesThemAndShowsTheButtonsAtOnce()
+	{
+		Patient(false, false, true);
+		EngineHost.SceneBuilder = level =>
+		{
+			BuildXrayScene();
+			cutOut.directionsGameObject = Make("Directions", xraySc.transform);
+			box.AddComponent<AudioSource>().playOnAwake = false;
+		};
+		Load("XrayScene");
+		Input.mousePosition = Camera.main.WorldToScreenPoint(box.transform.position);
+		Input.SetMouseButton(0, true);
+		EngineHost.Frame();
+		Assert.False(cutOut.directionsGameObject.activeSelf);
+		Assert.True(cutOut.UIBackButton.activeSelf && cutOut.rightButton.activeSelf && cutOut.alreadyMovedToPos);
+		Assert.True(box.audio.isPlaying);
+		Assert.False(cutOut.handIcon);
+	}
+
+	[Fact]
+	public void EachDesignDressAndToyButtonGivesItsOwnTexture()
+	{
+		Patient(true, false, true);
+		Load("XrayScene");
+		for (int i = 1; i <= 12; i++)
+		{
+			popScreen.SetActive(true);
+			Click("P" + i);
+			Assert.Same(pops[i - 1], GameObject.Find("POP").renderer.material.mainTexture);
+			Assert.False(popScreen.activeSelf);
+		}
+		popScreen.SetActive(true);
+		Click("CLOSE_POP");
+		Assert.False(popScreen.activeSelf);
+
+		Click("TOCHECK_BT");
+		EngineHost.Frame();
+		CheckOutScript checkout = checkoutSc.GetComponent<CheckOutScript>();
+		Assert.True(checkout.characterBoy.activeSelf && !checkout.characterGirl.activeSelf);
+		for (int i = 1; i <= 4; i++)
+		{
+			Click("OPEN_DRESS");
+			Click("D" + i);
+			Assert.Same(boyDresses[i - 1], Shown(checkout.boyDressTex));
+			Assert.False(checkout.boyDressScene.activeSelf);
+			Click("OPEN_TOY");
+			Click("T" + i);
+			EngineHost.Run(0.25f);
+			Assert.Same(toys[i - 1], Shown(checkout.toyBoy));
+		}
+		Assert.Null(Shown(checkout.girlDressTex));
 	}
 }

@@ -264,15 +264,16 @@ namespace UnityEngine
 				if (own.Length > 0 && !r.isKinematic) RestOnGround(r, own, bottomBefore, all);
 			}
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
+			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			for (int i = 0; i < all.Length; i++)
 			{
 				for (int j = i + 1; j < all.Length; j++)
 				{
-					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = bodies[i], rb = bodies[j];
 					if (ra == null && rb == null || ra == rb) continue;
 					if (ra != null && !ra.detectCollisions || rb != null && !rb.detectCollisions) continue;
-					if (a.bounds.Intersects(b.bounds)) now.Add(Tuple.Create(a, b));
+					if (bounds[i].Intersects(bounds[j])) now.Add(Tuple.Create(all[i], all[j]));
 				}
 			}
 			foreach (Tuple<Collider, Collider> pair in now) Notify(pair, touching.Contains(pair) ? "Stay" : "Enter");

@@ -371,6 +371,7 @@ namespace UnityEngine
 			Screen.SetResolution(1024, 768, true);
 			Physics.Reset();
 			Debug.logs.Clear();
+			AudioSource.clipsPlayedAtPoint.Clear();
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f) { World.Frame(deltaTime); }
