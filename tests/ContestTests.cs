@@ -52,7 +52,9 @@ public class ContestTests : GameTest
 	}
 
 	/// <summary>The parts both contest scenes hold: floor, car, camera, HUD.</summary>
-	static void ContestBase()
+	Button2D resetButton;
+
+	void ContestBase()
 	{
 		RegisterEdition(false);
 		Floor();
@@ -62,7 +64,7 @@ public class ContestTests : GameTest
 		camera.gameObject.AddComponent<CameraFollowSmooth>();
 		Make("TiltIndicator");
 		Button("StuntButton", 0.9f, 0.2f).gameObject.AddComponent<Flash>().enabled = false;
-		Button("ResetButton", 0.1f, 0.9f);
+		resetButton = Button("ResetButton", 0.1f, 0.9f);
 	}
 
 	StuntGameController stunt;
@@ -328,7 +330,7 @@ public class ContestTests : GameTest
 	int Fall(Vector3 angularVelocity)
 	{
 		int before = Score(stunt);
-		Press(GameObject.Find("ResetButton").GetComponent<Button2D>());
+		Press(resetButton);
 		CarLoader.playerGameObject.rigidbody.angularVelocity = angularVelocity;
 		EngineHost.Run(3);
 		return Score(stunt) - before;
@@ -375,19 +377,18 @@ public class ContestTests : GameTest
 	[Fact]
 	public void RaceResetReturnsToTheLastTriggerOnlyThePlayerTripsTriggersAndTimeRunsOut()
 	{
-		courseTime = 6;
+		courseTime = 7;
 		EngineHost.SceneBuilder = name => { if (name == Race) BuildRace(); };
 		Load(Race);
 		Transform player = CarLoader.playerGameObject.transform;
-		Button2D reset = GameObject.Find("ResetButton").GetComponent<Button2D>();
 		Countdown(race.continueButton);
 		Input.SetAxis("Vertical", 1);
 		EngineHost.Run(2);
-		Press(reset);
+		Press(resetButton);
 		Assert.Equal(12, player.position.z, 1);
-		EngineHost.Run(2.3f);
+		EngineHost.Run(3.3f);
 		Assert.True(player.position.z > 62);
-		Press(reset);
+		Press(resetButton);
 		Assert.Equal(60, player.position.z, 1);
 		CarLoader.opponentGameObject.transform.position = new Vector3(0, 0, 12);
 		EngineHost.Run(0.2f);
@@ -396,7 +397,7 @@ public class ContestTests : GameTest
 		EngineHost.Run(1.5f);
 		Assert.Equal("Time's Up!", race.timerText.text);
 		Assert.True(race.gameWinParticles.gameObject.activeSelf);
-		Assert.InRange(PlayerPrefs.GetFloat(Race + "-lastContestResult"), 6, 6.05f);
+		Assert.InRange(PlayerPrefs.GetFloat(Race + "-lastContestResult"), 7, 7.05f);
 		Assert.Equal(1, PlayerPrefs.GetInt(Race + "-useLowResultsAsBest"));
 		EngineHost.Run(4.1f);
 		Assert.Equal("WinScene", Application.loadedLevelName);

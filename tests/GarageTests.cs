@@ -4,69 +4,76 @@ using System.Linq;
 using System.Reflection;
 using Unibill;
 using UnityEngine;
-using Xunit;
 using UnitySampleAssets.Vehicles.Car;
+using Xunit;
 
 public class GarageTests : GameTest
 {
-	const string FullVersionId = "full_version";
-	GarageSceneController garage;
 	Button2D back, forward, go, buy;
 	Button2D[] colors;
-	GameObject lockOverlay, freeOverlay, stats, resultOverlay;
+	GameObject lockOverlay, freeOverlay, stats, resultOverlay, unlockOverlay;
 	TextMesh cost;
+	AdSceneManager ad;
 	Texture hospitalLogo = new Texture2D(1, 1), raceLogo = new Texture2D(1, 1);
 
-	/// <summary>Four cars under RaceCars/, sorted AmbulanceV2, FireTruck, PoliceCar, TowTruck; top speeds give bars .5 .8 .2 .6.</summary>
+	/// <summary>RaceCars/ sorts AmbulanceV2, FireTruck, PoliceCar, TowTruck; their top speeds give bars .5 .8 .2 .6.</summary>
 	static void RegisterCars()
 	{
 		string[] names = { "AmbulanceV2", "FireTruck", "PoliceCar", "TowTruck" };
-		float[] speeds = { 35, 38, 32, 36 };
-		for (int i = 0; i < names.Length; i++) EngineHost.RegisterResource("RaceCars/" + names[i], CarPrefab(names[i], speeds[i]));
+		for (int i = 0; i < 4; i++) EngineHost.RegisterResource("RaceCars/" + names[i], CarPrefab(names[i], new[] { 35, 38, 32, 36 }[i]));
 	}
 
-	static GameObject Car(string name) { return (GameObject)Resources.Load("RaceCars/" + name); }
+	/// <summary>A component whose fields are set before it wakes, as a scene's are.</summary>
+	static T Woken<T>(string name, Action<T> setup, bool active = true) where T : Component
+	{
+		GameObject o = Make(name);
+		o.SetActive(false);
+		T c = o.AddComponent<T>();
+		setup(c);
+		o.SetActive(active);
+		return c;
+	}
 
-	/// <summary>A LockedItemManager prefab: (prefsKey, amountNeeded, title, target car, mustBeInAppPurchased).</summary>
+	/// <summary>A LockedItemManager prefab of (prefsKey, amountNeeded, title, target car, mustBeInAppPurchased).</summary>
 	static LockedItemManager Locks(params object[][] items)
 	{
 		return EngineHost.BuildPrefab(() =>
 		{
 			GameObject root = new GameObject("LockedItemManager");
-			LockedItemManager manager = root.AddComponent<LockedItemManager>();
-			manager.lockedItemArray = items.Select(it =>
+			root.AddComponent<LockedItemManager>().lockedItemArray = items.Select(it =>
 			{
-				LockedItem li = Make("Lock " + it[2], root.transform).AddComponent<LockedItem>();
+				LockedItem li = Make("Lock", root.transform).AddComponent<LockedItem>();
 				li.prefsKey = (string)it[0]; li.amountNeeded = Convert.ToSingle(it[1]); li.title = (string)it[2];
-				li.target = Car((string)it[3]); li.mustBeInAppPurchased = (bool)it[4];
+				li.target = (GameObject)Resources.Load("RaceCars/" + it[3]); li.mustBeInAppPurchased = (bool)it[4];
 				return li;
 			}).ToArray();
 			return root;
 		}).GetComponent<LockedItemManager>();
 	}
 
-	static void Catalogue(string priceOrNull)
-	{
-		if (priceOrNull != null) Unibiller.AddCatalogueItem(new PurchasableItem(FullVersionId, "Full Version", "All vehicles", priceOrNull));
-	}
+	static LockedItemManager PaidCarLock() { return Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }); }
+
+	static void Catalogue(string price) { Unibiller.AddCatalogueItem(new PurchasableItem("full_version", "Full Version", "All vehicles", price)); }
 
 	static void MarkBought()
 	{
-		var counts = (Dictionary<string, int>)typeof(Unibiller).GetField("purchaseCounts", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		counts[FullVersionId] = 1;
+		((Dictionary<string, int>)typeof(Unibiller).GetField("purchaseCounts", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))["full_version"] = 1;
 	}
 
-	/// <summary>An IapInterface as a scene holds it: its id is set before it wakes.</summary>
-	static IapInterface Iap(bool active = true)
+	/// <summary>Raises a plug-in's event as the plug-in would.</summary>
+	static void Raise(Type source, string evt, object arg)
 	{
-		GameObject o = Make("IapInterface");
-		o.SetActive(false);
-		IapInterface iap = o.AddComponent<IapInterface>();
-		iap.inAppPurchaseID = FullVersionId;
-		iap.appleOnlyPurchaseID = "";
-		o.SetActive(active);
-		return iap;
+		((Delegate)source.GetField(evt, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).DynamicInvoke(arg);
 	}
+
+	/// <summary>A purchase that the test alone marks as made, reported the way the store reports one.</summary>
+	static void PurchaseMade()
+	{
+		MarkBought();
+		Raise(typeof(Unibiller), "onPurchaseCompleteEvent", new PurchaseEvent(Unibiller.AllNonConsumablePurchasableItems[0], "receipt"));
+	}
+
+	static IapInterface Iap(bool active = true) { return Woken<IapInterface>("IapInterface", i => { i.inAppPurchaseID = "full_version"; i.appleOnlyPurchaseID = ""; }, active); }
 
 	static Button2D Button(string name, float x, float y)
 	{
@@ -77,29 +84,37 @@ public class GarageTests : GameTest
 		return o.AddComponent<Button2D>();
 	}
 
+	static ButtonIn3D Button3D(string name, float x)
+	{
+		GameObject o = Make(name);
+		o.transform.position = new Vector3(x, 0, 10);
+		o.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		return o.AddComponent<ButtonIn3D>();
+	}
+
 	static void Press(Button2D button) { Tap(button.guiTexture.GetScreenRect().center); }
 
-	static GameObject Overlay(string name, params string[] children)
+	static void Key(KeyCode key) { Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame(); }
+
+	/// <summary>An overlay parked off screen at y 50 that MoveTo slides in to the origin.</summary>
+	static GameObject Overlay(string name, params string[] texts)
 	{
 		GameObject o = Make(name);
 		o.transform.position = new Vector3(0, 50, 0);
 		o.AddComponent<MoveTo>().rate = 10;
-		foreach (string c in children) Make(c, o.transform).AddComponent<TextMesh>();
+		foreach (string t in texts) Make(t, o.transform).AddComponent<TextMesh>();
 		return o;
 	}
 
-	static TextMesh Text(string name) { return Make(name).AddComponent<TextMesh>(); }
-
-	static GameObject ResultOverlay()
+	GameObject ResultOverlay()
 	{
-		GameObject o = Make("PurchaseResult");
-		Make("Text", o.transform).AddComponent<TextMesh>();
-		o.AddComponent<Fade>();
-		o.SetActive(false);
-		return o;
+		resultOverlay = Make("PurchaseResult");
+		Make("Text", resultOverlay.transform).AddComponent<TextMesh>();
+		resultOverlay.AddComponent<Fade>();
+		resultOverlay.SetActive(false);
+		return resultOverlay;
 	}
 
-	/// <summary>The garage scene: camera, floor, overlays, buttons, the IAP object and the controller, woken last.</summary>
 	void BuildGarage(LockedItemManager locks = null, IapInterface iap = null)
 	{
 		MainCamera();
@@ -108,9 +123,9 @@ public class GarageTests : GameTest
 		Make("LogoQuad", lockOverlay.transform).AddComponent<MeshRenderer>();
 		freeOverlay = Overlay("FreeOverlay");
 		stats = Make("Stats");
-		foreach (string s in new[] { "Accel", "Speed", "Handling", "Suspension" })
+		for (int i = 0; i < 4; i++)
 		{
-			Transform row = Make(s, stats.transform).transform;
+			Transform row = Make("Stat" + i, stats.transform).transform;
 			Make("Label", row).AddComponent<TextMesh>();
 			Make("Bar", row).AddComponent<EnergyBar>().indicatorTexture = new Texture2D(8, 8);
 		}
@@ -119,62 +134,97 @@ public class GarageTests : GameTest
 		go = Button("GoButton", 0.5f, 0.1f);
 		buy = Button("BuyButton", 0.5f, 0.2f);
 		colors = Enumerable.Range(0, 4).Select(i => Button("Color" + i, 0.2f + 0.1f * i, 0.9f)).ToArray();
-		resultOverlay = ResultOverlay();
-		cost = Text("Cost");
-
-		GameObject host = Make("GarageSceneController");
-		host.SetActive(false);
-		garage = host.AddComponent<GarageSceneController>();
-		garage.lockedItemManagerPrefab = locks ?? Locks();
-		garage.iapInterface = iap ?? Iap();
-		garage.cost = cost;
-		garage.forwardButton = forward; garage.backButton = back; garage.goButton = go; garage.buyButton = buy;
-		garage.colorButtons = colors;
-		garage.statsOverlay = stats;
-		garage.titleOverlay = Make("Title");
-		garage.purchaseResultOverlay = resultOverlay;
-		garage.lockOverlay = lockOverlay;
-		garage.freeOverlay = freeOverlay;
-		garage.hospitalMissionTexture = hospitalLogo;
-		garage.raceMissionTexture = raceLogo;
-		host.SetActive(true);
+		cost = Make("Cost").AddComponent<TextMesh>();
+		Woken<GarageSceneController>("GarageSceneController", g =>
+		{
+			g.lockedItemManagerPrefab = locks ?? Locks();
+			g.iapInterface = iap ?? Iap();
+			g.cost = cost;
+			g.forwardButton = forward; g.backButton = back; g.goButton = go; g.buyButton = buy;
+			g.colorButtons = colors;
+			g.statsOverlay = stats;
+			g.titleOverlay = Make("Title");
+			g.purchaseResultOverlay = ResultOverlay();
+			g.lockOverlay = lockOverlay;
+			g.freeOverlay = freeOverlay;
+			g.hospitalMissionTexture = hospitalLogo;
+			g.raceMissionTexture = raceLogo;
+		});
 	}
 
+	static void BuildMapCar() { Woken<CarLoader>("CarLoader", l => { l.resourcesPath = "RaceCars/"; l.defaultPrefabName = "AmbulanceV2"; }); }
+
+	void BuildAdScene()
+	{
+		MainCamera();
+		AmazonAdsInterface ads = Woken<AmazonAdsInterface>("AmazonAdsInterface", a => a.appId = "app");
+		ad = Woken<AdSceneManager>("AdSceneManager", m =>
+		{
+			m.unlockButton = Button3D("UnlockButton", -3);
+			m.noButton = Button3D("NoButton", 3);
+			m.amazonAdsInterface = ads;
+			m.iapInterface = Iap();
+			m.purchaseResultOverlay = ResultOverlay();
+			m.cost = cost = Make("Cost").AddComponent<TextMesh>();
+		});
+	}
+
+	/// <summary>The map scene as far as MainMapController's Start and Update use it.</summary>
+	void BuildMap(LockedItemManager locks)
+	{
+		Camera cam = MainCamera();
+		cam.gameObject.AddComponent<CameraFollowSmooth>();
+		cam.gameObject.AddComponent<MoveTo>();
+		cam.gameObject.AddComponent<LookAt>();
+		BuildMapCar();
+		GameObject portal = Make("GaragePortal");
+		Make("Return", portal.transform);
+		ButtonIn3D marker = Button3D("GarageMarker", 0);
+		Make("Arrow", marker.transform);
+		marker.gameObject.AddComponent<MeshRenderer>();
+		portal.AddComponent<MapPortal>().markerButton = marker;
+		Make("TiltIndicator").AddComponent<MeshRenderer>();
+		Make("GameWinParticles");
+		Button("ResetButton", 0.9f, 0.8f).gameObject.AddComponent<Flash>();
+		Button("HornButton", 0.1f, 0.8f);
+		unlockOverlay = Overlay("UnlockOverlay");
+		unlockOverlay.SetActive(false);
+		Woken<MainMapController>("MapController", map =>
+		{
+			map.lockedItemManagerPrefab = locks;
+			map.unlockOverlay = unlockOverlay;
+			map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
+			map.uiCamera = Make("UI Camera").AddComponent<Camera>();
+			map.overviewCameraCenter = Make("OverviewCenter");
+			map.overviewCameraHolder = Make("OverviewHolder");
+			map.missionMarkerButton = Button3D("MissionMarker", 9);
+		});
+	}
+
+	/// <summary>The car of that name standing at the garage's centre.</summary>
 	static GameObject Shown(string name) { return GameObject.FindObjectsOfType<CarController>().Select(c => c.gameObject).Single(g => g.name == name && g.activeInHierarchy && Mathf.Abs(g.transform.position.z) < 1.5f); }
 
 	static Color Paint(GameObject car) { return car.transform.Find("Body").renderer.material.color; }
 
 	float Bar(int row) { return stats.transform.GetChild(row).GetChild(1).GetComponent<EnergyBar>().percentageToDraw; }
 
-	/// <summary>The map scene's car: a CarLoader as the map holds it.</summary>
-	static void BuildMapCar()
-	{
-		GameObject o = Make("CarLoader");
-		o.SetActive(false);
-		CarLoader loader = o.AddComponent<CarLoader>();
-		loader.resourcesPath = "RaceCars/";
-		loader.defaultPrefabName = "AmbulanceV2";
-		o.SetActive(true);
-	}
+	string OverlayText { get { return resultOverlay.transform.GetChild(0).GetComponent<TextMesh>().text; } }
 
-	static void Key(KeyCode key) { Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame(); }
+	string LockText(string child) { return lockOverlay.transform.Find(child).GetComponent<TextMesh>().text; }
 
 	[Fact]
-	public void GarageLinesUpCarsDrivesThemAroundPaintsAndGoesToTheMapInTheChosenCar()
+	public void GarageDrivesTheCarsAroundPaintsAndGoesToTheMapInTheChosenCar()
 	{
 		RegisterEdition(false);
 		RegisterCars();
-		EngineHost.SceneBuilder = level => { if (level == "MapScene") BuildMapCar(); };
+		EngineHost.SceneBuilder = level => { if (level == "MapScene") BuildMapCar(); else BuildGarage(); };
 		BuildGarage();
 		EngineHost.Run(2);
 		Assert.NotNull(Shown("AmbulanceV2"));
-		Assert.Equal(0.5f, Bar(1), 3);
-		Assert.Equal("Top Speed", stats.transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
+		Assert.Equal(new[] { 25f / 35, 0.5f, 0.5f, 0.2f / 0.6f }, Enumerable.Range(0, 4).Select(Bar).ToArray());
 
 		Press(back);
-		Assert.False(back.gameObject.activeSelf);
-		Assert.False(go.gameObject.activeSelf);
-		Assert.False(stats.activeSelf);
+		Assert.False(back.gameObject.activeSelf || go.gameObject.activeSelf || stats.activeSelf);
 		EngineHost.Run(2);
 		Assert.NotNull(Shown("FireTruck"));
 		Assert.True(back.gameObject.activeSelf && go.gameObject.activeSelf);
@@ -198,56 +248,11 @@ public class GarageTests : GameTest
 		Assert.Equal("TowTruck", PlayerPrefs.GetString("RaceCars/"));
 		Assert.Equal("TowTruck(Clone)", CarLoader.playerGameObject.name);
 		Assert.Equal(Color.blue, Paint(CarLoader.playerGameObject));
-	}
 
-	[Fact]
-	public void GarageOpensOnTheSavedCarInTheSavedColourAndEscapeQuits()
-	{
-		RegisterEdition(false);
-		RegisterCars();
-		PlayerPrefs.SetString("RaceCars/", "PoliceCar");
-		PlayerPrefs.SetInt("VehicleColor", 2);
-		BuildGarage();
+		// Back in the garage, the chosen car comes first in its colour.
+		Application.LoadLevel("GarageScene");
 		EngineHost.Run(2);
-		GameObject police = Shown("PoliceCar");
-		Assert.Equal(Color.green, Paint(police));
-		Assert.Equal(1, police.GetComponent<ColorSwitcher>().currentColorIndex);
-		Assert.Equal(new[] { 25f / 35, 0.2f, 0.5f, 0.2f / 0.6f }, Enumerable.Range(0, 4).Select(Bar).ToArray());
-		Assert.Equal("GaragePortal", PlayerPrefs.GetString("LastPortalUsedMapScene"));
-
-		Key(KeyCode.Escape);
-		Assert.True(Application.hasQuit);
-	}
-
-	static ButtonIn3D Button3D(string name, float x)
-	{
-		GameObject o = Make(name);
-		o.transform.position = new Vector3(x, 0, 10);
-		o.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
-		return o.AddComponent<ButtonIn3D>();
-	}
-
-	AdSceneManager ad;
-
-	/// <summary>The ad scene: camera, the ads interface, Unlock and No, the IAP object, the result overlay and the manager.</summary>
-	void BuildAdScene()
-	{
-		MainCamera();
-		GameObject ads = Make("AmazonAdsInterface");
-		ads.SetActive(false);
-		AmazonAdsInterface adsInterface = ads.AddComponent<AmazonAdsInterface>();
-		adsInterface.appId = "app";
-		ads.SetActive(true);
-		GameObject host = Make("AdSceneManager");
-		host.SetActive(false);
-		ad = host.AddComponent<AdSceneManager>();
-		ad.unlockButton = Button3D("UnlockButton", -3);
-		ad.noButton = Button3D("NoButton", 3);
-		ad.amazonAdsInterface = adsInterface;
-		ad.iapInterface = Iap();
-		ad.purchaseResultOverlay = resultOverlay = ResultOverlay();
-		ad.cost = cost = Text("Cost");
-		host.SetActive(true);
+		Assert.Equal(Color.blue, Paint(Shown("TowTruck")));
 	}
 
 	[Fact]
@@ -279,29 +284,14 @@ public class GarageTests : GameTest
 		Assert.Equal("Only $1.99", cost.text);
 
 		Tap(ad.noButton.gameObject);
+		Assert.True(CameraFade.isFading);
 		EngineHost.Run(2);
 		Assert.Equal("MapScene", Application.loadedLevelName);
 		Assert.DoesNotContain(Debug.logs, l => l.Contains("InterstitialAdExpanded"));
 	}
 
-	static void Raise(Type source, string evt, object arg)
-	{
-		((Delegate)source.GetField(evt, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).DynamicInvoke(arg);
-	}
-
-	/// <summary>A purchase that the test alone marks as made, reported the way the store reports one.</summary>
-	static void PurchaseMade()
-	{
-		MarkBought();
-		Raise(typeof(Unibiller), "onPurchaseCompleteEvent", new PurchaseEvent(Unibiller.AllNonConsumablePurchasableItems[0], "receipt"));
-	}
-
-	static string Shown(TextMesh text) { return text.text; }
-	string OverlayText { get { return resultOverlay.transform.GetChild(0).GetComponent<TextMesh>().text; } }
-	string LockText(string child) { return lockOverlay.transform.Find(child).GetComponent<TextMesh>().text; }
-
 	[Fact]
-	public void LockedCarShowsItsLockWithTheMissingAmountAndTitleInsteadOfGoAndColours()
+	public void LockedCarShowsItsLockAmountTitleAndLogoInsteadOfGoAndColours()
 	{
 		RegisterEdition(false);
 		RegisterCars();
@@ -333,43 +323,8 @@ public class GarageTests : GameTest
 		Assert.True(lockOverlay.transform.position.y > 40);
 	}
 
-	GameObject unlockOverlay;
-
-	/// <summary>The map scene as far as MainMapController's Start and Update use it.</summary>
-	void BuildMap(LockedItemManager locks)
-	{
-		Camera cam = MainCamera();
-		cam.gameObject.AddComponent<CameraFollowSmooth>();
-		cam.gameObject.AddComponent<MoveTo>();
-		cam.gameObject.AddComponent<LookAt>();
-		BuildMapCar();
-		GameObject portal = Make("GaragePortal");
-		Make("Return", portal.transform);
-		ButtonIn3D marker = Button3D("GarageMarker", 0);
-		Make("Arrow", marker.transform);
-		marker.gameObject.AddComponent<MeshRenderer>();
-		portal.AddComponent<MapPortal>().markerButton = marker;
-		Make("TiltIndicator").AddComponent<MeshRenderer>();
-		Make("GameWinParticles");
-		Button("ResetButton", 0.9f, 0.8f).gameObject.AddComponent<Flash>();
-		Button("HornButton", 0.1f, 0.8f);
-		unlockOverlay = Overlay("UnlockOverlay");
-		unlockOverlay.SetActive(false);
-		GameObject host = Make("MapController");
-		host.SetActive(false);
-		MainMapController map = host.AddComponent<MainMapController>();
-		map.lockedItemManagerPrefab = locks;
-		map.unlockOverlay = unlockOverlay;
-		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
-		map.uiCamera = Make("UI Camera").AddComponent<Camera>();
-		map.overviewCameraCenter = Make("OverviewCenter");
-		map.overviewCameraHolder = Make("OverviewHolder");
-		map.missionMarkerButton = Button3D("MissionMarker", 9);
-		host.SetActive(true);
-	}
-
 	[Fact]
-	public void MapSlidesInTheUnlockOverlayWhenAnUnlockIsJustReachedAndHidesItThreeSecondsLater()
+	public void MapSlidesInTheUnlockOverlayForAJustReachedUnlockForThreeSeconds()
 	{
 		RegisterEdition(false);
 		RegisterCars();
@@ -398,25 +353,21 @@ public class GarageTests : GameTest
 		RegisterCars();
 		Catalogue("$ 2.99");
 		PlayerPrefs.SetString("RaceCars/", "TowTruck");
-		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }));
+		BuildGarage(PaidCarLock());
 		EngineHost.Run(2);
-		Assert.True(buy.gameObject.activeSelf);
-		Assert.False(go.gameObject.activeSelf);
+		Assert.True(buy.gameObject.activeSelf && !go.gameObject.activeSelf);
 		Assert.Equal("Access All Unlocked Vehicles!\nOnly $2.99", cost.text);
 
 		Press(buy);
 		Assert.True(resultOverlay.activeSelf);
 		Assert.StartsWith("Unable to purchase.", OverlayText);
-		Assert.True(FreeVsPaidManager.isFreeVersion);
-		Assert.True(buy.gameObject.activeSelf);
+		Assert.True(FreeVsPaidManager.isFreeVersion && buy.gameObject.activeSelf);
 
 		PurchaseMade();
 		EngineHost.Frame();
 		Assert.Equal(1, PlayerPrefs.GetInt("IsUnlockedViaIAP"));
 		Assert.False(FreeVsPaidManager.isFreeVersion);
-		Assert.True(go.gameObject.activeSelf);
-		Assert.False(buy.gameObject.activeSelf);
-		Assert.Equal("", cost.text);
+		Assert.True(go.gameObject.activeSelf && !buy.gameObject.activeSelf && cost.text == "");
 	}
 
 	[Fact]
@@ -427,7 +378,7 @@ public class GarageTests : GameTest
 		Catalogue("$2.99");
 		MarkBought();
 		PlayerPrefs.SetString("RaceCars/", "TowTruck");
-		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }));
+		BuildGarage(PaidCarLock());
 		EngineHost.Run(2);
 		Assert.Equal(1, PlayerPrefs.GetInt("IsUnlockedViaIAP"));
 		Assert.True(go.gameObject.activeSelf);
@@ -435,13 +386,13 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void PurchaseBeforeInitialisationOrWithoutTheItemInTheCatalogueIsRefusedWithTheReason()
+	public void PurchaseBeforeInitialisationOrWithoutTheItemIsRefusedWithTheReason()
 	{
 		RegisterEdition(true);
 		RegisterCars();
 		PlayerPrefs.SetString("RaceCars/", "TowTruck");
 		IapInterface iap = Iap(false);
-		BuildGarage(Locks(new object[] { "", 0, "All Vehicles", "TowTruck", true }), iap);
+		BuildGarage(PaidCarLock(), iap);
 		EngineHost.Run(2);
 		Assert.Equal("", cost.text);
 		Press(buy);
@@ -457,7 +408,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void UnlockOnTheAdScreenIsRefusedUntilAPurchaseIsMadeThenTheAdsGoAndTheScreenPassesOn()
+	public void UnlockOnTheAdScreenIsRefusedUntilAPurchaseRemovesTheAdsAndPassesOn()
 	{
 		RegisterEdition(true);
 		Catalogue("$1.99");
@@ -479,7 +430,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void AdsInterfaceOutlivesScenesTurnsEventsIntoStateAndEachWayOutOfTheAdScreenLoadsTheSavedScene()
+	public void AdsInterfaceOutlivesScenesAndEachWayOutOfTheAdScreenLoadsTheSavedScene()
 	{
 		RegisterEdition(true);
 		Catalogue("$1.99");

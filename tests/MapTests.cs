@@ -6,7 +6,6 @@ using Xunit;
 /// <summary>The town map: driving, portals and targets, level overlays and the stadium event pick.</summary>
 public class MapTests : GameTest
 {
-	MainMapController map;
 	Camera cam;
 	GameObject stadiumHud;
 	EnergyBar throttle;
@@ -15,6 +14,13 @@ public class MapTests : GameTest
 	static CarController Ctl { get { return Car.GetComponent<CarController>(); } }
 	static Vector3 At(float x, float y) { return new Vector3(x * Screen.width, y * Screen.height); }
 	static GameObject Find(string name) { return GameObject.Find(name); }
+	static bool Flashing(string button) { return GameObject.Find(button).GetComponent<Flash>().enabled; }
+	static Texture Target() { return Object.FindObjectOfType<MainMapController>().mapMarker.texture; }
+	static Transform Marker(string portal) { return Find(portal).GetComponent<MapPortal>().markerButton.transform; }
+	static string Timer() { return Find("TimerText") ? Find("TimerText").GetComponent<TextMesh>().text : null; }
+	static void Axes(float v, float h = 0) { Input.SetAxis("Vertical", v); Input.SetAxis("Horizontal", h); }
+	static void Hold(float x, float y, bool down = true) { Input.mousePosition = At(x, y); Input.SetMouseButton(0, down); }
+	static void NoErrors() { Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
 
 	static Button2D Hud(string name, float x, float y, Transform parent = null)
 	{
@@ -26,7 +32,7 @@ public class MapTests : GameTest
 		return go.AddComponent<Button2D>();
 	}
 
-	static ButtonIn3D Button3D(string name, Vector3 position, Texture texture)
+	static ButtonIn3D Button3D(string name, Vector3 position, Texture texture = null)
 	{
 		GameObject go = Make(name);
 		go.transform.position = position;
@@ -36,12 +42,12 @@ public class MapTests : GameTest
 		return go.AddComponent<ButtonIn3D>();
 	}
 
-	static MapPortal Portal(string name, Vector3 position, Vector3 back, float yaw, GameObject activation = null)
+	static void Portal(string name, float z, float back, float yaw, GameObject activation = null)
 	{
 		GameObject go = Make(name);
-		go.transform.position = position;
+		go.transform.position = new Vector3(z == 0 ? -40 : 0, 0, z);
 		Transform ret = Make("Return", go.transform).transform;
-		ret.position = back;
+		ret.position = new Vector3(0, 0, back);
 		ret.eulerAngles = new Vector3(0, yaw, 0);
 		BoxCollider trigger = go.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;
@@ -49,8 +55,7 @@ public class MapTests : GameTest
 		trigger.center = new Vector3(0, 2, 0);
 		MapPortal portal = go.AddComponent<MapPortal>();
 		portal.activationObject = activation;
-		portal.markerButton = Button3D(name + "Marker", position + new Vector3(0, 6, 0), new Texture2D(4, 4) { name = name });
-		return portal;
+		portal.markerButton = Button3D(name + "Marker", go.transform.position + Vector3.up * 6, new Texture2D(4, 4) { name = name });
 	}
 
 	/// <summary>A car as RaceCars/ holds it, tagged Player, with turbo fire, lights, sirens and the Sample Assets parts.</summary>
@@ -60,19 +65,20 @@ public class MapTests : GameTest
 		EngineHost.BuildPrefab(() =>
 		{
 			car.tag = "Player";
-			CarController ctl = car.GetComponent<CarController>();
-			ctl.useAnalogAccelerateButton = analog;
-			Make("TurboParticlesLocation", car.transform).transform.localPosition = new Vector3(0, 0.5f, -2);
+			car.GetComponent<CarController>().useAnalogAccelerateButton = analog;
+			Make("TurboParticlesLocation", car.transform);
 			Make("Headlight", car.transform).AddComponent<Light>();
 			SirenContainer sirens = Make("Sirens", car.transform).AddComponent<SirenContainer>();
 			sirens.sirenLights = new[] { Make("SirenA", sirens.transform), Make("SirenB", sirens.transform) };
 			foreach (GameObject s in sirens.sirenLights) s.AddComponent<Light>();
 			GameObject brake = Make("BrakeLight", car.transform);
 			brake.AddComponent<MeshRenderer>();
-			brake.AddComponent<BrakeLight>().car = ctl;
+			brake.AddComponent<BrakeLight>().car = car.GetComponent<CarController>();
 			car.AddComponent<CarSelfRighting>();
 			Wheel wheel = car.GetComponentsInChildren<Wheel>(true)[0];
-			Make("Mudguard", car.transform).AddComponent<Mudguard>().wheel = wheel;
+			Mudguard guard = Make("Mudguard", car.transform).AddComponent<Mudguard>();
+			guard.wheel = wheel;
+			guard.transform.localPosition = new Vector3(-1, 0.5f, 1.4f);
 			Make("Spring", car.transform).AddComponent<Suspension>().wheel = wheel;
 			Make("Skid", wheel.transform).AddComponent<MeshRenderer>().gameObject.AddComponent<SkidTrail>();
 			return car;
@@ -83,7 +89,7 @@ public class MapTests : GameTest
 	}
 
 	/// <summary>The map scene's objects, under the names the code looks up.</summary>
-	void BuildMap(bool overlays = false)
+	void BuildMap(bool overlays)
 	{
 		Floor();
 		cam = MainCamera();
@@ -103,20 +109,13 @@ public class MapTests : GameTest
 		pick.stuntSelect2 = Hud("Stunt2", .4f, .5f, stadiumHud.transform);
 		pick.trackSelect1 = Hud("Track1", .6f, .5f, stadiumHud.transform);
 		pick.trackSelect2 = Hud("Track2", .7f, .5f, stadiumHud.transform);
+		Portal("GaragePortal", 0, 0, 0);
+		Portal("WashPortal", 120, 110, 180);
+		Portal("StadiumPortal", -30, -20, 0, stadiumHud);
 
-		Portal("GaragePortal", new Vector3(-40, 0, 0), Vector3.zero, 0);
-		Portal("WashPortal", new Vector3(0, 0, 120), new Vector3(0, 0, 110), 180);
-		Portal("StadiumPortal", new Vector3(0, 0, -30), new Vector3(0, 0, -20), 0, stadiumHud);
-
-		Hud("AccelerateButton", .9f, .2f);
-		Hud("BrakeButton", .1f, .2f);
-		Hud("StuntButton", .75f, .2f);
-		Hud("JumpButton", .6f, .2f);
-		Hud("TurboButton", .75f, .45f);
-		Hud("HornButton", .1f, .8f);
-		Hud("LightsButton", .2f, .8f);
-		Hud("SirenButton", .3f, .8f);
-		Hud("ResetButton", .9f, .8f);
+		string[] names = { "AccelerateButton", "BrakeButton", "StuntButton", "JumpButton", "TurboButton", "HornButton", "LightsButton", "SirenButton", "ResetButton" };
+		float[] x = { .9f, .1f, .75f, .6f, .75f, .1f, .2f, .3f, .9f }, y = { .2f, .2f, .2f, .2f, .45f, .8f, .8f, .8f, .8f };
+		for (int i = 0; i < names.Length; i++) Hud(names[i], x[i], y[i]);
 		Make("TiltIndicator").AddComponent<MeshRenderer>();
 		throttle = Make("ThrottleBar").AddComponent<EnergyBar>();
 		throttle.indicatorTexture = new Texture2D(100, 20);
@@ -124,17 +123,13 @@ public class MapTests : GameTest
 
 		if (overlays)
 		{
-			GameObject intro = Make("LevelIntroOverlay");
-			intro.AddComponent<MoveTo>();
+			GameObject intro = Make("LevelIntroOverlay"), win = Make("LevelWinOverlay"), lose = Make("LevelLoseOverlay");
+			foreach (GameObject o in new[] { intro, win, lose }) o.AddComponent<MoveTo>();
 			Hud("GoButton", .5f, .3f, intro.transform);
 			foreach (string text in new[] { "IntroTitleText", "LevelObjectiveText" }) Make(text, intro.transform).AddComponent<GUIText>();
 			Make("HighlightQuad", intro.transform).AddComponent<MeshRenderer>();
 			Make("DialogCharacter", intro.transform).transform.position = new Vector3(3, 2, 1);
-			GameObject win = Make("LevelWinOverlay");
-			win.AddComponent<MoveTo>();
 			foreach (string part in new[] { "WinText", "Award1", "Award2", "Award3" }) Make(part, win.transform).AddComponent<GUIText>();
-			GameObject lose = Make("LevelLoseOverlay");
-			lose.AddComponent<MoveTo>();
 			Make("LoseText", lose.transform).AddComponent<GUIText>();
 			Make("Overlays").AddComponent<GameOverlayManager>();
 		}
@@ -146,18 +141,18 @@ public class MapTests : GameTest
 		carLoader.defaultPrefabName = "Car";
 		loader.SetActive(true);
 
-		map = Make("MapController").AddComponent<MainMapController>();
+		MainMapController map = Make("MapController").AddComponent<MainMapController>();
 		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
 		map.uiCamera = ui;
 		map.stadiumSelectHud = stadiumHud;
 		map.overviewCameraCenter = Make("OverviewCenter");
 		map.overviewCameraHolder = Make("OverviewHolder", map.overviewCameraCenter.transform);
 		map.overviewCameraHolder.transform.localPosition = new Vector3(0, 0, -15);
-		map.missionMarkerButton = Button3D("MissionMarker", new Vector3(0, 40, 200), null);
+		map.missionMarkerButton = Button3D("MissionMarker", new Vector3(0, 40, 200));
 		map.timerText = Make("TimerText").AddComponent<TextMesh>();
 		map.timerBar = Make("TimerBar").AddComponent<EnergyBar>();
 		map.timerBar.indicatorTexture = new Texture2D(100, 20);
-		map.cancelTimerButton = Button3D("CancelTimer", new Vector3(0, 8, 10), null);
+		map.cancelTimerButton = Button3D("CancelTimer", new Vector3(0, 8, 10));
 		foreach (Component c in new Component[] { map.timerText, map.timerBar, map.cancelTimerButton, map.missionMarkerButton }) c.gameObject.SetActive(false);
 		map.lockedItemManagerPrefab = EngineHost.BuildPrefab(() => new GameObject("Unlocks", typeof(LockedItemManager))).GetComponent<LockedItemManager>();
 		map.lockedItemManagerPrefab.lockedItemArray = new LockedItem[0];
@@ -171,50 +166,47 @@ public class MapTests : GameTest
 		EngineHost.Frame();
 	}
 
-	static void NoErrors()
-	{
-		Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
-	}
-
-	static void Hold(float x, float y, bool down = true)
-	{
-		Input.mousePosition = At(x, y);
-		Input.SetMouseButton(0, down);
-	}
-
 	[Fact]
-	public void DrivingTheMapPansThenFollowsAndTheButtonsDriveTheCar()
+	public void DrivingTheMapPansThenFollowsAndTheButtonsDriveAndResetTheCar()
 	{
 		RegisterEdition(false);
 		RegisterCar();
 		LoadMap();
 		Assert.NotNull(Car.GetComponent<CarPlayerController>());
-		Assert.Equal(Vector3.zero, Car.transform.position);
-
 		EngineHost.Run(1);
-		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled || Find("AccelerateButton"));
 		Assert.True(cam.GetComponent<MoveTo>().enabled);
 		Assert.Equal(Car.transform, cam.GetComponent<LookAt>().target);
-		Assert.False(Find("AccelerateButton"));
-
 		EngineHost.Run(2.6f);
-		Assert.True(cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.True(cam.GetComponent<CameraFollowSmooth>().enabled && Find("AccelerateButton") && Find("TiltIndicator"));
 		Assert.False(cam.GetComponent<MoveTo>().enabled);
-		Assert.True(Find("AccelerateButton") && Find("TiltIndicator"));
+
+		// Standing still for 5 s grows the reset button and flashes it; driving puts it back.
+		GUITexture reset = Find("ResetButton").guiTexture;
+		float width = reset.pixelInset.width;
+		EngineHost.Run(1.6f);
+		Assert.True(Flashing("ResetButton"));
+		Assert.Equal(width * 1.5f, reset.pixelInset.width, 3);
 
 		Hold(.9f, .2f);
+		Input.SetAxis("Horizontal", 0.3f);
 		EngineHost.Run(1);
 		Assert.Equal(1f, throttle.percentageToDraw);
-		Assert.False(throttle.gameObject.activeSelf);
 		Assert.InRange(Ctl.CurrentSpeed, 5, 12);
-		Assert.InRange(Car.transform.position.z, 2, 8);
+		Assert.False(Flashing("ResetButton"));
+		Assert.Equal(width, reset.pixelInset.width, 3);
 
 		Hold(.9f, .2f, false);
+		Axes(0);
 		EngineHost.Frame();
 		Hold(.1f, .2f);
 		EngineHost.Run(2);
 		Assert.True(Ctl.CurrentSpeed < -2);
 		Hold(.1f, .2f, false);
+		EngineHost.Run(0.1f);
+		Assert.True(Car.transform.position.magnitude > 2 && Car.transform.eulerAngles.y > 5);
+		Tap(At(.9f, .8f));
+		Assert.True(Car.transform.position.magnitude < 0.01f && Mathf.Abs(Mathf.DeltaAngle(Car.transform.eulerAngles.y, 0)) < 0.1f);
 
 		Input.SetKey(KeyCode.Escape, true);
 		EngineHost.Run(1.2f);
@@ -228,9 +220,9 @@ public class MapTests : GameTest
 		RegisterCar(true);
 		LoadMap();
 		EngineHost.Run(3.6f);
-		Button2D accelerate = Find("AccelerateButton").GetComponent<Button2D>();
-		Assert.Same(Resources.Load("AnalogAccelerateButtonTexture"), accelerate.guiTexture.texture);
-		Rect r = accelerate.guiTexture.GetScreenRect();
+		GUITexture accelerate = Find("AccelerateButton").guiTexture;
+		Assert.Same(Resources.Load("AnalogAccelerateButtonTexture"), accelerate.texture);
+		Rect r = accelerate.GetScreenRect();
 		foreach (float[] press in new[] { new[] { .5f, .5f / .75f }, new[] { .95f, 1 }, new[] { .1f, 1 / 3f } })
 		{
 			Input.mousePosition = new Vector3(r.center.x, r.y + r.height * press[0]);
@@ -239,7 +231,7 @@ public class MapTests : GameTest
 			Assert.Equal(press[1], throttle.percentageToDraw, 3);
 		}
 		Assert.True(throttle.gameObject.activeSelf);
-		Assert.Equal(r.center.x, map.uiCamera.WorldToScreenPoint(throttle.transform.position).x, 1);
+		Assert.Equal(r.center.x, Find("UI Camera").camera.WorldToScreenPoint(throttle.transform.position).x, 1);
 		Input.SetMouseButton(0, false);
 
 		// Tilt is scaled by 10, squared under 1.5 or amplified over it, and replaces the keyboard axis.
@@ -261,38 +253,30 @@ public class MapTests : GameTest
 	{
 		RegisterCar();
 		LoadMap();
-		cam.GetComponent<CameraFollowSmooth>().lookAtOffset = new Vector3(0, 1, 0);
+		cam.GetComponent<CameraFollowSmooth>().lookAtOffset = Vector3.up;
 		EngineHost.Run(3.6f);
-		Light headlight = Car.transform.Find("Headlight").light;
-		GameObject turbo = Find("TurboButton");
 		Tap(At(.75f, .45f));
-		Assert.True(Ctl.isTurboing);
-		Assert.True(Car.transform.Find("Fire(Clone)").particleSystem.isPlaying);
+		Assert.True(Ctl.isTurboing && Car.transform.Find("Fire(Clone)").particleSystem.isPlaying);
 		Assert.False(Find("AccelerateButton") || Find("BrakeButton") || Find("JumpButton") || Find("StuntButton"));
-		Assert.True(turbo.activeSelf && turbo.GetComponent<Flash>().enabled);
+		Assert.True(Flashing("TurboButton"));
 
 		// While the window is open the flashing button and the lights are shown but do nothing.
 		EngineHost.Run(2.5f);
-		Assert.False(Ctl.isTurboing);
 		Tap(At(.75f, .45f));
 		Tap(At(.2f, .8f));
-		Assert.False(Ctl.isTurboing || headlight.enabled);
-
+		Assert.False(Ctl.isTurboing || Car.transform.Find("Headlight").light.enabled);
 		EngineHost.Run(1.6f);
-		Assert.False(turbo.GetComponent<Flash>().enabled);
+		Assert.False(Flashing("TurboButton"));
 		Assert.True(Find("AccelerateButton") && Find("StuntButton"));
 
 		Tap(At(.75f, .2f));
-		Assert.True(Ctl.isDoingStunt && Ctl.rigidbody.velocity.y > 0);
+		Assert.True(Ctl.isDoingStunt && Ctl.rigidbody.velocity.y > 0 && Flashing("StuntButton"));
 		Assert.Equal(Vector3.zero, cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
-		Assert.True(Find("StuntButton").GetComponent<Flash>().enabled);
 		EngineHost.Run(4.1f);
-		Assert.Equal(new Vector3(0, 1, 0), cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
+		Assert.Equal(Vector3.up, cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
 		Assert.True(Car.transform.up.y > 0.99f);
-
 		Tap(At(.6f, .2f));
-		Assert.True(Ctl.rigidbody.velocity.y > 0);
-		Assert.True(Find("JumpButton").GetComponent<Flash>().enabled);
+		Assert.True(Ctl.rigidbody.velocity.y > 0 && Flashing("JumpButton"));
 		NoErrors();
 	}
 
@@ -304,54 +288,22 @@ public class MapTests : GameTest
 		EngineHost.Run(3.6f);
 		Light headlight = Car.transform.Find("Headlight").light;
 		SirenContainer sirens = Car.GetComponentInChildren<SirenContainer>();
+		Light a = sirens.sirenLights[0].light, b = sirens.sirenLights[1].light;
 		Assert.False(headlight.enabled || sirens.enabled);
-
 		Tap(At(.1f, .8f));
 		Assert.True(Car.audio.isPlaying);
 		Tap(At(.2f, .8f));
 		Assert.True(headlight.enabled);
-		Assert.False(sirens.sirenLights[0].light.enabled || sirens.sirenLights[1].light.enabled);
-
+		Assert.False(a.enabled || b.enabled);
 		Tap(At(.3f, .8f));
-		Assert.True(sirens.enabled);
 		for (int i = 0; i < 2; i++)
 		{
 			EngineHost.Run(0.5f);
-			Assert.NotEqual(sirens.sirenLights[0].light.enabled, sirens.sirenLights[1].light.enabled);
+			Assert.NotEqual(a.enabled, b.enabled);
 		}
 		Tap(At(.3f, .8f));
 		Tap(At(.2f, .8f));
-		Assert.False(sirens.enabled || headlight.enabled || sirens.sirenLights[0].light.enabled || sirens.sirenLights[1].light.enabled);
-		NoErrors();
-	}
-
-	[Fact]
-	public void ResetButtonGrowsAndFlashesAfterFiveStillSecondsAndPutsTheCarBack()
-	{
-		RegisterCar();
-		LoadMap();
-		EngineHost.Run(4.8f);
-		GUITexture reset = Find("ResetButton").guiTexture;
-		float width = reset.pixelInset.width;
-		Assert.False(reset.GetComponent<Flash>().enabled);
-		EngineHost.Run(0.4f);
-		Assert.True(reset.GetComponent<Flash>().enabled);
-		Assert.Equal(width * 1.5f, reset.pixelInset.width, 3);
-
-		Input.SetAxis("Vertical", 1);
-		Input.SetAxis("Horizontal", 1);
-		EngineHost.Run(1);
-		Assert.False(reset.GetComponent<Flash>().enabled);
-		Assert.Equal(width, reset.pixelInset.width, 3);
-		Input.SetAxis("Vertical", 0);
-		Input.SetAxis("Horizontal", 0);
-		Assert.True(Car.transform.position.magnitude > 2 && Car.transform.eulerAngles.y > 10);
-
-		EngineHost.Run(0.1f);
-		Tap(At(.9f, .8f));
-		Assert.True(Car.transform.position.magnitude < 0.01f);
-		Assert.Equal(0, Mathf.DeltaAngle(Car.transform.eulerAngles.y, 0), 1);
-		Assert.True(Ctl.CurrentSpeed < 0.1f);
+		Assert.False(sirens.enabled || headlight.enabled || a.enabled || b.enabled);
 		NoErrors();
 	}
 
@@ -361,28 +313,25 @@ public class MapTests : GameTest
 		RegisterCar();
 		LoadMap();
 		EngineHost.Run(3.6f);
-		Transform mudguard = Car.transform.Find("Mudguard"), spring = Car.transform.Find("Spring");
+		Transform guard = Car.transform.Find("Mudguard"), spring = Car.transform.Find("Spring"), wheel = Car.transform.Find("Wheel0/Model");
 		Renderer brakeLight = Car.transform.Find("BrakeLight").renderer;
-		Vector3 springRest = spring.localPosition;
-
-		Input.SetAxis("Vertical", 1);
-		Input.SetAxis("Horizontal", 1);
+		float rest = spring.localPosition.y;
+		Axes(1, 1);
 		EngineHost.Run(1);
 		Assert.False(brakeLight.enabled);
-		Assert.Equal(45, mudguard.localEulerAngles.y, 1);
-		Assert.True(false, (mudguard.position - Car.transform.Find("Wheel0/Model").position).ToString("F3"));
-		Input.SetAxis("Vertical", -1);
+		Assert.Equal(45, guard.localEulerAngles.y, 1);
+		Assert.True((guard.position - wheel.position - new Vector3(-1, 0.5f, 1.4f)).magnitude < 0.01f);
+		Axes(-1, 1);
 		EngineHost.Run(0.2f);
 		Assert.True(brakeLight.enabled);
-		Input.SetAxis("Vertical", 0);
-		Input.SetAxis("Horizontal", 0);
+		Axes(0);
 		EngineHost.Run(2);
 
 		Tap(At(.6f, .2f));
 		EngineHost.Run(0.2f);
-		Assert.Equal(springRest.y - 0.2f, spring.localPosition.y, 2);
+		Assert.Equal(rest - 0.2f, spring.localPosition.y, 2);
 		EngineHost.Run(2);
-		Assert.Equal(springRest.y, spring.localPosition.y, 2);
+		Assert.Equal(rest, spring.localPosition.y, 2);
 
 		// A skid trail left behind fades away; a car on its roof rights itself after 3 s.
 		GameObject skid = Car.GetComponentInChildren<SkidTrail>().gameObject;
@@ -404,14 +353,13 @@ public class MapTests : GameTest
 		RegisterCar();
 		LoadMap();
 		EngineHost.Run(3.6f);
-		Input.SetAxis("Vertical", 1);
+		Axes(1);
 		EngineHost.Run(6);
 		Assert.Equal("WashPortal", PlayerPrefs.GetString("LastPortalUsedMapScene"));
-		Assert.Equal("WashPortal", MapPortal.lastSavedPortalForThisLevel);
 		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
 		Assert.Equal(Find("WashPortal").transform, cam.GetComponent<LookAt>().target);
 		Assert.Equal("MapScene", Application.loadedLevelName);
-		Input.SetAxis("Vertical", 0);
+		Axes(0);
 		EngineHost.Run(4.5f);
 		Assert.Equal("CarWashScene", Application.loadedLevelName);
 
@@ -422,31 +370,46 @@ public class MapTests : GameTest
 		NoErrors();
 	}
 
-	static Texture TargetShown() { return Object.FindObjectOfType<MainMapController>().mapMarker.texture; }
-	static Transform Marker(string portal) { return Find(portal).GetComponent<MapPortal>().markerButton.transform; }
+	[Fact]
+	public void ASavedMapLocationOrPortalBringsTheCarBackThere()
+	{
+		RegisterCar();
+		LoadMap();
+		Axes(1, 0.5f);
+		EngineHost.Run(2);
+		Vector3 position = Car.transform.position, eulers = Car.transform.eulerAngles;
+		MainMapController.SetStartFromLastLocation();
+		Axes(0);
+		LoadMap();
+		Assert.True((Car.transform.position - position).magnitude < 0.001f && Mathf.Abs(Mathf.DeltaAngle(Car.transform.eulerAngles.y, eulers.y)) < 0.01f);
+		Assert.Equal(0, PlayerPrefs.GetInt("UseLastMapLocation"));
+		LoadMap();
+		Assert.Equal(Vector3.zero, Car.transform.position);
+		MapPortal.SavePortalForLevel("WashPortal", "MapScene");
+		LoadMap();
+		Assert.Equal(new Vector3(0, 0, 110), Car.transform.position);
+		NoErrors();
+	}
 
 	[Fact]
 	public void TheMapPicksTheTargetInTurnOrTheNamedOneAndAMarkerTapRetargets()
 	{
 		RegisterCar();
-		string[] turn = { "GaragePortal", "WashPortal", "StadiumPortal", "GaragePortal" };
-		foreach (string portal in turn)
+		foreach (string portal in new[] { "GaragePortal", "WashPortal", "StadiumPortal", "GaragePortal" })
 		{
 			LoadMap();
-			Assert.Equal(portal, TargetShown().name);
+			Assert.Equal(portal, Target().name);
 			Assert.Equal(1.5f, Marker(portal).localScale.x);
 			Assert.Equal(2, Object.FindObjectsOfType<MapPortal>().Count(p => p.markerButton.transform.localScale.x == 1));
 		}
 		PlayerPrefs.SetString("NextTargetPortal", "StadiumPortal");
 		LoadMap();
-		Assert.Equal("StadiumPortal", TargetShown().name);
+		Assert.Equal("StadiumPortal", Target().name);
 		Assert.Equal("", PlayerPrefs.GetString("NextTargetPortal"));
-		Assert.False(Find("TimerText"));
-
+		Assert.Null(Timer());
 		EngineHost.Run(3.6f);
 		Tap(Marker("WashPortal").gameObject);
-		Assert.Equal("WashPortal", TargetShown().name);
-		Assert.Equal(1.5f, Marker("WashPortal").localScale.x);
+		Assert.Equal("WashPortal", Target().name);
 		Assert.Equal(1, Marker("StadiumPortal").localScale.x);
 		NoErrors();
 
@@ -456,73 +419,37 @@ public class MapTests : GameTest
 		Assert.False(Find("MapMarker"));
 	}
 
-	static string TimerShown() { return Find("TimerText") ? Find("TimerText").GetComponent<TextMesh>().text : null; }
-
 	[Fact]
-	public void AnUnattendedTargetStartsATimerThatSendsTheCarThroughThePortal()
+	public void AnUnattendedTargetStartsATimerThatCanBeCancelledOrSendsTheCarThroughThePortal()
 	{
 		RegisterEdition(false);
 		RegisterCar();
 		LoadMap();
 		Time.fixedDeltaTime = 0.1f;
 		EngineHost.Run(59, 0.1f);
-		Assert.Null(TimerShown());
+		Assert.Null(Timer());
 		EngineHost.Run(1.5f, 0.1f);
-		Assert.Equal("0:59", TimerShown());
+		Assert.Equal("0:59", Timer());
 		Assert.True(Find("TimerBar") && Find("CancelTimer") && Find("MissionMarker"));
 		Assert.False(Find("GaragePortalMarker") || Find("WashPortalMarker"));
 
+		// Cancelling picks the next target and stops the timer; the new target is left alone too.
+		Tap(Find("CancelTimer"));
+		Assert.Null(Timer());
+		Assert.False(Find("CancelTimer") || Find("MissionMarker"));
+		Assert.Equal("WashPortal", Target().name);
+		EngineHost.Run(59.7f, 0.1f);
+		Assert.Null(Timer());
+		Assert.True(Car.transform.position.magnitude < 0.1f);
+		EngineHost.Run(1, 0.1f);
+		Assert.Equal("0:59", Timer());
+
 		EngineHost.Run(60, 0.1f);
-		Assert.Equal(Find("GaragePortal").transform.position, Car.transform.position);
-		Assert.Equal("GaragePortal", MapPortal.lastSavedPortalForThisLevel);
+		Assert.Equal(new Vector3(0, 0, 120), Car.transform.position);
+		Assert.Equal("WashPortal", MapPortal.lastSavedPortalForThisLevel);
 		Assert.False(Find("TimerBar") || Find("CancelTimer"));
 		EngineHost.Run(4.1f, 0.1f);
 		Assert.Equal("CarWashScene", Application.loadedLevelName);
-		NoErrors();
-	}
-
-	[Fact]
-	public void CancellingTheTimerKeepsTheCarWhereItIsAndPicksTheNextTarget()
-	{
-		RegisterCar();
-		LoadMap();
-		Time.fixedDeltaTime = 0.1f;
-		EngineHost.Run(60.5f, 0.1f);
-		Tap(Find("CancelTimer"));
-		Assert.Null(TimerShown());
-		Assert.False(Find("CancelTimer") || Find("MissionMarker"));
-		Assert.Equal("WashPortal", TargetShown().name);
-
-		EngineHost.Run(59.7f, 0.1f);
-		Assert.Null(TimerShown());
-		Assert.True(Car.transform.position.magnitude < 0.1f);
-		Assert.Equal("MapScene", Application.loadedLevelName);
-		EngineHost.Run(1, 0.1f);
-		Assert.Equal("0:59", TimerShown());
-		NoErrors();
-	}
-
-	[Fact]
-	public void ASavedMapLocationOrPortalBringsTheCarBackThere()
-	{
-		RegisterCar();
-		LoadMap();
-		Input.SetAxis("Vertical", 1);
-		Input.SetAxis("Horizontal", 0.5f);
-		EngineHost.Run(2);
-		Vector3 position = Car.transform.position, eulers = Car.transform.eulerAngles;
-		MainMapController.SetStartFromLastLocation();
-		Input.SetAxis("Vertical", 0);
-		Input.SetAxis("Horizontal", 0);
-		LoadMap();
-		Assert.True((Car.transform.position - position).magnitude < 0.001f && Mathf.Abs(Mathf.DeltaAngle(Car.transform.eulerAngles.y, eulers.y)) < 0.01f);
-		Assert.Equal(0, PlayerPrefs.GetInt("UseLastMapLocation"));
-
-		LoadMap();
-		Assert.Equal(Vector3.zero, Car.transform.position);
-		MapPortal.SavePortalForLevel("WashPortal", "MapScene");
-		LoadMap();
-		Assert.Equal(new Vector3(0, 0, 110), Car.transform.position);
 		NoErrors();
 	}
 
@@ -548,19 +475,17 @@ public class MapTests : GameTest
 		Assert.Equal(intro.transform, character.transform.parent);
 		Assert.Equal("DialogCharacter", character.name);
 		Assert.Equal(new Vector3(3, 2, 1), character.transform.position);
-		EngineHost.Frame();
-		Assert.Equal(1, intro.GetComponentsInChildren<Transform>().Count(t => t.name == "DialogCharacter"));
 
 		EngineHost.Run(5);
+		Assert.Single(intro.GetComponentsInChildren<Transform>(), t => t.name == "DialogCharacter");
 		Assert.False(Find("AccelerateButton") || Find("TiltIndicator") || Find("MissionMarker"));
-		Assert.Equal("", TimerShown());
+		Assert.Equal("", Timer());
 		Tap(At(.5f, .3f));
 		Assert.Equal(new Vector3(0, 18, 0), intro.GetComponent<MoveTo>().targetPosition);
 		EngineHost.Run(0.6f);
-		Assert.False(intro.activeSelf || GameOverlayManager.isSequenceRunning);
-		Assert.Equal("0:29", TimerShown());
+		Assert.False(intro.activeSelf || GameOverlayManager.isSequenceRunning || Find("WashPortalMarker"));
+		Assert.Equal("0:29", Timer());
 		Assert.True(Find("MissionMarker"));
-		Assert.False(Find("WashPortalMarker"));
 		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
 		EngineHost.Run(3.5f);
 		Assert.True(Find("AccelerateButton") && cam.GetComponent<CameraFollowSmooth>().enabled);
@@ -614,13 +539,12 @@ public class MapTests : GameTest
 		{
 			LoadMap();
 			EngineHost.Run(3.6f);
-			Input.SetAxis("Vertical", -1);
+			Axes(-1);
 			EngineHost.Run(4);
-			Assert.True(stadiumHud.activeSelf);
+			Assert.True(stadiumHud.activeSelf && Ctl.holdAtStop && Ctl.rigidbody.velocity.magnitude < 0.5f);
 			Assert.Equal("StadiumPortal", MapPortal.lastSavedPortalForThisLevel);
-			Assert.True(Ctl.holdAtStop && Ctl.rigidbody.velocity.magnitude < 0.5f);
 			Assert.False(Find("AccelerateButton") || Find("TiltIndicator"));
-			Input.SetAxis("Vertical", 0);
+			Axes(0);
 			EngineHost.Run(1);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Transform button = stadiumHud.transform.Find(pick[0]);

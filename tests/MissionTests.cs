@@ -39,12 +39,7 @@ public class MissionTests : GameTest
 	static bool SirensOn { get { return Car.GetComponentInChildren<SirenContainer>().enabled; } }
 	static Texture Look(string part) { return Character.instance.transform.FindChild(part).renderer.material.mainTexture; }
 
-	static void Load(string level)
-	{
-		Application.LoadLevel(level);
-		EngineHost.Frame();
-		EngineHost.Frame();
-	}
+	static void Load(string level) { Application.LoadLevel(level); EngineHost.Run(2 / 60f); }
 
 	static void RunUntilLoaded(string level)
 	{
@@ -82,12 +77,7 @@ public class MissionTests : GameTest
 		return go;
 	}
 
-	static Transform Spot(float x, float z)
-	{
-		Transform spot = Make("Spot").transform;
-		spot.position = new Vector3(x, 0, z);
-		return spot;
-	}
+	static Transform Spot(float x, float z) { Transform t = Make("Spot").transform; t.position = new Vector3(x, 0, z); return t; }
 
 	static MapPortal Portal(string name, Vector3 position, GameObject activation = null)
 	{
@@ -95,7 +85,7 @@ public class MissionTests : GameTest
 		Make("Return", go.transform).transform.position = position + new Vector3(0, 0, -10);
 		MapPortal portal = go.AddComponent<MapPortal>();
 		portal.activationObject = activation;
-		portal.markerButton = Marker(name + "Marker", new Texture2D(4, 4) { name = name });
+		portal.markerButton = Marker(name + "Marker", new Texture2D(4, 4));
 		return portal;
 	}
 
@@ -127,10 +117,10 @@ public class MissionTests : GameTest
 	void BuildMap()
 	{
 		Floor();
-		Camera cam = MainCamera();
-		cam.gameObject.AddComponent<CameraFollowSmooth>();
-		cam.gameObject.AddComponent<MoveTo>().enabled = false;
-		cam.gameObject.AddComponent<LookAt>().enabled = false;
+		GameObject cam = MainCamera().gameObject;
+		cam.AddComponent<CameraFollowSmooth>();
+		cam.AddComponent<MoveTo>().enabled = false;
+		cam.AddComponent<LookAt>().enabled = false;
 		Hud("HornButton", .1f, .9f);
 		Hud("ResetButton", .9f, .9f);
 		Make("TiltIndicator").AddComponent<MeshRenderer>();
@@ -138,26 +128,26 @@ public class MissionTests : GameTest
 
 		GameObject call = Trigger("HospitalMission", new Vector3(0, 0, -100), 4);
 		call.SetActive(false);
-		mission = call.AddComponent<HospitalMissionPortal>();
-		mission.feverLocations = new[] { Spot(0, 40), Spot(40, 40) };
-		mission.feverEvents = new[] { "is very sick!", "has a fever!" };
-		mission.accidentLocations = new[] { Spot(-40, 40), Spot(-40, 80) };
-		mission.accidentEvents = new[] { "has been in an accident!", "fell off a bike!" };
-		mission.accidentObjectSets = new[] { Off("CrashCars"), Off("Bike") };
-		mission.boyPrefab = EngineHost.BuildPrefab(() => new GameObject("BoyPatient"));
-		mission.girlPrefab = EngineHost.BuildPrefab(() => new GameObject("GirlPatient"));
-		mission.alertMarker = new Texture2D(4, 4);
-		mission.nurseOverlay = Off("NurseOverlay");
-		Make("NurseText", mission.nurseOverlay.transform).AddComponent<GUIText>();
-		mission.missionOverlay = Off("MissionOverlay");
-		mission.missionOverlay.AddComponent<MoveTo>();
-		Hud("ContinueButton", .4f, .5f, mission.missionOverlay.transform);
-		Hud("CancelButton", .6f, .5f, mission.missionOverlay.transform);
-		mission.missionStartCameraLocation = Make("MissionCamera").transform;
-		mission.overviewContinueButton = Hud("OverviewContinue", .5f, .3f);
-		mission.timerText = Off("TimerText").AddComponent<TextMesh>();
-		mission.timeBar = Off("TimerBar").AddComponent<EnergyBar>();
-		mission.timeBar.indicatorTexture = new Texture2D(100, 20);
+		HospitalMissionPortal m = mission = call.AddComponent<HospitalMissionPortal>();
+		m.feverLocations = new[] { Spot(0, 40), Spot(40, 40) };
+		m.feverEvents = new[] { "is very sick!", "has a fever!" };
+		m.accidentLocations = new[] { Spot(-40, 40), Spot(-40, 80) };
+		m.accidentEvents = new[] { "has been in an accident!", "fell off a bike!" };
+		m.accidentObjectSets = new[] { Off("CrashCars"), Off("Bike") };
+		m.boyPrefab = EngineHost.BuildPrefab(() => new GameObject("BoyPatient"));
+		m.girlPrefab = EngineHost.BuildPrefab(() => new GameObject("GirlPatient"));
+		m.alertMarker = new Texture2D(4, 4);
+		m.nurseOverlay = Off("NurseOverlay");
+		Make("NurseText", m.nurseOverlay.transform).AddComponent<GUIText>();
+		m.missionOverlay = Off("MissionOverlay");
+		m.missionOverlay.AddComponent<MoveTo>();
+		Hud("ContinueButton", .4f, .5f, m.missionOverlay.transform);
+		Hud("CancelButton", .6f, .5f, m.missionOverlay.transform);
+		m.missionStartCameraLocation = Make("MissionCamera").transform;
+		m.overviewContinueButton = Hud("OverviewContinue", .5f, .3f);
+		m.timerText = Off("TimerText").AddComponent<TextMesh>();
+		m.timeBar = Off("TimerBar").AddComponent<EnergyBar>();
+		m.timeBar.indicatorTexture = new Texture2D(100, 20);
 		Portal("GaragePortal", new Vector3(0, 0, -60));
 		hospital = Portal("HospitalPortal", Vector3.zero, call);
 
@@ -167,8 +157,8 @@ public class MissionTests : GameTest
 		carLoader.defaultPrefabName = "Car";
 		loader.SetActive(true);
 		map = Make("MapController").AddComponent<MainMapController>();
-		map.timerText = mission.timerText;
-		map.timerBar = mission.timeBar;
+		map.timerText = m.timerText;
+		map.timerBar = m.timeBar;
 		map.cancelTimerButton = Marker("CancelTimer", null);
 		map.cancelTimerButton.gameObject.SetActive(false);
 		map.mapMarker = Make("MapMarker").AddComponent<GUITexture>();
@@ -191,7 +181,6 @@ public class MissionTests : GameTest
 		dot = Make("Dot");
 		DotScript hint = dot.AddComponent<DotScript>();
 		hint.startPoint = hint.endPoint = Make("DotPath").transform;
-		Trigger("ClothEnd", new Vector3(0, -3, 0), 1);
 		cloth = Make("Cloth");
 		cloth.transform.position = new Vector3(0, 3, 0);
 		cloth.AddComponent<BoxCollider>();
@@ -199,8 +188,7 @@ public class MissionTests : GameTest
 		ClothScript script = cloth.AddComponent<ClothScript>();
 		script.forwardButton = Find("GO");
 		script.dot = dot;
-		script.dotEndPoint = Spot(0, 0);
-		script.dotEndPoint.position = new Vector3(0, -3, 0);
+		script.dotEndPoint = Trigger("ClothEnd", new Vector3(0, -3, 0), 1).transform;
 	}
 
 	/// <summary>The check-in: the patient loaded under Patient, the light screen with its animation, and LIGHT and NEXT.</summary>
@@ -255,10 +243,9 @@ public class MissionTests : GameTest
 		Tap(At(.5f, .3f));
 	}
 
-	// A patient from the call to check-in: reached, picked up, leaving the pickup by exit, rushed to hospital.
-	void Mission(string exit)
+	// A called patient to check-in: reached, picked up, leaving the pickup by exit, rushed to hospital.
+	void ToCheckin(string exit)
 	{
-		Call();
 		Accept();
 		Car.transform.position = mission.transform.position;
 		EngineHost.Run(3);
@@ -386,7 +373,8 @@ public class MissionTests : GameTest
 	public void OneMissionRunsFromTheCallThroughPickupAndHospitalToTheTreatment()
 	{
 		Load("MapScene");
-		Mission("GO");
+		Call();
+		ToCheckin("GO");
 		Assert.Equal(1f, PlayerPrefs.GetFloat("HospitalMissionCompleted"));
 		Assert.Equal(GameProperties.characterName + "(Clone)", Character.instance.name);
 		Click("NEXT");
@@ -398,7 +386,8 @@ public class MissionTests : GameTest
 	{
 		Random.seed = 2; // a girl, then a boy
 		Load("MapScene");
-		Mission("NEXT_LEVEL");
+		Call();
+		ToCheckin("NEXT_LEVEL");
 		string first = GameProperties.characterName;
 		Click("NEXT");
 		RunUntilLoaded("FeverScene");
@@ -412,7 +401,7 @@ public class MissionTests : GameTest
 		Assert.Equal(new Vector3(-40, 0, 40), mission.transform.position);
 		Assert.Equal(mission.transform.position, Find("CrashCars").transform.position);
 		Assert.Null(Find("Bike"));
-		Mission("NEXT_LEVEL");
+		ToCheckin("NEXT_LEVEL");
 		Assert.Equal(1, PlayerPrefs.GetInt("AccidentIndex"));
 		Assert.Equal("Splinters", GameProperties.currentProcedure);
 		Assert.NotEqual(first, GameProperties.characterName);

@@ -69,6 +69,7 @@ public class RouteMapTests : GameTest
 		EngineHost.SceneBuilder = level => { if (level == "MapScene") BuildMap(); };
 		LevelLoaderScript.LoadMapScene(forward);
 		RunUntilLoaded("MapScene");
+		EngineHost.Frame();
 	}
 
 	[Fact]
@@ -191,5 +192,205 @@ public class RouteMapTests : GameTest
 		Assert.True(Application.hasQuit);
 		Click("BACK_MAIN");
 		RunUntilLoaded("MapScene");
+	}
+
+	/// <summary>A component on a new object at x under the holder; the holder stays off until the test has set every field.</summary>
+	static T Add<T>(GameObject holder, float x = 0, string name = null) where T : Component
+	{
+		GameObject go = Make(name ?? typeof(T).Name, holder.transform);
+		go.transform.position = new Vector3(x, 0, 0);
+		return go.AddComponent<T>();
+	}
+
+	static Camera OrthoCamera(GameObject holder)
+	{
+		Camera camera = Add<Camera>(holder, 0, "Main Camera");
+		camera.tag = "MainCamera";
+		camera.orthographic = true;
+		camera.transform.position = new Vector3(0, 0, -10);
+		return camera;
+	}
+
+	[Fact]
+	public void MotionHelpersMoveTheirObjects()
+	{
+		GameObject scene = Off(Make("Scene"));
+		Camera camera = OrthoCamera(scene);
+		Rotate rotate = Add<Rotate>(scene);
+		rotate.rotationRate = new Vector3(0, 90, 0);
+		Oscillate oscillate = Add<Oscillate>(scene);
+		oscillate.randomizeOffset = false;
+		oscillate.positionAmount = Vector3.up;
+		oscillate.positionRate = Vector3.up * 2;
+		Wobble wobble = Add<Wobble>(scene);
+		wobble.rotationMagnitude = new Vector3(0, 0, 30);
+		wobble.rotationRate = new Vector3(0, 0, 1);
+		Stretch stretch = Add<Stretch>(scene);
+		Transform target = Make("Target", scene.transform).transform;
+		target.position = new Vector3(5, 2, 0);
+		Add<LookAt>(scene).target = target;
+		MoveTo move = Add<MoveTo>(scene);
+		move.targetPosition = new Vector3(10, 0, 0);
+		move.rate = 1;
+		FollowTarget follow = Add<FollowTarget>(scene);
+		follow.target = target.gameObject;
+		follow.offset = Vector3.right;
+		Add<UnitySampleAssets.Utility.FollowTarget>(scene, 0, "Above").target = target;
+		SwarmCenter swarm = Add<SwarmCenter>(scene);
+		swarm.speed = 90;
+		ShakeCamera shake = Add<ShakeCamera>(scene);
+		TouchSlide slide = Add<TouchSlide>(scene);
+		CameraFollowSmooth chase = Add<Camera>(scene, 0, "Chase").gameObject.AddComponent<CameraFollowSmooth>();
+		chase.target = target;
+		chase.followMode = CameraFollowSmooth.FollowMode.BiasX;
+		GameObject ground = Make("Ground", scene.transform);
+		ground.tag = InfiniteLevelLoop.Tag;
+		ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+		InfiniteLevelLoop loop = Add<InfiniteLevelLoop>(scene);
+		loop.referenceObject = Make("Player", scene.transform);
+		loop.constrainedObjects = new[] { Make("Follower", scene.transform) };
+		GameObject dragged = Add<MouseDrag>(scene, 0, "Tile").gameObject;
+		dragged.transform.position = new Vector3(0, -3, 0);
+		Drag tile = Add<Drag>(scene, 3, "NguiTile");
+		tile.mo = Off(Make("Sticker"));
+		scene.SetActive(true);
+
+		EngineHost.Frame();
+		float heading = swarm.transform.eulerAngles.y;
+		shake.DoCameraShake();
+		Assert.Equal(-0.3f, camera.transform.position.y, 4);
+		Input.SetTouches(new Touch { position = new Vector2(500, 300), phase = TouchPhase.Began });
+		EngineHost.Run(0.05f);
+		Input.SetTouches(new Touch { position = new Vector2(400, 300), phase = TouchPhase.Moved });
+		EngineHost.Run(0.05f);
+		Input.SetTouches();
+		Assert.Equal(100f / 1024 * 60, slide.transform.position.x, 3);
+		loop.referenceObject.transform.position = new Vector3(101, 0, 0);
+		EngineHost.Run(0.9f);
+
+		Assert.Equal(90 * Time.time, rotate.transform.eulerAngles.y, 0);
+		Assert.Equal(Mathf.Sin(Time.time * 2), oscillate.transform.position.y, 4);
+		Assert.Equal(30 * Mathf.Sin(Time.time), wobble.transform.localEulerAngles.z, 2);
+		Assert.Equal(1024f / 768, stretch.transform.localScale.x, 4);
+		Assert.Equal(new Vector3(5, 2, 0).normalized, GameObject.Find("LookAt").transform.forward);
+		Assert.InRange(move.transform.position.x, 6, 6.7f);
+		Assert.Equal(new Vector3(6, 0, 0), follow.transform.position);
+		Assert.Equal(new Vector3(5, 9.5f, 0), GameObject.Find("Above").transform.position);
+		Assert.Equal(90, Mathf.DeltaAngle(heading, swarm.transform.eulerAngles.y), 0);
+		Assert.Equal(0, camera.transform.position.y, 4);
+		Assert.Equal(new Vector2(7, -10), new Vector2(chase.transform.position.y, chase.transform.position.z));
+		Assert.Equal(9, GameObject.FindGameObjectsWithTag(InfiniteLevelLoop.Tag).Length);
+		Assert.Equal(-99, loop.referenceObject.transform.position.x);
+		Assert.Equal(-200, loop.constrainedObjects[0].transform.position.x);
+
+		UnitySampleAssets.Utility.LerpControlledBob bob = new UnitySampleAssets.Utility.LerpControlledBob { BobDuration = 0.2f, BobAmount = 0.1f };
+		rotate.StartCoroutine(bob.DoBobCycle());
+		EngineHost.Run(0.1f);
+		Assert.InRange(bob.Offset(), 0.01f, 0.1f);
+		EngineHost.Run(0.4f);
+		Assert.Equal(0, bob.Offset());
+
+		Input.mousePosition = camera.WorldToScreenPoint(dragged.transform.position);
+		Input.SetMouseButton(0, true);
+		EngineHost.Frame();
+		Input.mousePosition = camera.WorldToScreenPoint(new Vector3(2, -3, 0));
+		EngineHost.Frame();
+		Input.SetMouseButton(0, false);
+		Assert.Equal(new Vector3(2, -3, 0), dragged.transform.position);
+		tile.SendMessage("OnClick");
+		Assert.False(tile.gameObject.activeSelf);
+		Assert.True(GameObject.Find("Sticker(Clone)"));
+	}
+
+	static float Alpha(Component c) { return c.GetComponent<Renderer>().material.color.a; }
+
+	[Fact]
+	public void LookHelpersChangeHowTheirObjectsShow()
+	{
+		GameObject scene = Off(Make("Scene"));
+		Camera camera = OrthoCamera(scene);
+		GradientBackground gradient = camera.gameObject.AddComponent<GradientBackground>();
+		gradient.topColor = Color.blue;
+		Flash flash = Add<MeshRenderer>(scene, 0, "Flash").gameObject.AddComponent<Flash>();
+		FlashText flashText = Add<GUIText>(scene, 0, "FlashText").gameObject.AddComponent<FlashText>();
+		flashText.softFade = false;
+		Fade fade = Add<MeshRenderer>(scene, 0, "Fade").gameObject.AddComponent<Fade>();
+		Make("Part", fade.transform).AddComponent<MeshRenderer>();
+		LightOscillate lamp = Add<Light>(scene).gameObject.AddComponent<LightOscillate>();
+		ColorRandomizer randomColor = Add<MeshRenderer>(scene, 0, "Random").gameObject.AddComponent<ColorRandomizer>();
+		RandomColorFromArray arrayColor = Add<MeshRenderer>(scene, 0, "FromArray").gameObject.AddComponent<RandomColorFromArray>();
+		arrayColor.colorArray = new[] { Color.green };
+		Make("Part", arrayColor.transform).AddComponent<MeshRenderer>();
+		ColorSwitcher switcher = Add<MeshRenderer>(scene, 0, "Switcher").gameObject.AddComponent<ColorSwitcher>();
+		switcher.colorSwitchSets = new[] { new ColorSwitcher.ColorSwitchSet { colorArray = new[] { Color.red, Color.green, Color.blue }, textureArray = new Texture[0] } };
+		switcher.forceColorIndexAtStart = 2;
+		SirenContainer siren = Add<SirenContainer>(scene);
+		siren.sirenLights = new[] { Make("Red", siren.transform), Make("Blue", siren.transform) };
+		foreach (GameObject l in siren.sirenLights) l.AddComponent<Light>();
+		ScrollTexture scroll = Add<MeshRenderer>(scene, 0, "Scroll").gameObject.AddComponent<ScrollTexture>();
+		scroll.scrollSpeed = new Vector2(0.5f, 0);
+		MeshFilter tile = Add<MeshFilter>(scene, 0, "Tile");
+		tile.sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2, 3, 0)) };
+		tile.gameObject.AddComponent<TileRepeat>().repeatCount = 1;
+		SetRenderQueue queue = Add<MeshRenderer>(scene, 0, "Queue").gameObject.AddComponent<SetRenderQueue>();
+		MeshFilter inverted = Add<MeshFilter>(scene, 0, "Inside");
+		inverted.sharedMesh = new Mesh { vertices = new Vector3[3], normals = new[] { Vector3.up, Vector3.up, Vector3.up }, triangles = new[] { 0, 1, 2 } };
+		inverted.gameObject.AddComponent<InvertMesh>();
+		GUIText score = Add<GUIText>(scene, 0, "Score");
+		score.text = "12";
+		GUIText shadow = Add<GUIText>(score.gameObject, 0, "Shadow");
+		shadow.gameObject.AddComponent<ShadowText>();
+		GameObject lone = Add<ShadowText>(scene, 0, "Lone").gameObject;
+		Add<ScrollingText>(scene).textArray = new[] { "Thanks", "The end" };
+		TalkBubble talk = Off(Make("Talk", scene.transform)).AddComponent<TalkBubble>();
+		Add<TextMesh>(talk.gameObject, 0, "BubbleText");
+		talk.textArray = new[] { "Open wide and say aah", "Bye" };
+		talk.textWrapLimit = 10;
+		talk.gameObject.SetActive(true);
+		GuiLinearIndicator bar = Add<GuiLinearIndicator>(scene);
+		bar.indicatorTexture = new Texture2D(100, 20);
+		bar.percentageToDraw = 1.5f;
+		FogTriggerObject fog = Add<FogTriggerObject>(scene);
+		fog.volumeFogObject = Make("VolumeFog", scene.transform);
+		fog.fogColor = Color.yellow;
+		scene.SetActive(true);
+
+		EngineHost.Run(0.2f);
+		Assert.Equal(new[] { false, true }, siren.sirenLights.Select(l => l.light.enabled));
+		Assert.True(RenderSettings.fog);
+		Assert.Equal(Color.yellow, gradient.topColor);
+		Assert.False(fog.volumeFogObject.activeSelf);
+		camera.transform.position = Vector3.up;
+		EngineHost.Run(0.3f);
+		Assert.False(RenderSettings.fog);
+		Assert.Equal(Color.blue, gradient.topColor);
+		Assert.True(fog.volumeFogObject.activeSelf);
+
+		Assert.Equal(Time.time, Alpha(flash), 4);
+		Assert.Equal(1, flashText.guiText.color.a);
+		Assert.Equal(0.5f, Alpha(fade), 1);
+		Assert.Equal(0.5f, Alpha(fade.transform.GetChild(0)), 1);
+		Assert.Equal(Mathf.Abs(Mathf.Sin(Time.time)), lamp.light.intensity, 4);
+		Color random = randomColor.renderer.material.color;
+		Assert.Equal(1, new Vector3(random.r, random.g, random.b).magnitude, 4);
+		Assert.Equal(Color.green, arrayColor.transform.GetChild(0).renderer.material.color);
+		Assert.Equal(Color.blue, switcher.renderer.material.color);
+		switcher.Increment();
+		Assert.Equal(Color.red, switcher.renderer.material.color);
+		Assert.Equal(0.25f, scroll.renderer.material.mainTextureOffset.x, 1);
+		Assert.Equal(8, Object.FindObjectsOfType<MeshFilter>().Count(f => f.name == "Tile(Clone)"));
+		Assert.Contains(new Vector3(2, 0, 3), Object.FindObjectsOfType<MeshFilter>().Select(f => f.transform.position));
+		Assert.Equal(3000, queue.renderer.material.renderQueue);
+		Assert.Equal(new[] { 2, 1, 0 }, inverted.sharedMesh.triangles);
+		Assert.Equal(Vector3.down, inverted.sharedMesh.normals[0]);
+		Assert.Equal("12", shadow.text);
+		Assert.False(lone.activeSelf);
+		Assert.Equal(new[] { "The end", "Thanks" }, GUI.shownText);
+		Assert.Equal(AltaNix.Utilities.WrapText("Open wide and say aah", 10), talk.transform.GetChild(0).GetComponent<TextMesh>().text);
+		Assert.Equal(1, bar.percentageToDraw);
+		EngineHost.Run(3);
+		Assert.Equal(0, Alpha(fade));
+		Assert.False(fade.enabled);
+		Assert.Equal("Bye \n".Replace("\n", System.Environment.NewLine), talk.transform.GetChild(0).GetComponent<TextMesh>().text);
 	}
 }

@@ -235,11 +235,19 @@ namespace UnityEngine
 				any = false;
 				foreach (MonoBehaviour mb in Behaviours(true))
 				{
-					if (mb.started) continue;
+					if (mb.started || DestroyPending(mb)) continue;
 					mb.started = any = true;
 					Call(mb, "Start");
 				}
 			}
+		}
+
+		// As in Unity, a behaviour destroyed before its Start never gets it.
+		static bool DestroyPending(MonoBehaviour mb)
+		{
+			foreach (KeyValuePair<Object, float> d in destroyQueue)
+				if (d.Value <= Time.time && (ReferenceEquals(d.Key, mb) || ReferenceEquals(d.Key, mb.gameObject))) return true;
+			return false;
 		}
 
 		static void RunInvokes()
