@@ -116,7 +116,7 @@ public class ContestTests : GameTest
 		race.continueButton = Button("ContinueButton", 0.7f, 0.5f);
 		race.introOverlay = Overlay();
 		race.endTrigger = RaceTrigger("EndTrigger", 12);
-		race.midTrigger = RaceTrigger("MidTrigger", 60);
+		race.midTrigger = RaceTrigger("MidTrigger", 40);
 		race.waypointCircuit = Make("Circuit").AddComponent<WaypointCircuit>();
 		foreach (Vector3 p in new[] { new Vector3(3, 0, 0), new Vector3(3, 0, 200), new Vector3(-30, 0, 200), new Vector3(-30, 0, 0) })
 			Make("Waypoint", race.waypointCircuit.transform).transform.position = p;
@@ -387,9 +387,9 @@ public class ContestTests : GameTest
 		Press(resetButton);
 		Assert.Equal(12, player.position.z, 1);
 		EngineHost.Run(3.3f);
-		Assert.True(player.position.z > 62);
+		Assert.True(player.position.z > 42);
 		Press(resetButton);
-		Assert.Equal(60, player.position.z, 1);
+		Assert.Equal(40, player.position.z, 1);
 		CarLoader.opponentGameObject.transform.position = new Vector3(0, 0, 12);
 		EngineHost.Run(0.2f);
 		Assert.False(race.gameWinParticles.gameObject.activeSelf);

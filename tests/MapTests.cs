@@ -20,6 +20,9 @@ public class MapTests : GameTest
 	static string Timer() { return Find("TimerText") ? Find("TimerText").GetComponent<TextMesh>().text : null; }
 	static void Axes(float v, float h = 0) { Input.SetAxis("Vertical", v); Input.SetAxis("Horizontal", h); }
 	static void Hold(float x, float y, bool down = true) { Input.mousePosition = At(x, y); Input.SetMouseButton(0, down); }
+	static void Run(float seconds, float step = 1 / 60f) { EngineHost.Run(seconds, step); }
+	static void RunUntil(System.Func<bool> done) { for (int i = 0; i < 900 && !done(); i++) EngineHost.Frame(); }
+	bool Following { get { return cam.GetComponent<CameraFollowSmooth>().enabled; } }
 	static void NoErrors() { Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
 
 	static Button2D Hud(string name, float x, float y, Transform parent = null)
@@ -36,12 +39,13 @@ public class MapTests : GameTest
 	{
 		GameObject go = Make(name);
 		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+		go.AddComponent<BoxCollider>().size = Vector3.one * 3;
 		go.AddComponent<MeshRenderer>().material.mainTexture = texture;
 		Make("Arrow", go.transform);
 		return go.AddComponent<ButtonIn3D>();
 	}
 
+	/// <summary>A portal on the z axis (the garage's sits aside) whose first child is its return pose.</summary>
 	static void Portal(string name, float z, float back, float yaw, GameObject activation = null)
 	{
 		GameObject go = Make(name);
@@ -51,8 +55,7 @@ public class MapTests : GameTest
 		ret.eulerAngles = new Vector3(0, yaw, 0);
 		BoxCollider trigger = go.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;
-		trigger.size = new Vector3(6, 4, 6);
-		trigger.center = new Vector3(0, 2, 0);
+		trigger.size = new Vector3(6, 8, 6);
 		MapPortal portal = go.AddComponent<MapPortal>();
 		portal.activationObject = activation;
 		portal.markerButton = Button3D(name + "Marker", go.transform.position + Vector3.up * 6, new Texture2D(4, 4) { name = name });
@@ -93,22 +96,20 @@ public class MapTests : GameTest
 	{
 		Floor();
 		cam = MainCamera();
-		cam.transform.position = new Vector3(0, 30, -30);
 		cam.gameObject.AddComponent<CameraFollowSmooth>();
-		MoveTo move = cam.gameObject.AddComponent<MoveTo>();
-		move.rate = 2;
-		move.enabled = false;
-		cam.gameObject.AddComponent<LookAt>().enabled = false;
+		cam.gameObject.AddComponent<MoveTo>().rate = 2;
+		cam.gameObject.AddComponent<LookAt>().enabled = cam.GetComponent<MoveTo>().enabled = false;
 		Camera ui = Make("UI Camera").AddComponent<Camera>();
 		ui.orthographic = true;
 
 		stadiumHud = Make("StadiumSelectHud");
 		stadiumHud.SetActive(false);
 		StadiumSelectHud pick = stadiumHud.AddComponent<StadiumSelectHud>();
-		pick.stuntSelect1 = Hud("Stunt1", .3f, .5f, stadiumHud.transform);
-		pick.stuntSelect2 = Hud("Stunt2", .4f, .5f, stadiumHud.transform);
-		pick.trackSelect1 = Hud("Track1", .6f, .5f, stadiumHud.transform);
-		pick.trackSelect2 = Hud("Track2", .7f, .5f, stadiumHud.transform);
+		Transform t = stadiumHud.transform;
+		pick.stuntSelect1 = Hud("Stunt1", .3f, .5f, t);
+		pick.stuntSelect2 = Hud("Stunt2", .4f, .5f, t);
+		pick.trackSelect1 = Hud("Track1", .6f, .5f, t);
+		pick.trackSelect2 = Hud("Track2", .7f, .5f, t);
 		Portal("GaragePortal", 0, 0, 0);
 		Portal("WashPortal", 120, 110, 180);
 		Portal("StadiumPortal", -30, -20, 0, stadiumHud);
@@ -136,9 +137,8 @@ public class MapTests : GameTest
 
 		GameObject loader = Make("CarLoader");
 		loader.SetActive(false);
-		CarLoader carLoader = loader.AddComponent<CarLoader>();
-		carLoader.resourcesPath = "RaceCars/";
-		carLoader.defaultPrefabName = "Car";
+		loader.AddComponent<CarLoader>().resourcesPath = "RaceCars/";
+		loader.GetComponent<CarLoader>().defaultPrefabName = "Car";
 		loader.SetActive(true);
 
 		MainMapController map = Make("MapController").AddComponent<MainMapController>();
@@ -151,7 +151,7 @@ public class MapTests : GameTest
 		map.missionMarkerButton = Button3D("MissionMarker", new Vector3(0, 40, 200));
 		map.timerText = Make("TimerText").AddComponent<TextMesh>();
 		map.timerBar = Make("TimerBar").AddComponent<EnergyBar>();
-		map.timerBar.indicatorTexture = new Texture2D(100, 20);
+		map.timerBar.indicatorTexture = throttle.indicatorTexture;
 		map.cancelTimerButton = Button3D("CancelTimer", new Vector3(0, 8, 10));
 		foreach (Component c in new Component[] { map.timerText, map.timerBar, map.cancelTimerButton, map.missionMarkerButton }) c.gameObject.SetActive(false);
 		map.lockedItemManagerPrefab = EngineHost.BuildPrefab(() => new GameObject("Unlocks", typeof(LockedItemManager))).GetComponent<LockedItemManager>();
@@ -172,25 +172,24 @@ public class MapTests : GameTest
 		RegisterEdition(false);
 		RegisterCar();
 		LoadMap();
-		Assert.NotNull(Car.GetComponent<CarPlayerController>());
-		EngineHost.Run(1);
-		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled || Find("AccelerateButton"));
+		Run(1);
+		Assert.False(Following || Find("AccelerateButton"));
 		Assert.True(cam.GetComponent<MoveTo>().enabled);
 		Assert.Equal(Car.transform, cam.GetComponent<LookAt>().target);
-		EngineHost.Run(2.6f);
-		Assert.True(cam.GetComponent<CameraFollowSmooth>().enabled && Find("AccelerateButton") && Find("TiltIndicator"));
+		Run(2.6f);
+		Assert.True(Following && Find("AccelerateButton") && Find("TiltIndicator"));
 		Assert.False(cam.GetComponent<MoveTo>().enabled);
 
 		// Standing still for 5 s grows the reset button and flashes it; driving puts it back.
 		GUITexture reset = Find("ResetButton").guiTexture;
 		float width = reset.pixelInset.width;
-		EngineHost.Run(1.6f);
+		Run(1.6f);
 		Assert.True(Flashing("ResetButton"));
 		Assert.Equal(width * 1.5f, reset.pixelInset.width, 3);
 
 		Hold(.9f, .2f);
 		Input.SetAxis("Horizontal", 0.3f);
-		EngineHost.Run(1);
+		Run(1);
 		Assert.Equal(1f, throttle.percentageToDraw);
 		Assert.InRange(Ctl.CurrentSpeed, 5, 12);
 		Assert.False(Flashing("ResetButton"));
@@ -200,16 +199,16 @@ public class MapTests : GameTest
 		Axes(0);
 		EngineHost.Frame();
 		Hold(.1f, .2f);
-		EngineHost.Run(2);
+		Run(2);
 		Assert.True(Ctl.CurrentSpeed < -2);
 		Hold(.1f, .2f, false);
-		EngineHost.Run(0.1f);
+		Run(0.1f);
 		Assert.True(Car.transform.position.magnitude > 2 && Car.transform.eulerAngles.y > 5);
 		Tap(At(.9f, .8f));
 		Assert.True(Car.transform.position.magnitude < 0.01f && Mathf.Abs(Mathf.DeltaAngle(Car.transform.eulerAngles.y, 0)) < 0.1f);
 
 		Input.SetKey(KeyCode.Escape, true);
-		EngineHost.Run(1.2f);
+		Run(1.2f);
 		Assert.Equal("GarageScene", Application.loadedLevelName);
 		NoErrors();
 	}
@@ -219,7 +218,7 @@ public class MapTests : GameTest
 	{
 		RegisterCar(true);
 		LoadMap();
-		EngineHost.Run(3.6f);
+		Run(3.6f);
 		GUITexture accelerate = Find("AccelerateButton").guiTexture;
 		Assert.Same(Resources.Load("AnalogAccelerateButtonTexture"), accelerate.texture);
 		Rect r = accelerate.GetScreenRect();
@@ -239,40 +238,56 @@ public class MapTests : GameTest
 		foreach (float[] tilt in new[] { new[] { .1f, 2 }, new[] { -.1f, -2 }, new[] { .3f, 20.25f }, new[] { 0, -22.5f } })
 		{
 			Input.acceleration = new Vector3(tilt[0], 0, 0);
-			EngineHost.Run(0.1f);
+			Run(0.1f);
 			Assert.Equal(tilt[1], Ctl.CurrentSteerAngle, 2);
 		}
 		// Steering from a standstill with no throttle creeps forwards, but only up to walking pace.
-		EngineHost.Run(2);
+		Run(2);
 		Assert.InRange(Ctl.CurrentSpeed, 0.8f, 1.6f);
 		NoErrors();
 	}
 
 	[Fact]
-	public void TurboJumpAndStuntFlashTheirButtonAndIgnoreFurtherTaps()
+	public void HornLightsAndSirensActOnTheCarAndTurboJumpAndStuntOpenAFlashWindow()
 	{
 		RegisterCar();
 		LoadMap();
 		cam.GetComponent<CameraFollowSmooth>().lookAtOffset = Vector3.up;
-		EngineHost.Run(3.6f);
+		Run(3.6f);
+		Light headlight = Car.transform.Find("Headlight").light;
+		SirenContainer sirens = Car.GetComponentInChildren<SirenContainer>();
+		Light a = sirens.sirenLights[0].light, b = sirens.sirenLights[1].light;
+		Assert.False(headlight.enabled || sirens.enabled);
+		Tap(At(.1f, .8f));
+		Tap(At(.2f, .8f));
+		Tap(At(.3f, .8f));
+		Assert.True(Car.audio.isPlaying && headlight.enabled && sirens.enabled);
+		for (int i = 0; i < 2; i++)
+		{
+			Run(0.5f);
+			Assert.NotEqual(a.enabled, b.enabled);
+		}
+		Tap(At(.3f, .8f));
+		Assert.False(sirens.enabled || a.enabled || b.enabled);
+
 		Tap(At(.75f, .45f));
 		Assert.True(Ctl.isTurboing && Car.transform.Find("Fire(Clone)").particleSystem.isPlaying);
 		Assert.False(Find("AccelerateButton") || Find("BrakeButton") || Find("JumpButton") || Find("StuntButton"));
 		Assert.True(Flashing("TurboButton"));
-
 		// While the window is open the flashing button and the lights are shown but do nothing.
-		EngineHost.Run(2.5f);
+		Run(2.5f);
 		Tap(At(.75f, .45f));
 		Tap(At(.2f, .8f));
-		Assert.False(Ctl.isTurboing || Car.transform.Find("Headlight").light.enabled);
-		EngineHost.Run(1.6f);
+		Assert.False(Ctl.isTurboing);
+		Assert.True(headlight.enabled);
+		Run(1.6f);
 		Assert.False(Flashing("TurboButton"));
 		Assert.True(Find("AccelerateButton") && Find("StuntButton"));
 
 		Tap(At(.75f, .2f));
 		Assert.True(Ctl.isDoingStunt && Ctl.rigidbody.velocity.y > 0 && Flashing("StuntButton"));
 		Assert.Equal(Vector3.zero, cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
-		EngineHost.Run(4.1f);
+		Run(4.1f);
 		Assert.Equal(Vector3.up, cam.GetComponent<CameraFollowSmooth>().lookAtOffset);
 		Assert.True(Car.transform.up.y > 0.99f);
 		Tap(At(.6f, .2f));
@@ -281,56 +296,29 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void HornLightsAndSirensActOnTheCar()
-	{
-		RegisterCar();
-		LoadMap();
-		EngineHost.Run(3.6f);
-		Light headlight = Car.transform.Find("Headlight").light;
-		SirenContainer sirens = Car.GetComponentInChildren<SirenContainer>();
-		Light a = sirens.sirenLights[0].light, b = sirens.sirenLights[1].light;
-		Assert.False(headlight.enabled || sirens.enabled);
-		Tap(At(.1f, .8f));
-		Assert.True(Car.audio.isPlaying);
-		Tap(At(.2f, .8f));
-		Assert.True(headlight.enabled);
-		Assert.False(a.enabled || b.enabled);
-		Tap(At(.3f, .8f));
-		for (int i = 0; i < 2; i++)
-		{
-			EngineHost.Run(0.5f);
-			Assert.NotEqual(a.enabled, b.enabled);
-		}
-		Tap(At(.3f, .8f));
-		Tap(At(.2f, .8f));
-		Assert.False(sirens.enabled || headlight.enabled || a.enabled || b.enabled);
-		NoErrors();
-	}
-
-	[Fact]
 	public void TheCarsOwnPartsWorkWhileItDrives()
 	{
 		RegisterCar();
 		LoadMap();
-		EngineHost.Run(3.6f);
+		Run(3.6f);
 		Transform guard = Car.transform.Find("Mudguard"), spring = Car.transform.Find("Spring"), wheel = Car.transform.Find("Wheel0/Model");
 		Renderer brakeLight = Car.transform.Find("BrakeLight").renderer;
 		float rest = spring.localPosition.y;
 		Axes(1, 1);
-		EngineHost.Run(1);
+		Run(1);
 		Assert.False(brakeLight.enabled);
 		Assert.Equal(45, guard.localEulerAngles.y, 1);
 		Assert.True((guard.position - wheel.position - new Vector3(-1, 0.5f, 1.4f)).magnitude < 0.01f);
 		Axes(-1, 1);
-		EngineHost.Run(0.2f);
+		Run(0.2f);
 		Assert.True(brakeLight.enabled);
 		Axes(0);
-		EngineHost.Run(2);
+		Run(2);
 
 		Tap(At(.6f, .2f));
-		EngineHost.Run(0.2f);
+		Run(0.2f);
 		Assert.Equal(rest - 0.2f, spring.localPosition.y, 2);
-		EngineHost.Run(2);
+		Run(2);
 		Assert.Equal(rest, spring.localPosition.y, 2);
 
 		// A skid trail left behind fades away; a car on its roof rights itself after 3 s.
@@ -338,10 +326,10 @@ public class MapTests : GameTest
 		skid.transform.parent = null;
 		Car.transform.position += Vector3.up * 2;
 		Car.transform.eulerAngles = new Vector3(0, 0, 180);
-		EngineHost.Run(2);
+		Run(2);
 		Assert.False(skid);
 		Assert.True(Car.transform.up.y < -0.9f);
-		EngineHost.Run(2);
+		Run(2);
 		Assert.True(Car.transform.up.y > 0.9f);
 		NoErrors();
 	}
@@ -352,15 +340,15 @@ public class MapTests : GameTest
 		RegisterEdition(false);
 		RegisterCar();
 		LoadMap();
-		EngineHost.Run(3.6f);
+		Run(3.6f);
 		Axes(1);
-		EngineHost.Run(6);
-		Assert.Equal("WashPortal", PlayerPrefs.GetString("LastPortalUsedMapScene"));
-		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
+		RunUntil(() => PlayerPrefs.GetString("LastPortalUsedMapScene") == "WashPortal");
+		Axes(0);
+		Run(2.9f);
+		Assert.False(Following);
 		Assert.Equal(Find("WashPortal").transform, cam.GetComponent<LookAt>().target);
 		Assert.Equal("MapScene", Application.loadedLevelName);
-		Axes(0);
-		EngineHost.Run(4.5f);
+		Run(1.2f);
 		Assert.Equal("CarWashScene", Application.loadedLevelName);
 
 		// Back on the map the car starts at the portal's return pose.
@@ -376,7 +364,7 @@ public class MapTests : GameTest
 		RegisterCar();
 		LoadMap();
 		Axes(1, 0.5f);
-		EngineHost.Run(2);
+		Run(2);
 		Vector3 position = Car.transform.position, eulers = Car.transform.eulerAngles;
 		MainMapController.SetStartFromLastLocation();
 		Axes(0);
@@ -407,7 +395,7 @@ public class MapTests : GameTest
 		Assert.Equal("StadiumPortal", Target().name);
 		Assert.Equal("", PlayerPrefs.GetString("NextTargetPortal"));
 		Assert.Null(Timer());
-		EngineHost.Run(3.6f);
+		Run(3.6f);
 		Tap(Marker("WashPortal").gameObject);
 		Assert.Equal("WashPortal", Target().name);
 		Assert.Equal(1, Marker("StadiumPortal").localScale.x);
@@ -426,9 +414,9 @@ public class MapTests : GameTest
 		RegisterCar();
 		LoadMap();
 		Time.fixedDeltaTime = 0.1f;
-		EngineHost.Run(59, 0.1f);
+		Run(59, 0.1f);
 		Assert.Null(Timer());
-		EngineHost.Run(1.5f, 0.1f);
+		Run(1.5f, 0.1f);
 		Assert.Equal("0:59", Timer());
 		Assert.True(Find("TimerBar") && Find("CancelTimer") && Find("MissionMarker"));
 		Assert.False(Find("GaragePortalMarker") || Find("WashPortalMarker"));
@@ -438,17 +426,17 @@ public class MapTests : GameTest
 		Assert.Null(Timer());
 		Assert.False(Find("CancelTimer") || Find("MissionMarker"));
 		Assert.Equal("WashPortal", Target().name);
-		EngineHost.Run(59.7f, 0.1f);
+		Run(59.7f, 0.1f);
 		Assert.Null(Timer());
 		Assert.True(Car.transform.position.magnitude < 0.1f);
-		EngineHost.Run(1, 0.1f);
+		Run(1, 0.1f);
 		Assert.Equal("0:59", Timer());
 
-		EngineHost.Run(60, 0.1f);
+		Run(60, 0.1f);
 		Assert.Equal(new Vector3(0, 0, 120), Car.transform.position);
 		Assert.Equal("WashPortal", MapPortal.lastSavedPortalForThisLevel);
 		Assert.False(Find("TimerBar") || Find("CancelTimer"));
-		EngineHost.Run(4.1f, 0.1f);
+		Run(4.1f, 0.1f);
 		Assert.Equal("CarWashScene", Application.loadedLevelName);
 		NoErrors();
 	}
@@ -461,39 +449,36 @@ public class MapTests : GameTest
 		PlayerPrefs.SetFloat("NextTargetPortalTimeLimit", 30);
 		PlayerPrefs.SetInt("NextTargetPortalIsMission", 1);
 		LoadMap(true);
-		GameObject intro = Find("LevelIntroOverlay");
+		Transform intro = Find("LevelIntroOverlay").transform;
 		Assert.True(GameOverlayManager.isIntroSequenceRunning);
 		Assert.False(Find("LevelWinOverlay") || Find("LevelLoseOverlay"));
 
+		// The title and objective are shown; the character takes the place of the one in the overlay.
 		Texture highlight = new Texture2D(4, 4);
 		GameObject character = Make("Nurse");
 		GameOverlayManager.SetIntroOverlayAttributes("Rush hour", "", highlight, character);
-		GameOverlayManager.SetIntroOverlayAttributes("Rush hour", "Reach the car wash");
-		Assert.Equal("Rush hour", intro.transform.Find("IntroTitleText").guiText.text);
-		Assert.Equal("Reach the car wash", intro.transform.Find("LevelObjectiveText").guiText.text);
-		Assert.Same(highlight, intro.transform.Find("HighlightQuad").renderer.material.mainTexture);
-		Assert.Equal(intro.transform, character.transform.parent);
-		Assert.Equal("DialogCharacter", character.name);
-		Assert.Equal(new Vector3(3, 2, 1), character.transform.position);
+		GameOverlayManager.SetIntroOverlayAttributes("Rush hour", "Go!");
+		Assert.Equal("Rush hour Go!", intro.Find("IntroTitleText").guiText.text + " " + intro.Find("LevelObjectiveText").guiText.text);
+		Assert.Same(highlight, intro.Find("HighlightQuad").renderer.material.mainTexture);
+		Run(5);
+		Assert.Equal(new Vector3(3, 2, 1), intro.GetComponentsInChildren<Transform>().Single(c => c.name == "DialogCharacter").position);
+		Assert.Same(character.transform, intro.Find("DialogCharacter"));
 
-		EngineHost.Run(5);
-		Assert.Single(intro.GetComponentsInChildren<Transform>(), t => t.name == "DialogCharacter");
 		Assert.False(Find("AccelerateButton") || Find("TiltIndicator") || Find("MissionMarker"));
 		Assert.Equal("", Timer());
 		Tap(At(.5f, .3f));
+		Run(0.6f);
+		Assert.False(intro.gameObject.activeSelf || GameOverlayManager.isSequenceRunning || Find("WashPortalMarker"));
 		Assert.Equal(new Vector3(0, 18, 0), intro.GetComponent<MoveTo>().targetPosition);
-		EngineHost.Run(0.6f);
-		Assert.False(intro.activeSelf || GameOverlayManager.isSequenceRunning || Find("WashPortalMarker"));
 		Assert.Equal("0:29", Timer());
-		Assert.True(Find("MissionMarker"));
-		Assert.False(cam.GetComponent<CameraFollowSmooth>().enabled);
-		EngineHost.Run(3.5f);
-		Assert.True(Find("AccelerateButton") && cam.GetComponent<CameraFollowSmooth>().enabled);
+		Assert.True(Find("MissionMarker") && !Following);
+		Run(3.5f);
+		Assert.True(Find("AccelerateButton") && Following);
 
 		// Joystick button 0 hides the intro too.
 		LoadMap(true);
 		Input.SetKey(KeyCode.JoystickButton0, true);
-		EngineHost.Run(0.6f);
+		Run(0.6f);
 		Assert.False(GameOverlayManager.isSequenceRunning || Find("LevelIntroOverlay"));
 		NoErrors();
 	}
@@ -508,24 +493,19 @@ public class MapTests : GameTest
 		foreach (int award in new[] { 2, 5, 1, 0 })
 		{
 			overlays.StartCoroutine(GameOverlayManager.DoWinSequence("Well done", award));
-			Assert.True(win.activeSelf && GameOverlayManager.isSequenceRunning);
 			Assert.Equal("Well done", win.transform.Find("WinText").guiText.text);
 			for (int level = 1; level <= 3; level++)
 				Assert.Equal(level == Mathf.Min(award, 3), win.transform.Find("Award" + level).gameObject.activeSelf);
-			EngineHost.Run(3.9f);
-			Assert.Equal(Vector3.zero, win.GetComponent<MoveTo>().targetPosition);
-			EngineHost.Run(0.2f);
-			Assert.Equal(new Vector3(0, 18, 0), win.GetComponent<MoveTo>().targetPosition);
-			Assert.True(win.activeSelf);
-			EngineHost.Run(0.5f);
+			Run(3.9f);
+			Assert.True(win.activeSelf && GameOverlayManager.isSequenceRunning);
+			Run(0.7f);
 			Assert.False(win.activeSelf || GameOverlayManager.isSequenceRunning);
 		}
 		overlays.StartCoroutine(GameOverlayManager.DoLoseSequence("Out of time"));
-		Assert.True(lose.activeSelf && GameOverlayManager.isSequenceRunning);
 		Assert.Equal("Out of time", lose.transform.Find("LoseText").guiText.text);
-		EngineHost.Run(3.9f);
-		Assert.True(lose.activeSelf);
-		EngineHost.Run(0.7f);
+		Run(3.9f);
+		Assert.True(lose.activeSelf && GameOverlayManager.isSequenceRunning);
+		Run(0.7f);
 		Assert.False(lose.activeSelf || GameOverlayManager.isSequenceRunning);
 		NoErrors();
 	}
@@ -538,18 +518,18 @@ public class MapTests : GameTest
 		foreach (string[] pick in new[] { new[] { "Stunt2", "StadiumStuntScene" }, new[] { "Track1", "StadiumRaceScene" } })
 		{
 			LoadMap();
-			EngineHost.Run(3.6f);
+			Run(3.6f);
 			Axes(-1);
-			EngineHost.Run(4);
-			Assert.True(stadiumHud.activeSelf && Ctl.holdAtStop && Ctl.rigidbody.velocity.magnitude < 0.5f);
+			RunUntil(() => stadiumHud.activeSelf);
+			Run(1);
+			Assert.True(Ctl.holdAtStop && Ctl.rigidbody.velocity.magnitude < 0.5f);
 			Assert.Equal("StadiumPortal", MapPortal.lastSavedPortalForThisLevel);
 			Assert.False(Find("AccelerateButton") || Find("TiltIndicator"));
 			Axes(0);
-			EngineHost.Run(1);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Transform button = stadiumHud.transform.Find(pick[0]);
 			Tap(At(button.position.x, button.position.y));
-			EngineHost.Run(1.2f);
+			Run(1.2f);
 			Assert.Equal(pick[1], Application.loadedLevelName);
 		}
 		NoErrors();

@@ -377,7 +377,7 @@ public class RouteMapTests : GameTest
 		Assert.Equal(Color.blue, switcher.renderer.material.color);
 		switcher.Increment();
 		Assert.Equal(Color.red, switcher.renderer.material.color);
-		Assert.Equal(0.25f, scroll.renderer.material.mainTextureOffset.x, 1);
+		Assert.Equal(0.25f, scroll.renderer.material.mainTextureOffset.x, 2);
 		Assert.Equal(8, Object.FindObjectsOfType<MeshFilter>().Count(f => f.name == "Tile(Clone)"));
 		Assert.Contains(new Vector3(2, 0, 3), Object.FindObjectsOfType<MeshFilter>().Select(f => f.transform.position));
 		Assert.Equal(3000, queue.renderer.material.renderQueue);
