@@ -393,4 +393,198 @@ public class RouteMapTests : GameTest
 		Assert.False(fade.enabled);
 		Assert.Equal("Bye \n".Replace("\n", System.Environment.NewLine), talk.transform.GetChild(0).GetComponent<TextMesh>().text);
 	}
+
+	[Fact]
+	public void LifeCycleHelpersSpawnPoolTimeAndSwitchObjects()
+	{
+		GameObject scene = Off(Make("Scene"));
+		PrefabSpawnManager spawner = Add<PrefabSpawnManager>(scene);
+		spawner.gameObjectArray = new[] { EngineHost.BuildPrefab(() => new GameObject("Tree")) };
+		spawner.spawnCount = 3;
+		spawner.xMin = spawner.zMin = -6;
+		spawner.xMax = spawner.zMax = 6;
+		spawner.spawnSequentiallyX = true;
+		GameObjectPool pool = Add<GameObjectPool>(scene);
+		pool.prefab = EngineHost.BuildPrefab(() => new GameObject("Bullet"));
+		pool.poolSize = 2;
+		ParticleSystem sparks = Add<ParticleSystem>(scene);
+		sparks.duration = 1;
+		sparks.startLifetime = 0.5f;
+		sparks.gameObject.AddComponent<ParticleSystemAutoDestroy>();
+		GameObject smoke = Add<UnitySampleAssets.Utility.TimedObjectDestructor>(scene).gameObject;
+		GameObject[] timed = { Off(Make("Shown", scene.transform)), Make("Hidden", scene.transform), Make("Gone", scene.transform) };
+		UnitySampleAssets.Utility.TimedObjectActivator activator = Add<UnitySampleAssets.Utility.TimedObjectActivator>(scene);
+		activator.entries.entries = Enumerable.Range(0, 3).Select(i => new UnitySampleAssets.Utility.TimedObjectActivator.Entry
+			{ target = timed[i], delay = 0.5f, action = (UnitySampleAssets.Utility.TimedObjectActivator.Action)i }).ToArray();
+		Activate blink = Add<Activate>(scene);
+		GameObject label = Make("Label", blink.transform);
+		TextMesh labelText = label.AddComponent<TextMesh>();
+		label.AddComponent<MeshRenderer>();
+		blink.gameObject.AddComponent<MeshRenderer>();
+		Rigidbody player = Add<Rigidbody>(scene, 0, "Player");
+		player.tag = "Player";
+		player.isKinematic = true;
+		player.gameObject.AddComponent<BoxCollider>();
+		player.gameObject.AddComponent<DeactivateColliders>().targetNames = new[] { "Rock" };
+		Add<BoxCollider>(scene, 0.5f, "Rock1");
+		EnableObjectOnCollision gate = Add<BoxCollider>(scene, -0.5f, "Gate").gameObject.AddComponent<EnableObjectOnCollision>();
+		gate.target = Off(Make("Prize", gate.transform));
+		CloneContainer coins = Add<CloneContainer>(scene, 0, "Coins");
+		coins.cloneCount = 3;
+		coins.offset = Vector3.right;
+		Make("Coin", coins.transform);
+		UnitySampleAssets.Utility.SimpleActivatorMenu menu = Add<UnitySampleAssets.Utility.SimpleActivatorMenu>(scene);
+		menu.camSwitchButton = menu.gameObject.AddComponent<GUIText>();
+		menu.objects = new[] { "CamA", "CamB", "CamC" }.Select(n => Make(n, scene.transform)).ToArray();
+		AudioSource once = Add<AudioSource>(scene, 0, "Once");
+		once.gameObject.AddComponent<PlayAudioOnVisible>();
+		AudioSource repeated = Add<AudioSource>(scene, 0, "Repeated");
+		repeated.clip = new AudioClip { length = 0.5f };
+		PlayRepeatedSound repeater = repeated.gameObject.AddComponent<PlayRepeatedSound>();
+		repeater.repeatInterval = 2;
+		scene.SetActive(true);
+
+		EngineHost.Frame();
+		float started = Time.time; // the blink's phase
+		Assert.Equal(new[] { -6f, -2, 2 }, spawner.GetComponentsInChildren<Transform>().Skip(1).Select(t => (float)System.Math.Round(t.position.x, 3)));
+		Transform tree = spawner.transform.GetChild(0);
+		tree.position = new Vector3(-7, 0, 0);
+		Assert.Equal(new[] { "Bullet(Clone)", "Bullet(Clone)" }, pool.GetComponentsInChildren<PooledGameObject>(true).Select(p => p.name));
+		GameObject bullet = pool.GetNextObject();
+		Assert.True(bullet.activeSelf && bullet.transform.parent == null);
+		pool.GetNextObject();
+		Assert.Same(bullet, pool.GetNextObject());
+		bullet.GetComponent<PooledGameObject>().ReturnToPool();
+		Assert.True(!bullet.activeSelf && bullet.transform.parent == pool.transform);
+		Assert.False(once.isPlaying);
+		Assert.Equal("CamA", menu.camSwitchButton.text);
+		menu.NextCamera();
+		Assert.Equal("CamB", menu.camSwitchButton.text);
+		Assert.Equal(new[] { false, true, false }, menu.objects.Select(o => o.activeSelf));
+		EngineHost.Run(0.05f);
+		Assert.Equal(6, tree.position.x);
+		Assert.True(once.isPlaying);
+		Assert.False(GameObject.Find("Rock1"));
+		Assert.True(gate.target.activeSelf && gate.target.transform.parent == null);
+		Assert.Equal(new[] { 0f, 1, 2, 3 }, coins.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.position.x));
+		Assert.Equal((Time.time + started) % 2, Alpha(blink), 3);
+		Assert.Equal((Time.time + started) % 2, Alpha(label.transform), 3);
+
+		EngineHost.Run(0.6f);
+		Assert.Equal(new[] { true, false }, timed.Take(2).Select(t => t.activeSelf));
+		Assert.False(timed[2]);
+		Assert.False(repeated.isPlaying);
+		EngineHost.Run(0.5f);
+		Assert.False(smoke);
+		Assert.True(repeated.isPlaying);
+		EngineHost.Run(0.5f);
+		Assert.False(sparks);
+		Assert.False(repeated.isPlaying);
+		EngineHost.Run(1.5f);
+		Assert.True(repeated.isPlaying);
+
+		Object.Destroy(blink.gameObject);
+		EngineHost.Frame();
+		Assert.Equal("DESTROYED!", labelText.text);
+	}
+
+	[Fact]
+	public void InputCameraAndDebugHelpersAnswerTheirInput()
+	{
+		GameObject scene = Off(Make("Scene"));
+		Camera camera = OrthoCamera(scene);
+		camera.gameObject.AddComponent<InputScript>();
+		Add<FpsCounter>(scene);
+		CameraController pan = Add<CameraController>(scene);
+		CameraSwitch cams = Add<CameraSwitch>(scene);
+		cams.text = Add<UnityEngine.UI.Text>(scene);
+		cams.objects = new[] { Make("CamA", scene.transform), Make("CamB", scene.transform) };
+		TapObject wound = Add<BoxCollider>(scene, 3, "Wound").gameObject.AddComponent<TapObject>();
+		wound.tag = "BigWound";
+		TapTarget balloon = Add<MeshRenderer>(scene, -3, "Balloon").gameObject.AddComponent<TapTarget>();
+		balloon.gameObject.AddComponent<AudioSource>();
+		balloon.gameObject.AddComponent<Rigidbody>();
+		balloon.explosionPrefab = EngineHost.BuildPrefab(() => new GameObject("Pop"));
+		balloon.transform.position = new Vector3(-3, 1, 0);
+		HandPress hand = Add<HandPress>(scene);
+		scene.SetActive(true);
+
+		EngineHost.Frame();
+		Assert.Equal("CamA", cams.text.text);
+		cams.NextCamera();
+		Assert.Equal("CamB", cams.text.text);
+		Assert.Equal(new[] { false, true }, cams.objects.Select(o => o.activeSelf));
+		Input.mousePosition = camera.WorldToScreenPoint(wound.transform.position);
+		Input.SetMouseButton(0, true);
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.Frame();
+		Input.SetAxis("Horizontal", 0);
+		Input.SetMouseButton(0, false);
+		Assert.Contains("Hit: Wound", Debug.logs);
+		Assert.Same(wound, TapObject.GetFromCollider(wound.collider));
+		Assert.Equal(new Vector3(45, 45, 0), pan.transform.eulerAngles);
+		Assert.Equal(new Vector3(5, 0, -5) / Mathf.Sqrt(2), pan.transform.position);
+		hand.SelfDestroy();
+		balloon.DoTapped();
+		Assert.True(balloon.audio.isPlaying);
+		Assert.Same(balloon.transform, GameObject.Find("Pop(Clone)").transform.parent);
+		EngineHost.Run(0.3f);
+		Assert.False(hand);
+		Assert.Equal(Vector3.zero, balloon.transform.localScale);
+		EngineHost.Run(1.2f);
+		Assert.Equal(Vector3.one, balloon.transform.localScale);
+		Assert.False(GameObject.Find("Pop(Clone)"));
+		Assert.Contains("FPS : 62.00", GUI.shownText); // frames in just over a second
+		Input.SetKey(KeyCode.F1, true);
+		EngineHost.Frame();
+		Assert.Empty(GUI.shownText);
+
+		Assert.Equal(0.75f, CameraHelper.GetDistanceToFitLength(90, 2), 4);
+		Assert.Equal(new Bounds(camera.transform.position, new Vector3(40f / 3, 10, 0)), Helper.ScreenBoundsInUnits());
+		Assert.Equal(Vector3.zero, Helper.PointInLocalUnits(new Vector3(512, 384, 10)));
+		AltaNix.Utilities.PlayerPrefsSetVector3("Spot", new Vector3(1, 2, 3));
+		Assert.Equal(new Vector3(1, 2, 3), AltaNix.Utilities.PlayerPrefsGetVector3("Spot"));
+		string nl = System.Environment.NewLine;
+		Assert.Equal("say aah " + nl + "please " + nl, AltaNix.Utilities.WrapText("say aah please", 8));
+		int[] shuffled = Enumerable.Range(0, 20).ToArray();
+		AltaNix.Utilities.RandomizeArray(shuffled);
+		Assert.Equal(Enumerable.Range(0, 20), shuffled.OrderBy(i => i));
+	}
+
+	[Fact]
+	public void ResetsReloadTheLevelAndTheSampleCarDrivesFromTheScrollbars()
+	{
+		int builds = 0;
+		EngineHost.SceneBuilder = level =>
+		{
+			builds++;
+			Make("Reset").AddComponent<LevelReset>();
+			Make("Forced").AddComponent<ForcedReset>();
+		};
+		Application.LoadLevel("Arena");
+		EngineHost.Frame();
+		Object.FindObjectOfType<LevelReset>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+		EngineHost.Frame();
+		Assert.Equal(2, builds);
+		Input.SetButton("ResetObject", true);
+		EngineHost.Frame();
+		Input.SetButton("ResetObject", false);
+		EngineHost.Frame();
+		Assert.Equal(3, builds);
+		Assert.Equal("Arena", Application.loadedLevelName);
+
+		Floor();
+		GameObject car = (GameObject)Object.Instantiate(CarPrefab("Car"));
+		car.AddComponent<UnitySampleAssets.Vehicles.Car.CarUserControl>();
+		UnitySampleAssets.CrossPlatformInput.InputAxisScrollbar throttle = Make("Throttle").AddComponent<UnitySampleAssets.CrossPlatformInput.InputAxisScrollbar>();
+		throttle.axis = "Vertical";
+		throttle.value = 1;
+		EngineHost.Run(2);
+		Assert.InRange(car.transform.position.z, 1, 100);
+		UnitySampleAssets.CrossPlatformInput.InputAxisScrollbar steering = Make("Steering").AddComponent<UnitySampleAssets.CrossPlatformInput.InputAxisScrollbar>();
+		steering.axis = "Horizontal";
+		steering.value = 1;
+		EngineHost.Run(1);
+		Assert.InRange(car.transform.eulerAngles.y, 5, 180);
+	}
 }
