@@ -304,7 +304,7 @@ public class TrackRaceController : MonoBehaviour
 			if (raceElapsedTime > maxCourseTime)
 			{
 				timerText.text = "Time's Up!";
-				// A time-out goes through the same path as a finish and is recorded with IsWin
+				// A time-out goes through the same path as a finish and is recorded with useLowAsBest
 				// true and the elapsed time.
 				DoRaceWin();
 			}

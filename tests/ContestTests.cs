@@ -243,9 +243,9 @@ public class ContestTests : GameTest
 		Assert.Contains("90 Spin!\n+ 200!", PopUps());
 		Assert.Contains("180 Spin!\n+ 500!", PopUps());
 		Assert.Contains("360 Spin!\n+ 1000!", PopUps());
-		Assert.InRange(Fall(new Vector3(Mathf.PI, 0, 0)) - 500, 400, 800);
+		Assert.InRange(Fall(new Vector3(1.8f, 0, 0)) - 500, 400, 800);
 		Assert.Contains("Roll!\n+ 500!", PopUps());
-		Assert.InRange(Fall(new Vector3(0, 0, -Mathf.PI)) - 500, 400, 800);
+		Assert.InRange(Fall(new Vector3(0, 0, -1.8f)) - 500, 400, 800);
 		Assert.Contains("Flip!\n+ 500!", PopUps());
 	}
 
