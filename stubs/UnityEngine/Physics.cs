@@ -256,16 +256,16 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			Collider[] all = ActiveColliders().ToArray();
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			foreach (Rigidbody r in World.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToArray())
 			{
-				Collider[] own = all.Where(c => !c.isTrigger && c.attachedRigidbody == r).ToArray();
+				Collider[] own = all.Where((c, i) => !c.isTrigger && bodies[i] == r).ToArray();
 				float bottomBefore = own.Length > 0 ? own.Min(c => c.bounds.min.y) : 0;
 				r.Step(dt);
 				if (own.Length > 0 && !r.isKinematic) RestOnGround(r, own, bottomBefore, all);
 			}
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
 			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
-			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			for (int i = 0; i < all.Length; i++)
 			{
 				for (int j = i + 1; j < all.Length; j++)
