@@ -42,16 +42,7 @@ public class ContestTests : GameTest
 		go.SetActive(true);
 	}
 
-	static Button2D Button(string name, float x, float y)
-	{
-		GameObject go = Make(name);
-		go.transform.position = new Vector3(x, y, 0);
-		go.transform.localScale = Vector3.zero;
-		go.AddComponent<GUITexture>().pixelInset = new Rect(-30, -30, 60, 60);
-		return go.AddComponent<Button2D>();
-	}
-
-	static void Press(Button2D button) { Tap(button.guiTexture.GetScreenRect().center); }
+	static Button2D Button(string name, float x, float y) { return ScreenButton(name, x, y, 60); }
 
 	static TextMesh Text(string name, bool fades = false)
 	{

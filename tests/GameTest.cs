@@ -119,4 +119,17 @@ public abstract class GameTest
 	{
 		Tap(Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
 	}
+
+	/// <summary>A Button2D on a GUITexture: centred at the viewport point (x, y), a square of size pixels.</summary>
+	protected static Button2D ScreenButton(string name, float x, float y, float size, Transform parent = null, bool flash = false)
+	{
+		GameObject go = Make(name, parent);
+		go.transform.position = new Vector3(x, y, 0);
+		go.transform.localScale = Vector3.zero;
+		go.AddComponent<GUITexture>().pixelInset = new Rect(-size / 2, -size / 2, size, size);
+		if (flash) go.AddComponent<Flash>().enabled = false;
+		return go.AddComponent<Button2D>();
+	}
+
+	protected static void Press(Button2D button) { Tap(button.guiTexture.GetScreenRect().center); }
 }

@@ -75,14 +75,7 @@ public class GarageTests : GameTest
 
 	static IapInterface Iap(bool active = true) { return Woken<IapInterface>("IapInterface", i => { i.inAppPurchaseID = "full_version"; i.appleOnlyPurchaseID = ""; }, active); }
 
-	static Button2D Button(string name, float x, float y)
-	{
-		GameObject o = Make(name);
-		o.transform.position = new Vector3(x, y, 0);
-		o.transform.localScale = Vector3.zero;
-		o.AddComponent<GUITexture>().pixelInset = new Rect(-20, -20, 40, 40);
-		return o.AddComponent<Button2D>();
-	}
+	static Button2D Button(string name, float x, float y) { return ScreenButton(name, x, y, 40); }
 
 	static ButtonIn3D Button3D(string name, float x)
 	{
@@ -91,8 +84,6 @@ public class GarageTests : GameTest
 		o.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
 		return o.AddComponent<ButtonIn3D>();
 	}
-
-	static void Press(Button2D button) { Tap(button.guiTexture.GetScreenRect().center); }
 
 	static void Key(KeyCode key) { Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame(); }
 

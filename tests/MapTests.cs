@@ -25,15 +25,7 @@ public class MapTests : GameTest
 	bool Following { get { return cam.GetComponent<CameraFollowSmooth>().enabled; } }
 	static void NoErrors() { Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
 
-	static Button2D Hud(string name, float x, float y, Transform parent = null)
-	{
-		GameObject go = Make(name, parent);
-		go.transform.position = new Vector3(x, y, 0);
-		go.transform.localScale = Vector3.zero;
-		go.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
-		go.AddComponent<Flash>().enabled = false;
-		return go.AddComponent<Button2D>();
-	}
+	static Button2D Hud(string name, float x, float y, Transform parent = null) { return ScreenButton(name, x, y, 80, parent, true); }
 
 	static ButtonIn3D Button3D(string name, Vector3 position, Texture texture = null)
 	{

@@ -49,15 +49,7 @@ public class MissionTests : GameTest
 		EngineHost.Frame();
 	}
 
-	static Button2D Hud(string name, float x, float y, Transform parent = null)
-	{
-		GameObject go = Make(name, parent);
-		go.transform.position = new Vector3(x, y, 0);
-		go.transform.localScale = Vector3.zero;
-		go.AddComponent<GUITexture>().pixelInset = new Rect(-30, -30, 60, 60);
-		go.AddComponent<Flash>().enabled = false;
-		return go.AddComponent<Button2D>();
-	}
+	static Button2D Hud(string name, float x, float y, Transform parent = null) { return ScreenButton(name, x, y, 60, parent, true); }
 
 	static ButtonIn3D Marker(string name, Texture texture)
 	{
