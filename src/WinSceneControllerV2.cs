@@ -90,6 +90,10 @@ public class WinSceneControllerV2 : MonoBehaviour
     public static float GetDailyBestResult(string prefix)
     {
         var prefixedKey = GetPrefixedKey(prefix, DailyBestResultKey);
+        if (PlayerPrefs.GetString(GetPrefixedKey(prefix, "dailyBestResultTimeStamp")) != System.DateTime.Now.ToString("MM/dd/yy"))
+        {
+            return 0;
+        }
         return PlayerPrefs.GetFloat(prefixedKey);
     }
 

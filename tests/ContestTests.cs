@@ -90,6 +90,10 @@ public class ContestTests : GameTest
 		crate.size = new Vector3(4, 6, 1);
 		crate.transform.position = new Vector3(0, 0, 40);
 		crate.gameObject.AddComponent<StuntPointTrigger>();
+		BoxCollider barrel = Add<BoxCollider>("Barrel");
+		barrel.size = new Vector3(4, 4, 6);
+		barrel.transform.position = new Vector3(100, 0, 0);
+		barrel.gameObject.AddComponent<StuntPointTrigger>().points = 250;
 	}
 
 	void BuildRace()
@@ -166,10 +170,11 @@ public class ContestTests : GameTest
 	public void StuntArenaScoresStuntsAndSmashesRecordsTheScoreAndLoadsWinScene()
 	{
 		PlayerPrefs.SetFloat(Stunt + "-allTimeBestResult", 2500);
-		PlayerPrefs.SetFloat(Stunt + "-dailyBestResult", 1200.4f);
+		PlayerPrefs.SetFloat(Stunt + "-dailyBestResult", 900);
+		PlayerPrefs.SetString(Stunt + "-dailyBestResultTimeStamp", "01/01/99");
 		Load(Stunt);
 		Assert.Equal("Alltime Best: 2500", Shown("AlltimeBestResult"));
-		Assert.Equal("Today's Best: 1200", Shown("DailyBestResult"));
+		Assert.Equal("Today's Best: 0", Shown("DailyBestResult"));
 
 		Press(stunt.continueButton);
 		Assert.Equal("3", stunt.countdownText.text);
@@ -194,16 +199,22 @@ public class ContestTests : GameTest
 		Assert.Equal("0:13", stunt.timerText.text);
 		Assert.InRange(stunt.timeBar.percentageToDraw, 0.65f, 0.7f);
 
-		EngineHost.Run(14.1f);
+		// A barrel the body and all four wheels meet at once pays once.
+		GameObject.Find("Barrel").transform.position = CarLoader.playerGameObject.transform.position;
+		EngineHost.Run(0.1f);
+		Assert.Equal(1750 + airPoints, Score());
+
+		EngineHost.Run(14);
 		Assert.Equal("0:00", stunt.timerText.text);
 		Assert.Equal(Stunt, PlayerPrefs.GetString("ContestResultsPrefix"));
-		Assert.Equal(1500 + airPoints, PlayerPrefs.GetFloat(Stunt + "-lastContestResult"));
+		Assert.Equal(1750 + airPoints, PlayerPrefs.GetFloat(Stunt + "-lastContestResult"));
 		Assert.Equal(1f, PlayerPrefs.GetFloat("RaceCompleted"));
 		Assert.True(stunt.gameWinParticles.gameObject.activeSelf);
 		EngineHost.Run(4.9f);
 		Assert.Equal(Stunt, Application.loadedLevelName);
 		EngineHost.Run(1.2f);
 		Assert.Equal(Win, Application.loadedLevelName);
+		Assert.Equal("New Daily Best!", Shown("ScoreTitle"));
 	}
 
 	// Points scored by a fall from the raised start while turning.
@@ -350,6 +361,9 @@ public class ContestTests : GameTest
 		Assert.False(win.continueButton.GetComponent<FlashText>().enabled);
 		EngineHost.Run(1.1f);
 		Assert.True(win.continueButton.GetComponent<FlashText>().enabled);
+		// Once it floats out of the camera's view it starts again from below.
+		EngineHost.Run(15);
+		Assert.InRange(balloon.transform.position.y, -3, 8.5f);
 		Press(win.continueButton);
 		EngineHost.Run(1.2f);
 		Assert.Equal("GarageScene", Application.loadedLevelName);

@@ -236,6 +236,7 @@ public class LaunchTests : GameTest
 		GUIText timer = GameObject.Find("Delay Text").guiText;
 		GameObject go = GameObject.Find("GoButton");
 		EngineHost.Frame();
+		Assert.Equal("Lives : 3", GameObject.Find("Lives Text").GetComponent<TextMesh>().text);
 		Assert.False(overlay.activeSelf);
 		Assert.False(timer.gameObject.activeSelf);
 
@@ -281,9 +282,11 @@ public class LaunchTests : GameTest
 		Assert.True(Shown(overlay, "ExtraLivesButton") && Shown(overlay, "InfiniteLivesButton"));
 		Assert.Matches("^More lives timer: 0(4:5.|5:00)$", GameObject.Find("Delay Text").guiText.text);
 
+		Assert.Equal("Lives : 0", GameObject.Find("Lives Text").GetComponent<TextMesh>().text);
 		RegisterEdition(false);
 		Application.LoadLevel("Map");
 		EngineHost.Run(0.1f);
 		Assert.False(overlay.activeSelf);
+		Assert.Equal("", GameObject.Find("Lives Text").GetComponent<TextMesh>().text);
 	}
 }

@@ -309,7 +309,8 @@ namespace UnityEngine
 				SendTo(a, "OnTrigger" + phase, b);
 				SendTo(b, "OnTrigger" + phase, a);
 			}
-			else
+			// As in Unity, a wheel touches through its suspension and sends no collision message.
+			else if (!(a is WheelCollider) && !(b is WheelCollider))
 			{
 				Vector3 rel = (a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero) - (b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero);
 				SendTo(a, "OnCollision" + phase, new Collision { self = a, other = b, relativeVelocity = rel });

@@ -66,6 +66,20 @@ namespace UnityEngine
 			return new Ray(near, far - near);
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
+		// Whether the bounds lie partly in the view and the culling mask; corners behind the camera are left out.
+		internal bool Sees(Bounds b, int layer)
+		{
+			if ((cullingMask & (1 << layer)) == 0) return false;
+			Vector3 min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 p = WorldToViewportPoint(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+				if (!orthographic && p.z <= 0) continue;
+				min = Vector3.Min(min, p);
+				max = Vector3.Max(max, p);
+			}
+			return max.x >= 0 && min.x <= 1 && max.y >= 0 && min.y <= 1 && max.z >= nearClipPlane && min.z <= farClipPlane;
+		}
 		public void Render() { }
 	}
 
@@ -135,7 +149,7 @@ namespace UnityEngine
 			}
 			set { shared = value.ToArray(); ownsMaterials = true; }
 		}
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Camera.allCameras.Any(c => c.Sees(bounds, gameObject.layer)); } }
 		public Bounds bounds
 		{
 			get
