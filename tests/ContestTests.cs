@@ -329,6 +329,7 @@ public class ContestTests : GameTest
 	[Fact]
 	public void ResultsScreenSavesTheNewBestPlaysClipsPopsBalloonsAndContinues()
 	{
+		Random.seed = 3;
 		WinSceneControllerV2.RecordContestResult(Stunt, 1234.567f);
 		PlayerPrefs.SetString("WinString", "Great driving!");
 		Load(Win);
@@ -362,8 +363,14 @@ public class ContestTests : GameTest
 		EngineHost.Run(1.1f);
 		Assert.True(win.continueButton.GetComponent<FlashText>().enabled);
 		// Once it floats out of the camera's view it starts again from below.
-		EngineHost.Run(15);
-		Assert.InRange(balloon.transform.position.y, -3, 8.5f);
+		float highest = balloon.transform.position.y;
+		for (int frame = 0; frame < 900 && balloon.transform.position.y > highest - 1; frame++)
+		{
+			highest = Mathf.Max(highest, balloon.transform.position.y);
+			EngineHost.Frame();
+		}
+		Assert.InRange(highest, 8, 11);
+		Assert.Equal(-3, balloon.transform.position.y, 1);
 		Press(win.continueButton);
 		EngineHost.Run(1.2f);
 		Assert.Equal("GarageScene", Application.loadedLevelName);
