@@ -74,12 +74,6 @@ public class CarWashTests : GameTest
 		Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual);
 	}
 
-	static void RunUntil(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 1f / 60) EngineHost.Frame();
-		Assert.True(done());
-	}
-
 	/// <summary>The car wash scene around the loaded car, with the stage detectors asked for ahead of it in turn.</summary>
 	static CarWashController Wash(int mudPoolSize, bool solidMud, params string[] stages)
 	{
@@ -175,7 +169,7 @@ public class CarWashTests : GameTest
 		ParticleSystem[] soap = GameObject.Find("SoapSprayers").GetComponentsInChildren<ParticleSystem>();
 
 		// Soap: the car drives into the detector and is held while the sprayers run.
-		RunUntil(() => GameObject.Find("SoapStage") == null, 3);
+		LaunchTests.Until(() => GameObject.Find("SoapStage") == null, 3);
 		Vector3 held = car.transform.position;
 		Assert.Equal(RigidbodyConstraints.FreezeAll, car.rigidbody.constraints);
 		Assert.NotNull(GameObject.Find("TouchIndicator"));
@@ -194,19 +188,19 @@ public class CarWashTests : GameTest
 		Assert.NotEqual(RigidbodyConstraints.FreezeAll, car.rigidbody.constraints);
 
 		// Rollers: the front mud passes stickerRemovalX and goes back to its pool; the rear mud stays.
-		RunUntil(() => !front.gameObject.activeSelf, 6);
+		LaunchTests.Until(() => !front.gameObject.activeSelf, 6);
 		Assert.Same(GameObject.Find("MudPool").transform, front.parent);
 		Assert.Equal(1, SavedStickers());
 
 		// Water clears the saved stickers.
-		RunUntil(() => GameObject.Find("WaterStage") == null, 6);
+		LaunchTests.Until(() => GameObject.Find("WaterStage") == null, 6);
 		Assert.Same(car.transform, rear.parent);
 		Assert.True(rear.gameObject.activeSelf);
 		Assert.Equal("", PlayerPrefs.GetString("Stickers"));
 		EngineHost.Run(8.1f);
 
 		// Air dries the rear mud off once the dryer runs on its own.
-		RunUntil(() => GameObject.Find("AirStage") == null, 4);
+		LaunchTests.Until(() => GameObject.Find("AirStage") == null, 4);
 		EngineHost.Run(5.1f);
 		Assert.True(GameObject.Find("AirSprayers").GetComponentsInChildren<ParticleSystem>().All(p => p.isPlaying));
 		Assert.Same(wash.blowClip, wash.audio.clip);
@@ -214,7 +208,7 @@ public class CarWashTests : GameTest
 		EngineHost.Run(3);
 
 		// Showoff: the pedestal spins with the car pinned to it; Continue flashes after 3 s.
-		RunUntil(() => GameObject.Find("ShowoffStage") == null, 4);
+		LaunchTests.Until(() => GameObject.Find("ShowoffStage") == null, 4);
 		Transform pedestal = GameObject.Find("Pedastal").transform;
 		Assert.True(pedestal.GetComponent<Rotate>().enabled);
 		Assert.True(GameObject.Find("Sparkles").particleSystem.isPlaying);
@@ -228,7 +222,7 @@ public class CarWashTests : GameTest
 		EngineHost.Run(2.1f);
 		Assert.True(flash.enabled);
 		Tap(new Vector3(512, 384, 0));
-		RunUntil(() => Application.loadedLevelName == "StuntScene", 3);
+		LaunchTests.Until(() => Application.loadedLevelName == "StuntScene", 3);
 		EngineHost.Frame();
 		Assert.Equal(0, Sticker.GetStickerCount(CarLoader.playerGameObject));
 	}
@@ -261,7 +255,7 @@ public class CarWashTests : GameTest
 		Input.SetKey(KeyCode.Escape, true);
 		EngineHost.Frame();
 		Input.SetKey(KeyCode.Escape, false);
-		RunUntil(() => Application.loadedLevelName == "MapScene", 3);
+		LaunchTests.Until(() => Application.loadedLevelName == "MapScene", 3);
 	}
 
 	[Fact]
@@ -274,7 +268,7 @@ public class CarWashTests : GameTest
 		EngineHost.ParticleCollision(mud, car, Enumerable.Repeat(Hit(car.collider, 0, 0), 80).ToArray());
 		EngineHost.Frame();
 		Assert.Equal(40, Stickers(car).Length);
-		RunUntil(() => GameObject.Find("AirStage") == null, 3);
+		LaunchTests.Until(() => GameObject.Find("AirStage") == null, 3);
 		EngineHost.Run(1);
 		Assert.Equal(40, Stickers(car).Length);
 		Input.SetMouseButton(0, true);

@@ -364,11 +364,7 @@ public class ContestTests : GameTest
 		Assert.True(win.continueButton.GetComponent<FlashText>().enabled);
 		// Once it floats out of the camera's view it starts again from below.
 		float highest = balloon.transform.position.y;
-		for (int frame = 0; frame < 900 && balloon.transform.position.y > highest - 1; frame++)
-		{
-			highest = Mathf.Max(highest, balloon.transform.position.y);
-			EngineHost.Frame();
-		}
+		LaunchTests.Until(() => balloon.transform.position.y < (highest = Mathf.Max(highest, balloon.transform.position.y)) - 1, 15);
 		Assert.InRange(highest, 8, 11);
 		Assert.Equal(-3, balloon.transform.position.y, 1);
 		Press(win.continueButton);
