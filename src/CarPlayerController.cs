@@ -221,7 +221,7 @@ public class CarPlayerController : MonoBehaviour
         }
 
         // Show throttle energy bar when analog button is used.
-        if (throttleBar)
+        if (throttleBar && accelerateButton != null)
         {
             // The bar is visible only in analog mode. The positioning below still runs when the
             // bar is hidden.

@@ -354,8 +354,8 @@ public class MainMapController : MonoBehaviour
 		Vector3 diff = worldPosition - Camera.main.transform.position;
 		diff.y = 0.0f;
 		float dot = Vector3.Angle(forward, diff);
-		if(dot > 180)
-			dot -= 360;
+		if(Vector3.Cross(forward, diff).y < 0)
+			dot = -dot;
 		
 		float borderLeft  = 0.07f;
 		float borderRight = 0.93f;
@@ -556,6 +556,7 @@ public class MainMapController : MonoBehaviour
 					CarLoader.playerGameObject.transform.position = targetMarkerPosition;
 				}
 				
+				isMissionTimerRunning = false;
 				HideTimer();
 			}
 		}

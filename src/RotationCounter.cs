@@ -18,6 +18,10 @@ public class RotationCounter : MonoBehaviour
 	{
 		lastPointY = transform.TransformDirection(Vector3.forward);
 		lastPointY.y = 0;
+		lastPointX = transform.forward;
+		lastPointX.x = 0;
+		lastPointZ = transform.up;
+		lastPointZ.z = 0;
 	}
 
 	public void Reset()

@@ -49,7 +49,7 @@ public class StickyParticles : MonoBehaviour
 			particleSystem.emissionRate -= reductionRate * Time.fixedDeltaTime;
 			yield return new WaitForFixedUpdate();
 		}
-		particleSystem.Stop();
+		if (!stopReducingEmission) particleSystem.Stop();
 		isReducing = false;
 	}
 	

@@ -296,6 +296,7 @@ public class StuntGameController : MonoBehaviour
 			}
 			elapsedAirTime = 0;
 			countRotations.Reset ();
+			didRoll = didForwardFlip = didBackFlip = did90 = did180 = did360 = false;
 			airborneTrail.time = Mathf.Max (airborneTrail.time - Time.deltaTime * 2, 0);
 		} else {
 			airborneTrail.time = 2;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 
 public class XmlFileManager : MonoBehaviour {
 	
@@ -66,7 +67,7 @@ public class XmlFileManager : MonoBehaviour {
 			Debug.LogError("GetVector3FromNode failed for " + node.Name + " : " + node.Value);
 			return Vector3.zero;
 		}
-		return new Vector3(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2]));
+		return new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture));
 	}
 	
 	public static Vector3 GetVector3FromNode(XmlNode node) {
@@ -75,13 +76,13 @@ public class XmlFileManager : MonoBehaviour {
 			Debug.LogError("GetVector3FromNode failed for " + node.Name + " : " + node.InnerText);
 			return Vector3.zero;
 		}
-		return new Vector3(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2]));
+		return new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture));
 	}
 	
 	public static XmlNode GetNodeFromVector3(XmlDocument xmlDoc, string nodeName, Vector3 vector) {
 		
 		XmlNode newNode = xmlDoc.CreateNode(XmlNodeType.Element, nodeName, string.Empty);
-		newNode.InnerText =  string.Empty + vector.x.ToString() + " " + vector.y.ToString() + " " + vector.z.ToString();
+		newNode.InnerText =  string.Empty + vector.x.ToString(CultureInfo.InvariantCulture) + " " + vector.y.ToString(CultureInfo.InvariantCulture) + " " + vector.z.ToString(CultureInfo.InvariantCulture);
 		
 		return newNode;
 	}

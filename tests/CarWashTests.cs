@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -133,9 +134,13 @@ public class CarWashTests : GameTest
 			water.size = new Vector3(6, 4, 4);
 			puddle.AddComponent<RemoveStickersTrigger>();
 		};
+		// The next scene loads on a device whose decimal separator is a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("") { NumberFormat = { NumberDecimalSeparator = ",", NumberGroupSeparator = "." } };
 		Application.LoadLevel("StuntScene");
 		EngineHost.Frame();
 		EngineHost.Frame();
+		CultureInfo.CurrentCulture = culture;
 		GameObject next = CarLoader.playerGameObject;
 		Assert.True(car == null);
 		mud = Stickers(next);
@@ -303,6 +308,13 @@ public class CarWashTests : GameTest
 		Near(Vector3.right, first.forward);
 		Assert.Same(car.transform, second.parent);
 		Vector3 onWheel = first.localPosition;
+
+		// Spraying again while the spray dies down keeps it spraying.
+		mud.GetComponent<StickyParticles>().ReduceEmissionsOverTime(1);
+		EngineHost.Frame();
+		mud.GetComponent<StickyParticles>().EnableEmissionAtRate(1);
+		EngineHost.Run(0.1f);
+		Assert.True(mud.isPlaying);
 
 		EngineHost.SceneBuilder = level => LoadCar(level == "MapScene" ? 0 : 2);
 		Application.LoadLevel("MapScene");

@@ -83,6 +83,7 @@ public class ContestTests : GameTest
 		stunt.gameWinParticles = Add<ParticleSystem>("WinParticles");
 		stunt.timeBar = Add<EnergyBar>("TimeBar");
 		stunt.timeBar.indicatorTexture = new Texture2D(256, 32);
+		Add<EnergyBar>("ThrottleBar"); // a throttle bar, but no accelerate button
 		stunt.airborneTrail = Add<TrailRenderer>("Trail");
 		stunt.cancelButton = Button("CancelButton", 0.3f, 0.5f);
 		stunt.continueButton = Button("ContinueButton", 0.7f, 0.5f);
@@ -173,6 +174,7 @@ public class ContestTests : GameTest
 		PlayerPrefs.SetFloat(Stunt + "-dailyBestResult", 900);
 		PlayerPrefs.SetString(Stunt + "-dailyBestResultTimeStamp", "01/01/99");
 		Load(Stunt);
+		Assert.Equal(Vector3.zero, CarLoader.playerGameObject.GetComponent<RotationCounter>().rotationCounter);
 		Assert.Equal("Alltime Best: 2500", Shown("AlltimeBestResult"));
 		Assert.Equal("Today's Best: 0", Shown("DailyBestResult"));
 
@@ -245,6 +247,8 @@ public class ContestTests : GameTest
 		Assert.Contains("90 Spin!\n+ 200!", PopUps());
 		Assert.Contains("180 Spin!\n+ 500!", PopUps());
 		Assert.Contains("360 Spin!\n+ 1000!", PopUps());
+		// The same spin on a later jump pays again.
+		Assert.InRange(Fall(new Vector3(0, 2 * Mathf.PI, 0)) - 1700, 400, 800);
 		Assert.InRange(Fall(new Vector3(1.8f, 0, 0)) - 500, 400, 800);
 		Assert.Contains("Roll!\n+ 500!", PopUps());
 		Assert.InRange(Fall(new Vector3(0, 0, -1.8f)) - 500, 400, 800);

@@ -428,7 +428,11 @@ public class MapTests : GameTest
 		Assert.Equal(new Vector3(0, 0, 120), Car.transform.position);
 		Assert.Equal("WashPortal", MapPortal.lastSavedPortalForThisLevel);
 		Assert.False(Find("TimerBar") || Find("CancelTimer"));
-		Run(4.1f, 0.1f);
+		// The car is sent once: it drives off while the scene fades.
+		Axes(1);
+		Run(1, 0.1f);
+		Assert.True(Car.transform.position.x > 1);
+		Run(3.1f, 0.1f);
 		Assert.Equal("CarWashScene", Application.loadedLevelName);
 		NoErrors();
 	}
