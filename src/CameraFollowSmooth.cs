@@ -70,7 +70,7 @@ public class CameraFollowSmooth : MonoBehaviour {
 		//Height Avoidance
 		if(avoidRange != 0) {
 			if(targetHeight >= avoidHeight - avoidRange && targetHeight <= avoidHeight + avoidRange) {
-				float avoidHalfHeight = avoidHeight + (avoidRange/2);
+				float avoidHalfHeight = avoidHeight;
 				if(targetHeight > avoidHalfHeight) {
 					//go higher
 					targetHeight = avoidHeight + avoidRange;
@@ -113,14 +113,14 @@ public class CameraFollowSmooth : MonoBehaviour {
 			float newZ = Mathf.Lerp (transform.position.z, targetZ, rotationDamping * Time.deltaTime);
 			
 			float newX = target.position.x - distanceFromTarget + positionOffset.x;
-			float fixedX = Mathf.Lerp (transform.position.x, newX, rotationDamping * Time.deltaTime);
+			float fixedX = newX;
 			
 			newPosition = new Vector3(fixedX, fixedHeight, newZ);
 		}
 
 		if(terrainToKeepAbove) // terrain keepaway
 		{
-			float terrainHeightbelowTarget = terrainToKeepAbove.SampleHeight(transform.position)+1;
+			float terrainHeightbelowTarget = terrainToKeepAbove.SampleHeight(newPosition)+1;
 			if( terrainHeightbelowTarget > newPosition.y) {
 				newPosition.y = terrainHeightbelowTarget ;// only if new height will be above.
 			}
@@ -158,8 +158,8 @@ public class CameraFollowSmooth : MonoBehaviour {
 			forward.y = 0;
 			Vector3 right = target.right;
 			right.y = 0;
-			actualLookAtOffset = lookAtOffset.x * forward;
-			actualLookAtOffset += lookAtOffset.z * right;
+			actualLookAtOffset = lookAtOffset.z * forward;
+			actualLookAtOffset += lookAtOffset.x * right;
 		}
 
 		Quaternion newRotation = Quaternion.LookRotation(target.position + actualLookAtOffset - transform.position);

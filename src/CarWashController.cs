@@ -501,15 +501,15 @@ public class CarWashController : MonoBehaviour
 	
 	void EndSprayerStage()
 	{
+		// Background machinery
+		if (state != CarWashState.Air)
+			AudioSource.PlayClipAtPoint(backgroundMachineryClip, Vector3.zero);
+		
 		// Soap
 		if (state == CarWashState.Soap)
 			state = CarWashState.Rollers;
 		else
 			state = CarWashState.Moving;
-		
-		// Background machinery
-		if (state != CarWashState.Air)
-			AudioSource.PlayClipAtPoint(backgroundMachineryClip, Vector3.zero);
 		
 		// Replaces FreezeAll with locks on only Z position and Y rotation, so the car can move
 		// along X again.

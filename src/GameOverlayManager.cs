@@ -97,7 +97,7 @@ public class GameOverlayManager : MonoBehaviour {
 	/// MonoBehaviour to host it.
 	/// </summary>
 	static public IEnumerator HideIntroOverlay() {
-		if (introOverlay) {
+		if (introOverlay && introOverlay.activeSelf) {
 			isSequenceRunning = true;
 			introOverlay.GetComponent<MoveTo>().targetPosition = new Vector3(0,18,0);
 			yield return new WaitForSeconds(0.5f);

@@ -96,7 +96,7 @@ public class LifeManager : MonoBehaviour {
 				if (goButton) goButton.SetActive(true);
 			}
 		} else if ((delayText && delayText.activeSelf) || (gameOverOverlay && gameOverOverlay.transform.position.y == 0f)) {
-			gameOverOverlay.GetComponent<MoveTo>().targetPosition.y = 18f;
+			if (gameOverOverlay) gameOverOverlay.GetComponent<MoveTo>().targetPosition.y = 18f;
 			if (delayText) delayText.SetActive(false); //Turn off the delay text in the gui overlay
 			if (goButton) goButton.SetActive(true);
 		}

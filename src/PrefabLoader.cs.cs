@@ -18,7 +18,7 @@ public class PrefabLoader : MonoBehaviour {
 		if (randomize)
 		{
 			GameObject[] prefabs = Resources.LoadAll<GameObject>(resourcesPath);
-			prefab = prefabs[UnityEngine.Random.Range(0, prefabs.Length)];
+			prefab = prefabs.Length > 0 ? prefabs[UnityEngine.Random.Range(0, prefabs.Length)] : null;
 			if (!prefab) {
 				Debug.LogError("PrefabLoader: load random object failed");
 				return;
