@@ -64,8 +64,8 @@ void FlashGameObject(GameObject targetObject){
     }
    }
   } else {
-    if (proximity > 0) {
-      if (Mathf.Abs(Vector3.Distance(transform.position, gameObject.transform.position)) > proximity) {
+    if (proximity > 0 && proximityTrigger) {
+      if (Mathf.Abs(Vector3.Distance(transform.position, proximityTrigger.transform.position)) > proximity) {
         Color c = targetObject.renderer.material.color;
         c.a = 0;
         targetObject.renderer.material.color = c;

@@ -118,7 +118,7 @@ public class BandAid : Equipment {
 	/// </summary>
 	void RotateToStracth()
 	{
-		transform.rotation = Quaternion.Lerp (transform.rotation, rot, Time.time * 5);
+		transform.rotation = Quaternion.Lerp (transform.rotation, rot, Time.deltaTime * 5);
 	}
 
 	/// <summary>

@@ -55,6 +55,7 @@ public class ClockScript : MonoBehaviour {
 			canDestroy = true;
 
 			transform.parent.gameObject.SetActive (false);
+			Destroy (transform.parent.gameObject);
 
 
 			yield return null;

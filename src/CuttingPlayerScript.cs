@@ -42,7 +42,8 @@ public class CuttingPlayerScript : Equipment {
 
 			cuttingPlierCopy.SetActive(true);
 
-			XrayItemManagement.instance.animatedQuad.GetComponent<AnimatedArm>().canAnimate = true;
+			if(XrayItemManagement.instance != null)
+				XrayItemManagement.instance.animatedQuad.GetComponent<AnimatedArm>().canAnimate = true;
 			gameObject.renderer.enabled = false;
 
 			shouldSnap = true;

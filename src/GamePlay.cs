@@ -191,6 +191,12 @@ public class GamePlay : MonoBehaviour {
 
 				i=1;
 
+				t = 0;
+
+				co = 0;
+
+				tempSprite.fillAmount = 0;
+
 				ThermoMeter.transform.position = ThePos;
 
 				thermo.SetActive(false);

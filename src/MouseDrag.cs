@@ -155,7 +155,7 @@ public class MouseDrag : MonoBehaviour {
 			
 			}
 				
-				if (gameObject.name != "Stethoscope") {
+				if (gameObject.name != "Stethoscope" && gameObject.name != "BP") {
 					gameObject.SendMessage("ShouldReturn", true);
 				}
 			if (equipment != null && gameObject.name != "BP" && gameObject.name != "Stethoscope") {

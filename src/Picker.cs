@@ -48,7 +48,7 @@ public class Picker : Equipment {
 				collision.gameObject.SetActive (false);
 				TrayScript.instance.canMoveIn = true;
 		}
-       else if(collision.gameObject.tag == "Tray"){
+       else if(collision.gameObject.tag == "Tray" && spikePicked){
 			if(GameProperties.currentProcedure == "Splinters"){
 				needle.SetActive(true);
 				needle.transform.position = new Vector3(collision.transform.position.x,collision.transform.position.y, transform.position.z-0.01f);
@@ -64,6 +64,7 @@ public class Picker : Equipment {
 				Destroy(needle.gameObject);
 			}
 		ReturnToPosition();
+		spikePicked = false;
         TrayScript.instance.StartCoroutine(TrayScript.instance.Process());
 			if(pickerCount >= 3){
             ParticleCreator.instance.CreateParticle();

@@ -80,7 +80,7 @@ public class PopScript : Equipment {
 	}
 
 	void RotateToStracth(){
-		transform.rotation = Quaternion.Lerp(transform.rotation, rot, Time.time * 5.0F);
+		transform.rotation = Quaternion.Lerp(transform.rotation, rot, Time.deltaTime * 5.0F);
 	}
 	void SetToScrathes(){
 		if(canSnap){

@@ -59,8 +59,9 @@ public class StethoscopeScript : Equipment
 			shouldReturnToPosition = false;
 			gameObject.GetComponent<MouseDrag>().isDraggable=true;
 
-			// Each entry into the target trigger starts another timer.
-			StartCoroutine(StartAnimator());
+			// Only an entry while not already snapping starts the timer, so one runs at a time.
+			if(!shouldSnap)
+				StartCoroutine(StartAnimator());
 			steth_Read.SetActive(true);
 			isCollidedAtTarget = true;
 			shouldSnap =true;

@@ -54,6 +54,7 @@ public class TrayScript : MonoBehaviour
 	{
 		//Move in
 		canMoveIn = true;
+		canMoveOut = false;
 		//Do machine process here
 		yield return new WaitForSeconds(.25f);
 		//After process is done, move out tray

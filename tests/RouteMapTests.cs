@@ -179,6 +179,11 @@ public class RouteMapTests : GameTest
 		Equal(Vector3.zero, play.ThermoMeter.transform.position);
 		EngineHost.Run(6, 0.05f);
 		False(play.NoteScreen.activeSelf);
+		play.gameObject.SendMessage("ThermoMeterFun"); // a second reading starts from the beginning again
+		EngineHost.Run(5.3f, 0.05f);
+		True(play.thermo.activeSelf);
+		Equal("106.0F", play.temp.text);
+		Equal(0.636f, play.tempSprite.fillAmount, 2);
 
 		Click("EXIT");
 		True(Application.hasQuit);
@@ -301,8 +306,11 @@ public class RouteMapTests : GameTest
 		Equal(0, bob.Offset());
 
 		tile.SendMessage("OnClick");
-		False(tile.gameObject.activeSelf);
 		True(Find("Sticker(Clone)"));
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(1, 2) });
+		Frame();
+		Equal(new Vector3(2, -2, 0), tile.transform.position); // the clicked tile follows the moving touch
+		Input.SetTouches();
 	}
 
 	[Fact]
@@ -429,6 +437,9 @@ public class RouteMapTests : GameTest
 		Equal(new[] { 0f, 1, 2, 3 }, coins.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.position.x));
 		Equal((Time.time + started) % 2, Alpha(blink), 3);
 		Equal((Time.time + started) % 2, Alpha(label), 3);
+		blink.proximityTrigger = gate.gameObject; blink.proximity = 0.4f; // the gate is 0.5 away
+		Frame();
+		Equal(new[] { 0f, 0 }, new[] { Alpha(blink), Alpha(label) });
 		Run(0.6f);
 		Equal(new[] { true, false }, timed.Take(2).Select(t => t.activeSelf));
 		False(timed[2]);

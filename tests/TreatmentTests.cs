@@ -264,11 +264,16 @@ public class TreatmentTests : GameTest
 		Run(1);
 		Assert.True(steth.steth_Read.activeSelf && chest.animation.IsPlaying("Chest_Scale"));
 		Assert.InRange(beat.wave.fillAmount, 0.45f, 0.65f);
+		Vector3 on = steth.transform.position;
+		steth.transform.position = V(5, 5); // off the chest and back while it snaps
+		Frame();
+		steth.transform.position = on;
 		Run(5.5f);
 		Assert.Null(clip.tickName);
 		Run(0.6f);
 		AssertDone("Tick_3");
 		AssertHome(steth);
+		Assert.Equal(1, Count("Particles(Clone)"));
 	}
 
 	[Fact]
@@ -290,6 +295,7 @@ public class TreatmentTests : GameTest
 
 		Drag(bp, 1.2f, V(0, 0));
 		Assert.True(bp.bpHelpTrigger.activeSelf);
+		Assert.False(bp.shouldReturnToPosition); // let go on the arm, it stays snapped
 		for (int i = 1; i <= 5; i++)
 		{
 			squeeze.Stop();
@@ -467,6 +473,8 @@ public class TreatmentTests : GameTest
 			if (i < 2) Assert.Null(clip.tickName);
 			AssertHome(picker);
 		}
+		AssertDone("Tick_1");
+		Drag(picker, 0.3f, tray.transform.position); // with no splinter held
 		AssertDone("Tick_1");
 	}
 }

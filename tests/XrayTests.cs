@@ -229,6 +229,9 @@ public class XrayTests : GameTest
 			False(bones[i]);
 		}
 		Equal(1, Particles());
+		Run(2.5f);
+		DragTo(picker, tray.transform.position); // back from the tray with no piece held
+		Equal(1, Particles());
 		True(items.cuttingPlier.activeSelf);
 		False(items.metalClamp.activeSelf);
 
