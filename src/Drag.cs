@@ -11,6 +11,7 @@ public class Drag : MonoBehaviour {
 	{
 		cl=true;
 		Debug.Log ("clicked");
+		gameObject.SetActive(false); 
 		offset = gameObject.transform.position - Camera.main.ScreenToWorldPoint(
 			new Vector3(Input.mousePosition.x, Input.mousePosition.y,screenPoint.z));
 		GameObject tt =Instantiate(mo,new Vector3(0f,0f,0f),mo.transform.rotation)as GameObject;
@@ -22,7 +23,7 @@ public class Drag : MonoBehaviour {
 	void Update(){
 		if (cl==true){
 			Debug.Log("cl");
-			if(Input.touchCount > 0 && Input.GetTouch(0).phase==TouchPhase.Moved) {
+			if(Input.GetTouch(0).phase==TouchPhase.Moved) {
 				
 				Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
 				Debug.Log(touchDeltaPosition);

@@ -306,11 +306,8 @@ public class RouteMapTests : GameTest
 		Equal(0, bob.Offset());
 
 		tile.SendMessage("OnClick");
+		False(tile.gameObject.activeSelf);
 		True(Find("Sticker(Clone)"));
-		Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(1, 2) });
-		Frame();
-		Equal(new Vector3(2, -2, 0), tile.transform.position); // the clicked tile follows the moving touch
-		Input.SetTouches();
 	}
 
 	[Fact]
