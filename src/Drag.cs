@@ -20,7 +20,7 @@ public class Drag : MonoBehaviour {
 		
 	}
 	
-	void update(){
+	void Update(){
 		if (cl==true){
 			Debug.Log("cl");
 			if(Input.GetTouch(0).phase==TouchPhase.Moved) {
