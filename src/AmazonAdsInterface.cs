@@ -25,8 +25,8 @@ public class AmazonAdsInterface : MonoBehaviour
 	public string status {get; private set;}
 	
 	/// <summary>
-	/// It is static and set before the singleton check, so Init's body runs once per app run, from
-	/// whichever of Awake or OnEnable comes first.
+	/// It is static, so the kept copy's Init runs once per app run, from whichever of Awake or
+	/// OnEnable comes first; a later copy still reaches the singleton check and is destroyed.
 	/// </summary>
 	private static bool isInitialized = false;
 	private bool areEventHandlersSetup = false;
@@ -48,10 +48,11 @@ public class AmazonAdsInterface : MonoBehaviour
 	
 	void Init()
 	{
-		// Awake and OnEnable both call Init; this guard makes the second call and any later
-		// re-enable do nothing.
-		if (isInitialized == true)
+		// Awake and OnEnable both call Init; for the kept copy, this guard makes the second call do
+		// nothing and a later re-enable only subscribe the handlers that OnDisable removed.
+		if (isInitialized == true && instance == this)
 		{
+			SetupEventHandlers();
 			return;
 		}
 		isInitialized = true;
@@ -85,7 +86,7 @@ public class AmazonAdsInterface : MonoBehaviour
 	
 	public void SetupEventHandlers()
 	{
-		//only setup event handlers once
+		//only setup event handlers once while enabled
 		if (areEventHandlersSetup == true)
 		{
 			return;
@@ -111,12 +112,14 @@ public class AmazonAdsInterface : MonoBehaviour
 	
 	void OnDisable()
 	{
+		areEventHandlersSetup = false;
 		//Banner Ad
 		AmazonAdListener.BannerAdLoaded 	-= 	BannerAdLoaded;
 		AmazonAdListener.BannerFailedToLoadAd -= 	BannerFailedToLoadAd;
 		AmazonAdListener.BannerAdExpanded -= 	BannerAdExpanded;
 		AmazonAdListener.BannerAdCollapsed -=	BannerAdCollapsed;
 		AmazonAdListener.BannerAdDismissed -= 	BannerAdDismissed;
+		AmazonAdListener.BannerAdResized -= 	BannerAdResized;
 		
 		//Interstitial Ad
 		AmazonAdListener.InterstitialAdLoaded -=     InterstitialAdLoaded;
@@ -124,6 +127,7 @@ public class AmazonAdsInterface : MonoBehaviour
 		AmazonAdListener.InterstitialFailedToLoadAd -= 	InterstitialFailedToLoadAd;
 		AmazonAdListener.InterstitialAdExpanded -= 	InterstitialAdExpanded;
 		AmazonAdListener.InterstitialAdCollapsed -= 	InterstitialAdCollapsed;
+		AmazonAdListener.InterstitialAdResized -= InterstitialAdResized;
 	}
 	
 	/**** Amazon Ad Listeners ****/

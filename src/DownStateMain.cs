@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class DownStatemain :  MonoBehaviour
+public class DownStateMain :  MonoBehaviour
 {
  	void OnClick()
 	{

@@ -40,7 +40,7 @@ public class Flash : MonoBehaviour {
 			if(softFade){
 				color.a = ((val/flashInterval) * 2.0f) * startingAlpha;
 			}else{
-				color.a = 1.0f;
+				color.a = startingAlpha;
 			}	
 		}
 		

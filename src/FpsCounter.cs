@@ -46,9 +46,9 @@ public class FpsCounter : MonoBehaviour {
 			GUI.color = new Color(0,0,0,1);
 			GUI.Label( rect, text );
 			
-			// Moving min to (0,0) keeps max in place, so rect (2,2,200,20) becomes (0,0,202,22)
-			// and the white label lands 2 pixels up and left of the black one, as a shadow.
-			rect.min = new Vector2(0,0);
+			// Moving min 2 pixels up and left keeps max in place, so rect (2,2,200,20) becomes
+			// (0,0,202,22) and the white label lands up and left of the black one, as a shadow.
+			rect.min -= new Vector2(2,2);
 			GUI.color = new Color(1,1,1,1);
 			GUI.Label( rect, text );
 			

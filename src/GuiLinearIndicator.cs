@@ -44,7 +44,7 @@ public class GuiLinearIndicator : MonoBehaviour {
 		
 		// Put into a group for clipping
 		if (direction == IndicatorDirection.LeftToRight ) {
-			GUI.BeginGroup(new Rect(tmpOffsetX-((1-percentageToDraw) * width), tmpOffsetY, (percentageToDraw*width), height));
+			GUI.BeginGroup(new Rect(tmpOffsetX, tmpOffsetY, (percentageToDraw*width), height));
 		} else if (direction == IndicatorDirection.RightToLeft ) {
 			// For RightToLeft with width 150 and 0.4, the group is 60 wide and starts 90 right of
 			// the offset, and the texture drawn at x -90 inside it shows only its rightmost 60
@@ -60,7 +60,7 @@ public class GuiLinearIndicator : MonoBehaviour {
 		
 		// Draw group - indicator
 		if (direction == IndicatorDirection.LeftToRight ) {
-			GUI.DrawTexture( new Rect((1-percentageToDraw) * width, 0, width , height ), indicatorTexture );
+			GUI.DrawTexture( new Rect(0, 0, width , height ), indicatorTexture );
 		} else if (direction == IndicatorDirection.RightToLeft ) {
 			GUI.DrawTexture( new Rect(-(1-percentageToDraw) * width, 0, width , height ), indicatorTexture );
 		} else if (direction == IndicatorDirection.TopToBottom ) {

@@ -1,8 +1,8 @@
 /*
  * Copies the object tagged InfiniteLevel into tiles around it in Awake, sized by its collider.
- * Each frame, once the reference object passes plus or minus size on X or Z, the reference, the
- * constrained objects and the prefabs tracked by PrefabSpawnManager are all shifted back by two
- * sizes, so they keep their relative positions.
+ * Each frame, once the reference object passes plus or minus size on a looped axis, the
+ * reference, the constrained objects and the prefabs tracked by PrefabSpawnManager are all
+ * shifted back by two sizes, so they keep their relative positions.
  */
 using UnityEngine;
 
@@ -63,16 +63,16 @@ public class InfiniteLevelLoop : MonoBehaviour
 		PrefabSpawnManager.UpdateCenters(referenceObject.transform.position);
 		
 		// With size.x 100, a reference at x 101 is moved by -200 to x -99.
-		if (referenceObject.transform.position.x > size.x)
+		if (loopAxis != LoopAxis.Z && referenceObject.transform.position.x > size.x)
 			MoveAllConstrainedObjects(new Vector3(-size.x*2, 0, 0));
 		
-		if (referenceObject.transform.position.x < -size.x)
+		if (loopAxis != LoopAxis.Z && referenceObject.transform.position.x < -size.x)
 			MoveAllConstrainedObjects(new Vector3(size.x*2, 0, 0));
 
-		if (referenceObject.transform.position.z > size.z)
+		if (loopAxis != LoopAxis.X && referenceObject.transform.position.z > size.z)
 			MoveAllConstrainedObjects(new Vector3(0, 0, -size.z*2));
 			
-		if (referenceObject.transform.position.z < -size.z)
+		if (loopAxis != LoopAxis.X && referenceObject.transform.position.z < -size.z)
 			MoveAllConstrainedObjects(new Vector3(0, 0, size.z*2));
 	}
 	
@@ -93,10 +93,10 @@ public class InfiniteLevelLoop : MonoBehaviour
 	
 	private static void SafeMoveObject(GameObject gameObject, Vector3 offset)
 	{
-		// Rigidbodies are moved with MovePosition, which takes effect in the physics step, instead
-		// of by writing the transform.
+		// Rigidbodies are also given MovePosition, which takes effect in the physics step; their
+		// transform moves at once, so a frame before that step doesn't see the bound crossed again.
 		if (gameObject.rigidbody)
-			gameObject.rigidbody.MovePosition(gameObject.transform.position + offset);
+			gameObject.rigidbody.MovePosition(gameObject.transform.position += offset);
 		else
 			gameObject.transform.position = gameObject.transform.position + offset;
 	}

@@ -40,7 +40,7 @@ public class LookAt : MonoBehaviour {
 		}
 		if (useLerp)
 		{
-			Vector3 lookDirection=(target.position - transform.position);
+			Vector3 lookDirection=(lookAtTarget - transform.position);
 			Quaternion rotation = Quaternion.LookRotation(lookDirection);
 		    transform.rotation = Quaternion.Lerp(transform.rotation, rotation, lerpRate);	
 		}else

@@ -6,6 +6,7 @@ public class MoreGamesButton : MonoBehaviour
 
     private Button2D moreGamesButton;
     private bool isHeld = false;
+    private float holdStartTime;
 
     void Start()
     {
@@ -44,8 +45,19 @@ public class MoreGamesButton : MonoBehaviour
 	private static bool isBN = false;
     void Update()
     {
+        // a tap starts the hold and its hint; the store opens only once the hold lasts HoldDuration
         if (moreGamesButton && moreGamesButton.IsTapped())
         {
+            isHeld = true;
+            holdStartTime = Time.time;
+        }
+        else if (isHeld && !moreGamesButton.IsHeld())
+        {
+            isHeld = false;
+        }
+        else if (isHeld && Time.time - holdStartTime >= HoldDuration)
+        {
+            isHeld = false;
             ShowMoreGames();
         }
     }

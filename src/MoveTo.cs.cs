@@ -22,7 +22,7 @@ public class MoveTo : MonoBehaviour {
 	
 	void Awake()
 	{
-		startingPosition = transform.position;
+		startingPosition = useLocalPosition ? transform.localPosition : transform.position;
 		startingTargetPosition = targetPosition;
 	}
 	

@@ -19,10 +19,10 @@ public class PauseManager : MonoBehaviour {
 		pauseButton.gameObject.SetActive(false);
 	}
 	
-	void OnApplicationFocus(bool isLostFocus)
+	void OnApplicationFocus(bool hasFocus)
 	{
 		// only pause if we're not at the beginning of the timestream.
-		if (isLostFocus && Time.time>0)
+		if (!hasFocus && Time.time>0)
 		{
 			DoPause();
 		}

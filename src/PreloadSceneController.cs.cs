@@ -23,7 +23,7 @@ public class PreloadSceneController : MonoBehaviour {
 		{
 			loadingDetailsText.text = loadPhase + "\n" + GetLoadTimeString();
 		}
-		if (loadingItemText && sceneLoader.loadIndex < sceneLoader.prefabList.Length)
+		if (loadingItemText && sceneLoader && sceneLoader.loadIndex < sceneLoader.prefabList.Length)
 		{
 			loadingItemText.text = "[" + (sceneLoader.loadIndex+1) + "/" + sceneLoader.prefabList.Length + "] " + sceneLoader.nextLoadObjectName;
 		}
@@ -49,7 +49,7 @@ public class PreloadSceneController : MonoBehaviour {
 	
 	private float totalSeconds {
 		get {
-			return DateTime.Now.Minute*60 + DateTime.Now.Second + 0.001f * DateTime.Now.Millisecond;
+			return Time.realtimeSinceStartup;
 		}
 	}
 	

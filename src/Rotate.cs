@@ -19,7 +19,7 @@ public class Rotate : MonoBehaviour
 		// The rate is in degrees per second, so a y rate of 90 at 0.02 s per frame adds 1.8
 		// degrees.
 		eulerAngles += (rotationRate * Time.deltaTime);
-		ClampAngles(eulerAngles);
+		ClampAngles(ref eulerAngles);
 		if (useLocalEulers)
 		{
 			transform.localEulerAngles = eulerAngles;
@@ -30,7 +30,7 @@ public class Rotate : MonoBehaviour
 		}
 	}
 	
-	void ClampAngles(Vector3 angles)
+	void ClampAngles(ref Vector3 angles)
 	{
 		if (angles.x < 0) angles.x += 360;
 		if (angles.y < 0) angles.y += 360;

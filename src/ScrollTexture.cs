@@ -31,9 +31,9 @@ public class ScrollTexture : MonoBehaviour
 			currentOffset.y = currentOffset.y % 1.0f;
 			renderer.material.SetTextureOffset("_MainTex", currentOffset);
 			
-			// Any time past the interval stays in totalUpdateDelta and counts toward the next
+			// All the time gathered was applied above, so none of it counts toward the next
 			// step.
-			totalUpdateDelta -= updateInterval;
+			totalUpdateDelta = 0;
 		}
 	}
 }

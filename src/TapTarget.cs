@@ -72,7 +72,7 @@ public class TapTarget : MonoBehaviour {
 	IEnumerator Reset() {
 	
 		if (isResetting) {
-			yield return new WaitForSeconds(0);
+			yield break;
 		}
 		
 		isResetting = true;

@@ -25,7 +25,7 @@ public class TouchSlide : MonoBehaviour {
 		
 			Touch touch = Input.GetTouch(0);
 			
-			if (touch.phase == TouchPhase.Began) {
+			if (touch.phase == TouchPhase.Began || lastTouchPosition.x == -1) {
 				lastTouchPosition = touch.position;
 			} 
 			else if (touch.phase == TouchPhase.Moved) {
@@ -49,6 +49,7 @@ public class TouchSlide : MonoBehaviour {
 			lastMousePosition = Input.mousePosition;
 		} else {
 			lastMousePosition = new Vector3(-1, -1, -1);
+			lastTouchPosition = new Vector3(-1, -1, -1);
 		}
 	}
 	

@@ -445,7 +445,8 @@ public class GarageTests : GameTest
 
 		// The second visit's No goes for the full-screen ad rather than the fade.
 		Application.LoadLevel("AdScene");
-		EngineHost.Frame();
+		EngineHost.Run(2 / 60f);
+		Assert.Same(ads, GameObject.FindObjectsOfType<AmazonAdsInterface>().Single()); // the scene's copy goes
 		Tap(ad.noButton.gameObject);
 		Assert.Equal("TitleScene", Application.loadedLevelName);
 		Assert.Same(ads, GameObject.FindObjectsOfType<AmazonAdsInterface>().Single());

@@ -187,14 +187,14 @@ public class LaunchTests : GameTest
 		GameObject button = GuiButton("PauseButton", 0.9f, 0.9f);
 		Make("PauseManager").AddComponent<PauseManager>();
 		Time.timeScale = 0.5f;
-		EngineHost.ApplicationFocus(true);
+		EngineHost.ApplicationFocus(false);
 		EngineHost.Frame();
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.False(button.activeSelf);
-		EngineHost.ApplicationFocus(false);
+		EngineHost.ApplicationFocus(true);
 		Assert.False(PauseManager.IsPaused);
 
-		EngineHost.ApplicationFocus(true);
+		EngineHost.ApplicationFocus(false);
 		Assert.True(PauseManager.IsPaused);
 		Assert.Equal(0f, Time.timeScale);
 		EngineHost.Run(0.7f);

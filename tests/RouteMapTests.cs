@@ -254,7 +254,10 @@ public class RouteMapTests : GameTest
 		var wobble = Add<Wobble>(scene); wobble.rotationMagnitude = new Vector3(0, 0, 30); wobble.rotationRate = Vector3.forward;
 		var target = Make("Target", scene.transform).transform; target.position = new Vector3(5, 2, 0);
 		Add<LookAt>(scene).target = target;
+		var away = Add<LookAt>(scene, 0, "LookAway"); away.target = target; away.isInverted = away.useLerp = true; away.lerpRate = 1;
 		var move = Add<MoveTo>(scene); move.targetPosition = new Vector3(10, 0, 0); move.rate = 1;
+		var shifted = Make("Shifted", scene.transform); shifted.transform.position = Vector3.up * 5;
+		var local = Add<MoveTo>(shifted, 1, "Local"); local.useLocalPosition = true; local.rate = 60;
 		var follow = Add<FollowTarget>(scene); follow.target = target.gameObject; follow.offset = Vector3.right;
 		Add<SA.Utility.FollowTarget>(scene, 0, "Above").target = target;
 		var swarm = Add<SwarmCenter>(scene); swarm.speed = 90;
@@ -264,6 +267,7 @@ public class RouteMapTests : GameTest
 		var ground = Add<BoxCollider>(scene, 0, "Ground").gameObject; ground.tag = InfiniteLevelLoop.Tag;
 		ground.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
 		var loop = Add<InfiniteLevelLoop>(scene); loop.referenceObject = Make("Player", scene.transform);
+		loop.referenceObject.AddComponent<Rigidbody>().isKinematic = true;
 		loop.constrainedObjects = new[] { Make("Follower", scene.transform) };
 		var tile = Add<Drag>(scene, 3, "NguiTile"); tile.mo = Off(Make("Sticker"));
 		scene.SetActive(true);
@@ -284,6 +288,8 @@ public class RouteMapTests : GameTest
 		Equal(Mathf.Sin(Time.time * 2), oscillate.transform.position.y, 4);
 		Equal(30 * Mathf.Sin(Time.time), wobble.transform.localEulerAngles.z, 2);
 		Equal(new Vector3(5, 2, 0).normalized, Find("LookAt").transform.forward);
+		Equal(-new Vector3(5, 2, 0).normalized, away.transform.forward);
+		Equal(Vector3.up * 5, local.transform.position);
 		InRange(move.transform.position.x, 6, 6.7f);
 		Equal(new Vector3(6, 0, 0), follow.transform.position);
 		Equal(new Vector3(5, 9.5f, 0), Find("Above").transform.position);
@@ -303,6 +309,21 @@ public class RouteMapTests : GameTest
 		tile.SendMessage("OnClick");
 		False(tile.gameObject.activeSelf);
 		True(Find("Sticker(Clone)"));
+
+		// A wrap seen again before the physics step, or a touch begun between steps, moves nothing twice.
+		local.MoveBackToStart();
+		loop.referenceObject.transform.position = new Vector3(101, 0, 0);
+		Frame();
+		Input.SetTouches(new Touch { position = new Vector2(300, 300), phase = TouchPhase.Began });
+		EngineHost.Frame(0.001f);
+		Input.SetTouches(new Touch { position = new Vector2(350, 300), phase = TouchPhase.Moved });
+		Run(0.05f);
+		Input.SetTouches(new Touch { position = new Vector2(450, 300), phase = TouchPhase.Moved });
+		Run(0.05f);
+		Input.SetTouches();
+		Equal(new[] { -99f, -400 }, new[] { loop.referenceObject, loop.constrainedObjects[0] }.Select(o => o.transform.position.x));
+		Equal(0, slide.transform.position.x, 3);
+		Equal(Vector3.right, local.transform.position);
 	}
 
 	[Fact]
@@ -369,7 +390,9 @@ public class RouteMapTests : GameTest
 		Equal(new[] { "The end", "Thanks" }, GUI.shownText);
 		Equal(AltaNix.Utilities.WrapText("Open wide and say aah", 10), said.text);
 		Equal(1, bar.percentageToDraw);
+		EngineHost.Frame(0.3f); // a long frame's time is applied once
 		Run(3);
+		Equal(0.9f, scroll.renderer.material.mainTextureOffset.x, 2);
 		Equal(0, Alpha(fade.transform.GetChild(0)));
 		False(fade.enabled);
 		Equal(AltaNix.Utilities.WrapText("Bye", 10), said.text);
@@ -486,6 +509,7 @@ public class RouteMapTests : GameTest
 		Equal(Vector3.zero, balloon.transform.localScale);
 		Run(1.2f);
 		Equal(Vector3.one, balloon.transform.localScale);
+		True(balloon.transform.position.y < 0); // falling since its one respawn
 		False(Find("Pop(Clone)"));
 		Contains("FPS : 62.00", GUI.shownText); // frames in just over a second
 		Input.SetKey(KeyCode.F1, true);

@@ -8,7 +8,7 @@ public class TitleTests : GameTest
 	static GameObject NguiButton(string name)
 	{
 		GameObject button = Make(name);
-		button.AddComponent<DownStatemain>();
+		button.AddComponent<DownStateMain>();
 		return button;
 	}
 
@@ -70,7 +70,15 @@ public class TitleTests : GameTest
 		EngineHost.Frame();
 		Assert.True(anim.isPlaying);
 
-		Tap(centre);
+		// A tap shows the parents' hint and opens nothing; a three-second hold opens the store.
+		Input.mousePosition = centre;
+		Input.SetMouseButton(0, true);
+		EngineHost.Frame();
+		Assert.Contains("Parents Only:\nHold button\nfor 3 seconds", GUI.shownText);
+		Input.SetMouseButton(0, false);
+		EngineHost.Run(3);
+		Assert.Empty(Application.openedURLs);
+		Hold(centre);
 		Assert.Single(Application.openedURLs);
 		Assert.StartsWith("http://www.amazon.com/", Application.openedURLs[0]);
 
@@ -85,11 +93,19 @@ public class TitleTests : GameTest
 			tv.AddComponent<MoreGamesButton>();
 			EngineHost.Frame();
 			Assert.False(tv);
-			Tap(new Vector3(256, 384, 0));
+			Hold(new Vector3(256, 384, 0));
 			Assert.Equal(2, Application.openedURLs.Count);
 			Assert.StartsWith("http://www.barnesandnoble.com/", Application.openedURLs[1]);
 		}
 		finally { SystemInfo.deviceModel = device; }
+	}
+
+	static void Hold(Vector3 at)
+	{
+		Input.mousePosition = at;
+		Input.SetMouseButton(0, true);
+		EngineHost.Run(3.1f);
+		Input.SetMouseButton(0, false);
 	}
 
 	static GameObject MusicManager(AudioClip clip, AudioClip titleMusic, bool in3D = false)

@@ -54,7 +54,9 @@ namespace UnityEngine
 				: mode == ForceMode.Acceleration ? torque * Time.fixedDeltaTime : mode == ForceMode.Impulse ? torque / mass : torque;
 		}
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
+		Vector3? movePosition;
+		/// <summary>As in Unity, the move takes effect in the next physics step.</summary>
+		public void MovePosition(Vector3 p) { movePosition = p; }
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass); }
 		public Vector3 GetRelativePointVelocity(Vector3 localPoint) { return GetPointVelocity(transform.TransformPoint(localPoint)); }
@@ -64,6 +66,8 @@ namespace UnityEngine
 
 		internal void Step(float dt)
 		{
+			if (movePosition != null) transform.position = movePosition.Value;
+			movePosition = null;
 			if (isKinematic) return;
 			RigidbodyConstraints c = constraints | (freezeRotation ? RigidbodyConstraints.FreezeRotation : 0);
 			if (useGravity) velocity += Physics.gravity * dt;
