@@ -310,7 +310,8 @@ public class RouteMapTests : GameTest
 		False(tile.gameObject.activeSelf);
 		True(Find("Sticker(Clone)"));
 
-		// A wrap seen again before the physics step, or a touch begun between steps, moves nothing twice.
+		// A wrap seen again before the physics step, or a touch begun between steps, moves nothing twice;
+		// a local mover goes back to its own start.
 		local.MoveBackToStart();
 		loop.referenceObject.transform.position = new Vector3(101, 0, 0);
 		Frame();
