@@ -5,7 +5,7 @@ using Xunit;
 using static Xunit.Assert;
 using SA = UnitySampleAssets;
 
-// Issue 11: the route map, the NGUI check-up screen and the scene helper components.
+// The route map, the NGUI check-up screen and the scene helper components.
 public class RouteMapTests : GameTest
 {
 	GameObject[] waypoints;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Xunit.Assert;
 
-// Issue 10: the X-ray, the fracture repair and the checkout in XrayScene.
+// The X-ray, the fracture repair and the checkout in XrayScene.
 public class XrayTests : GameTest
 {
 	GameObject xraySc, trayElements, popScreen, toySc, checkoutSc, arms, box;
