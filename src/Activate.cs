@@ -44,19 +44,19 @@ void FlashGameObject(GameObject targetObject){
    if (proximityTrigger) {
     // Each collider's reach toward the other is the distance from its centre to its nearest bounds
     // point.
-    Vector3 closestPointOnProxTrigger =    objectContainingCollider.collider.
+    Vector3 closestPointOnContainingCollider =    objectContainingCollider.collider.
       ClosestPointOnBounds(proximityTrigger.collider.bounds.center);
-    Vector3 closestPointOnTriggerCollider =
-      proximityTrigger.collider.ClosestPointOnBounds(closestPointOnProxTrigger);
+    Vector3 closestPointOnProximityTrigger =
+      proximityTrigger.collider.ClosestPointOnBounds(closestPointOnContainingCollider);
     float distanceTrigger =  Vector3.Distance(proximityTrigger.collider.bounds.center,
-                                              closestPointOnTriggerCollider);
-    float distanceProxTrigger = Vector3.Distance(objectContainingCollider.collider.bounds.center,
-                                                 closestPointOnProxTrigger);
+                                              closestPointOnProximityTrigger);
+    float distanceContainingCollider = Vector3.Distance(objectContainingCollider.collider.bounds.center,
+                                                 closestPointOnContainingCollider);
     // If the centres are farther apart than both reaches added, the bounds don't meet and the
     // target is hidden.
     if (Vector3.Distance(objectContainingCollider.collider.bounds.center,
                          proximityTrigger.collider.bounds.center)
-        > (distanceTrigger + distanceProxTrigger)) {
+        > (distanceTrigger + distanceContainingCollider)) {
       Color c = targetObject.renderer.material.color;
       c.a = 0;
       targetObject.renderer.material.color = c;

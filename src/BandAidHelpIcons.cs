@@ -19,19 +19,19 @@ public class BandAidHelpIcons : MonoBehaviour {
 		ShowIcons ();
 	
 	}
-	public void UpdateList(int num)
+	public void UpdateList(int scratchNumber)
 	{
-		foreach(GameObject obj in helpIcons)
+		foreach(GameObject icon in helpIcons)
 		{
-			obj.SetActive(false);
+			icon.SetActive(false);
 		}
 		
-		if (num == 1) {
+		if (scratchNumber == 1) {
 			helpIcons.RemoveAt (0);
 
 			itemRemoved = true;
 
-		} else if (num == 2) {
+		} else if (scratchNumber == 2) {
 			if(itemRemoved)
 			{
 				helpIcons.RemoveAt (0);
@@ -47,16 +47,16 @@ public class BandAidHelpIcons : MonoBehaviour {
 	{
 		if (canAnimate) {
 
-			foreach(GameObject obj in helpIcons)
+			foreach(GameObject icon in helpIcons)
 			{
-				obj.SetActive(true);
+				icon.SetActive(true);
 			}
 		}
 		else {
 
-			foreach(GameObject obj in helpIcons)
+			foreach(GameObject icon in helpIcons)
 			{
-				obj.SetActive(false);
+				icon.SetActive(false);
 			}
 		}
 	}

@@ -34,14 +34,14 @@ public class ClockScript : MonoBehaviour {
 	{
 
 			TrayScript.instance.StartCoroutine (TrayScript.instance.Process ());
-			Vector3 trayTransform = TrayScript.instance.transform.position;
+			Vector3 trayPosition = TrayScript.instance.transform.position;
 			
-			bandAid.transform.position = new Vector3 (trayTransform.x, trayTransform.y, trayTransform.z - 0.01f);
+			bandAid.transform.position = new Vector3 (trayPosition.x, trayPosition.y, trayPosition.z - 0.01f);
 			bandAid.transform.parent = TrayScript.instance.transform;
 
-		    GameObject prefab = Instantiate(bandAidPrefab) as GameObject;
+		    GameObject newBandAid = Instantiate(bandAidPrefab) as GameObject;
 
-		    prefab.gameObject.name = "BandAid";
+		    newBandAid.name = "BandAid";
 
 			GameProperties.bandAidsRemoved ++;
 			if (GameProperties.bandAidsRemoved >= 2) {

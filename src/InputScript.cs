@@ -20,11 +20,11 @@ public class InputScript : MonoBehaviour {
 		}
 	}
 
-	void UpdateObjects(GameObject objectName)
+	void UpdateObjects(GameObject hitObject)
 	{
-		switch(objectName.tag)
+		switch(hitObject.tag)
 		{
-		case "Cloth": objectName.GetComponent<ClothScript>().CoverUp();
+		case "Cloth": hitObject.GetComponent<ClothScript>().CoverUp();
 			break;
 		case "BigWound":
 			break;

@@ -23,14 +23,14 @@ public class Picker : Equipment {
 		if(picker_Help != null){
 			if(showHelpIcon){
 				picker_Help.SetActive(true);
-				foreach(GameObject obj in pickIcons){
-					obj.SetActive(true);
+				foreach(GameObject icon in pickIcons){
+					icon.SetActive(true);
 				}
 			}
 			else{
 				picker_Help.SetActive(false);
-				foreach(GameObject obj in pickIcons){
-					obj.SetActive(false);
+				foreach(GameObject icon in pickIcons){
+					icon.SetActive(false);
 				}
 				
 			}

@@ -147,39 +147,39 @@ public class TrackRaceController : MonoBehaviour
 		Debug.Log("Load Opponent Complete");
 		
 		// find all the hud buttons
-		GameObject housing;
+		GameObject buttonObject;
 		
 		// A missing object leaves its button null; HideButtons and ShowButtons skip null buttons.
-		housing = GameObject.Find("AccelerateButton");
-		if (housing) accelerateButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find("AccelerateButton");
+		if (buttonObject) accelerateButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("BrakeButton");
-		if (housing) brakeButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("BrakeButton");
+		if (buttonObject) brakeButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("StuntButton");
-		if (housing) stuntButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("StuntButton");
+		if (buttonObject) stuntButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("JumpButton");
-		if (housing) jumpButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("JumpButton");
+		if (buttonObject) jumpButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("TurboButton");
-		if (housing) turboButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("TurboButton");
+		if (buttonObject) turboButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("MusicButton");
-		if (housing) musicButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("MusicButton");
+		if (buttonObject) musicButton = buttonObject.GetComponent<Button2D>();
 
-		housing = GameObject.Find ("HornButton");
-		if (housing) hornButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("HornButton");
+		if (buttonObject) hornButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("LightsButton");
-		if (housing) lightsButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("LightsButton");
+		if (buttonObject) lightsButton = buttonObject.GetComponent<Button2D>();
 		
-		housing = GameObject.Find ("ResetButton");
-		if (housing) resetButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("ResetButton");
+		if (buttonObject) resetButton = buttonObject.GetComponent<Button2D>();
 		
 
-		housing = GameObject.Find ("SirenButton");
-		if (housing) sirenButton = housing.GetComponent<Button2D>();
+		buttonObject = GameObject.Find ("SirenButton");
+		if (buttonObject) sirenButton = buttonObject.GetComponent<Button2D>();
 		
 		// determine if we need to show keyboard keys instead of iOS tilt indicator
 		tiltIndicator = GameObject.Find ("TiltIndicator");

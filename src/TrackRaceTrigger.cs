@@ -42,9 +42,9 @@ public class TrackRaceTrigger : MonoBehaviour
 		
 		// Reads the tag from the rigidbody's object, so child colliders of the car still count and
 		// the untagged opponent is ignored.
-		var racingVehicleId = contactCollider.attachedRigidbody.gameObject.tag;
+		var racingVehicleTag = contactCollider.attachedRigidbody.gameObject.tag;
 		
-		if (racingVehicleId == "Player" && raceController)
+		if (racingVehicleTag == "Player" && raceController)
 		{
 			// the player has hit our target!
 
