@@ -70,8 +70,7 @@ public class CameraFollowSmooth : MonoBehaviour {
 		//Height Avoidance
 		if(avoidRange != 0) {
 			if(targetHeight >= avoidHeight - avoidRange && targetHeight <= avoidHeight + avoidRange) {
-				float avoidHalfHeight = avoidHeight;
-				if(targetHeight > avoidHalfHeight) {
+				if(targetHeight > avoidHeight) {
 					//go higher
 					targetHeight = avoidHeight + avoidRange;
 				} else {
@@ -100,22 +99,20 @@ public class CameraFollowSmooth : MonoBehaviour {
 		else if(followMode == FollowMode.BiasX) {
 			// Calculate the current rotation angles
 			float newZ = target.position.z - distanceFromTarget + positionOffset.z;
-			float fixedZ = newZ;
 			
 			float targetX = target.position.x + positionOffset.x;
 			float newX = Mathf.Lerp (transform.position.x, targetX, rotationDamping * Time.deltaTime);
 			
 			//height = fixedHeight  :: from above : the target height, + the height of the camera, and with height avoidance.
-			newPosition = new Vector3(newX, fixedHeight, fixedZ);
+			newPosition = new Vector3(newX, fixedHeight, newZ);
 		}
 		else if(followMode == FollowMode.BiasZ) {
 			float targetZ = target.position.z + positionOffset.z;
 			float newZ = Mathf.Lerp (transform.position.z, targetZ, rotationDamping * Time.deltaTime);
 			
 			float newX = target.position.x - distanceFromTarget + positionOffset.x;
-			float fixedX = newX;
 			
-			newPosition = new Vector3(fixedX, fixedHeight, newZ);
+			newPosition = new Vector3(newX, fixedHeight, newZ);
 		}
 
 		if(terrainToKeepAbove) // terrain keepaway

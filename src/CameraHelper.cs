@@ -13,8 +13,6 @@ public class CameraHelper : MonoBehaviour {
         float screenRatio = 1.0f * Screen.width / Screen.height;
         float halfFov = fov / 2;
         float planeWidth = length / 2 / Mathf.Tan(halfFov * Mathf.Deg2Rad);
-        float requiredHeight = planeWidth / screenRatio;
-
-        return requiredHeight;
+        return planeWidth / screenRatio;
     }
 }

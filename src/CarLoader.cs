@@ -11,10 +11,6 @@ public class CarLoader : PrefabLoader
 {
     private static CarLoader instance;
 
-    public CarLoader()
-    {
-    }
-
     public static GameObject playerGameObject
     {
         get { return instance.prefabInstance; }

@@ -78,19 +78,19 @@ public class Character : MonoBehaviour {
 					milli = 0;
 					sec++;
 					if (sec >= 22 && sec < 23) {
-						eye_.renderer.material.mainTexture = (Texture)eye [1];
+						eye_.renderer.material.mainTexture = eye [1];
 					}
 					
 					else if (sec >= 23 && sec < 24) {
-						eye_.renderer.material.mainTexture = (Texture)eye [2];
+						eye_.renderer.material.mainTexture = eye [2];
 					}
 					
 					else if (sec >= 25 && sec < 26) {
-						eye_.renderer.material.mainTexture = (Texture)eye [1];
+						eye_.renderer.material.mainTexture = eye [1];
 					}
 					
 					else if (sec >= 26 && sec < 27) {
-						eye_.renderer.material.mainTexture = (Texture)eye [0];
+						eye_.renderer.material.mainTexture = eye [0];
 					}
 					
 					else if (sec >= 28) {

@@ -28,7 +28,7 @@ public class CheckOutScript : MonoBehaviour {
 				SetCharacter ();
 				StartCoroutine (DressScreen (1f));
 				if (GameProperties.IsGirl) {
-						girlDressTex.GetComponent<UITexture> ().mainTexture = (Texture)girlDress;
+						girlDressTex.GetComponent<UITexture> ().mainTexture = girlDress;
 				}
 		}
 

@@ -113,7 +113,7 @@ public class MainMapController : MonoBehaviour
 
 		CarLoader.playerGameObject.AddComponent( typeof(CarPlayerController) );
 		
-		carController = CarLoader.playerGameObject.GetComponent<UnitySampleAssets.Vehicles.Car.CarController>() as UnitySampleAssets.Vehicles.Car.CarController;
+		carController = CarLoader.playerGameObject.GetComponent<UnitySampleAssets.Vehicles.Car.CarController>();
 
 		// Map portals:
 		portalMarkers = new GUITexture[ portals.Length ];
@@ -129,52 +129,52 @@ public class MainMapController : MonoBehaviour
 		GameObject tempObject = GameObject.Find("AccelerateButton");
 		if(tempObject)
 		{
-			accelerateButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			accelerateButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("BrakeButton");
 		if(tempObject)
 		{
-			brakeButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			brakeButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("StuntButton");
 		if(tempObject)
 		{
-			stuntButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			stuntButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("JumpButton");
 		if(tempObject)
 		{
-			jumpButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			jumpButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("TurboButton");
 		if(tempObject)
 		{
-			turboButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			turboButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("MusicButton");
 		if(tempObject)
 		{
-			musicButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			musicButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("HornButton");
 		if(tempObject)
 		{
-			hornButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			hornButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("LightsButton");
 		if(tempObject)
 		{
-			lightsButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			lightsButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("ResetButton");
 		if(tempObject)
 		{
-			resetButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			resetButton  = tempObject.GetComponent<Button2D>();
 		}
 		tempObject = GameObject.Find("SirenButton");
 		if(tempObject)
 		{
-			sirenButton  = tempObject.GetComponent<Button2D>() as Button2D;
+			sirenButton  = tempObject.GetComponent<Button2D>();
 		}
 		
 		tiltIndicator  = GameObject.Find("TiltIndicator");
@@ -193,7 +193,7 @@ public class MainMapController : MonoBehaviour
 			Debug.LogError("Missing tilt indicator!!!");
 		}
 		
-		CameraFollowSmooth follow = Camera.main.gameObject.GetComponent<CameraFollowSmooth>() as CameraFollowSmooth;
+		CameraFollowSmooth follow = Camera.main.gameObject.GetComponent<CameraFollowSmooth>();
 		follow.target = CarLoader.playerGameObject.transform;
 		
 		GameObject gameWinParticles = GameObject.Find("GameWinParticles");
@@ -242,7 +242,7 @@ public class MainMapController : MonoBehaviour
 				lastPortalName = name;
 			
 			GameObject last = GameObject.Find( lastPortalName );
-			MapPortal lastP = last.GetComponent<MapPortal>() as MapPortal;
+			MapPortal lastP = last.GetComponent<MapPortal>();
 			CarLoader.playerGameObject.transform.position = lastP.returnPosition;
 			CarLoader.playerGameObject.transform.eulerAngles = lastP.returnEulers;
 		}
@@ -353,9 +353,9 @@ public class MainMapController : MonoBehaviour
 		forward.y = 0.0f; 
 		Vector3 diff = worldPosition - Camera.main.transform.position;
 		diff.y = 0.0f;
-		float dot = Vector3.Angle(forward, diff);
+		float signedAngle = Vector3.Angle(forward, diff);
 		if(Vector3.Cross(forward, diff).y < 0)
-			dot = -dot;
+			signedAngle = -signedAngle;
 		
 		float borderLeft  = 0.07f;
 		float borderRight = 0.93f;
@@ -370,12 +370,12 @@ public class MainMapController : MonoBehaviour
 			viewport.x = Mathf.Clamp(viewport.x, borderLeft, borderRight);
 			viewport.y = Mathf.Clamp(viewport.y, borderLeft, borderRight);
 
-			if(dot > 90.0f)
+			if(signedAngle > 90.0f)
 			{
 				viewport.x = borderRight;
 				viewport.y = 0.5f;				
 			}
-			else if(dot < -90.0f)
+			else if(signedAngle < -90.0f)
 			{
 				viewport.x = borderLeft;
 				viewport.y = 0.5f;				

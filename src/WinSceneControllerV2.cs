@@ -83,8 +83,7 @@ public class WinSceneControllerV2 : MonoBehaviour
 
     public static float GetAlltimeBestResult(string prefix)
     {
-        var prefixedKey = GetPrefixedKey(prefix, AlltimeBestResultKey);
-        return PlayerPrefs.GetFloat(prefixedKey);
+        return PlayerPrefs.GetFloat(GetPrefixedKey(prefix, AlltimeBestResultKey));
     }
 
     public static float GetDailyBestResult(string prefix)
@@ -170,8 +169,7 @@ public class WinSceneControllerV2 : MonoBehaviour
 
         if (IsAlltimeBest || 0 == alltimeBest)
         {
-            var prefixedKey = GetPrefixedKey(AlltimeBestResultKey);
-            PlayerPrefs.SetFloat(prefixedKey, lastResult);
+            PlayerPrefs.SetFloat(GetPrefixedKey(AlltimeBestResultKey), lastResult);
             PlayerPrefs.Save();
 
             IsAlltimeBest = true;

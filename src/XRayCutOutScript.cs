@@ -76,13 +76,13 @@ public class XRayCutOutScript : MonoBehaviour
 
 	public void HideDirections()
 	{
-		if(directionsGameObject != null && directionsGameObject.gameObject.activeSelf == true)
+		if(directionsGameObject != null && directionsGameObject.activeSelf == true)
 		{
 			if(audio)
 			{
 				audio.Play();
 			}
-			directionsGameObject.gameObject.SetActive(false);
+			directionsGameObject.SetActive(false);
 			UIBackButton.SetActive(true);
 			rightButton.SetActive(true);
 			canLerp= false;

@@ -35,9 +35,7 @@ public class XmlFileManager : MonoBehaviour {
 	public static string GetNodeAsString(XDocument xmldoc, string prefix, string nodeName, int nodeIndex = 0) {
 		
 		var nodes = xmldoc.Descendants(prefix + nodeName);
-		string nodeText = WrapText(nodes.ElementAt(nodeIndex).Value, WrapTextLength);
-		
-		return nodeText;
+		return WrapText(nodes.ElementAt(nodeIndex).Value, WrapTextLength);
 	}
 	
 	public static string WrapText(string sentence, int maxLength = 10) 
