@@ -51,7 +51,7 @@ void FlashGameObject(GameObject targetObject){
     float distanceTrigger =  Vector3.Distance(proximityTrigger.collider.bounds.center,
                                               closestPointOnProximityTrigger);
     float distanceContainingCollider = Vector3.Distance(objectContainingCollider.collider.bounds.center,
-                                                 closestPointOnContainingCollider);
+                                                        closestPointOnContainingCollider);
     // If the centres are farther apart than both reaches added, the bounds don't meet and the
     // target is hidden.
     if (Vector3.Distance(objectContainingCollider.collider.bounds.center,
